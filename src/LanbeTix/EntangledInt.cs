@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace LanbeTix
+{
+	public class EntangledInt
+	{
+		public EntangledInt () {
+		}
+
+	}
+}

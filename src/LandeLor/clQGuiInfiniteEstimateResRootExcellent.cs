@@ -1,0 +1,18 @@
+namespace LandeLor
+{
+	public class clQGuiInfiniteEstimateResRootExcellent : clQGuiInfiniteEstimateResRoot
+	{
+		public clQGuiInfiniteEstimateResRootExcellent()
+		{
+		}
+
+		/// <summary>
+		/// m_res is attached at "res_01" in the root layout.
+		/// </summary>
+		protected override void doAwake()
+		{
+			this.m_res = new clQGuiInfiniteEstimateResExcellent();
+			this.AddChild("res_01", this.m_res);
+		}
+	}
+}

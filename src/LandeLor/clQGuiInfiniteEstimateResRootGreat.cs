@@ -1,0 +1,18 @@
+namespace LandeLor
+{
+	public class clQGuiInfiniteEstimateResRootGreat : clQGuiInfiniteEstimateResRoot
+	{
+		public clQGuiInfiniteEstimateResRootGreat()
+		{
+		}
+
+		/// <summary>
+		/// m_res is attached at "res_01" in the root layout.
+		/// </summary>
+		protected override void doAwake()
+		{
+			this.m_res = new clQGUiInfiniteEstimateResGreat();
+			this.AddChild("res_01", this.m_res);
+		}
+	}
+}
