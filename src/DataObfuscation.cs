@@ -24,6 +24,15 @@ public partial class DataObfuscation
 
 #endregion
 
+	/// The scramble is not part of this build: the data pass through unchanged.
+	public static void Encrypt(int seed, ref byte[] data, int start, int len)
+	{
+	}
+
+	public static void Decrypt(int seed, ref byte[] data, int start, int len)
+	{
+	}
+
 	private static bool IsLittleEndian
 	{
 		get

@@ -272,7 +272,13 @@ namespace LandeLor {
 		eContent_Book = 0x4,
 		eContent_Item = 0x5,
 		eContent_Num = 0x6,
-		eContent_None = -1
+		eContent_None = -1,
+		Pasive = eContent_Edit,
+		Refine = eContent_Train,
+		Evolution = eContent_Evolve,
+		Selle = eContent_Sell,
+		Favorite = eContent_Book,
+		ShortCut = eContent_Item
 	}
 	public enum enTagType {
 		eTag_Leader,
@@ -321,6 +327,13 @@ namespace LandeLor.Net {
 		ERROR_CL_DATA_VERSION = -101L,
 		ERROR_CL_PROTOCOL_VERSION = -102L,
 		ERROR_CL_CODE_103 = -103L,
+		ERROR_CL_CODE_100 = -100L,
+		ERROR_CL_CODE_101 = -101L,
+		ERROR_CL_CODE_102 = -102L,
+		ERROR_CLIENT_BAD_VERSION = -100L,
+		ERROR_CLIENT_BAD_PROTOCOL = -102L,
+		ERROR_CLIENT_DIRECT_ACCESS = -104L,
+		ERROR_CLIENT_STAMINA = -105L,
 		ERROR_REQUEST_NOTFOUND = -2000L,
 		ERROR_REQUEST_ILLEGAL = -2001L,
 		ERROR_DB_CONNECT_ERROR = -3000L,
@@ -390,7 +403,9 @@ namespace LanbeTix {
 		Illegal = -1,
 		State = 0x0,
 		Receipt = 0x1,
-		Product = 0x2
+		Product = 0x2,
+		Purchased = Receipt,
+		ProductInfoFetched = Product
 	}
 	public enum PurchaseErrorCode {
 		None,
@@ -399,7 +414,8 @@ namespace LanbeTix {
 		ServiceStart,
 		ReceivedReceipt,
 		IllegalProduct,
-		Other
+		Other,
+		Error_Implementation
 	}
 	public enum PurchaseReceiptResult {
 		None,
@@ -407,7 +423,8 @@ namespace LanbeTix {
 		Succeeded,
 		improper,
 		AlreadyReceived,
-		Error
+		Error,
+		Idle = None
 	}
 	public enum PurchaseState {
 		None,
@@ -419,7 +436,8 @@ namespace LanbeTix {
 		GotProductList,
 		Consuming,
 		Consumed,
-		Canceled
+		Canceled,
+		Idle = None
 	}
 	public enum TouchState {
 		BEGAN,

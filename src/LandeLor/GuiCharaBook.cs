@@ -323,7 +323,15 @@ namespace LandeLor
 		clQGuiCharaSkillPanel	m_skill;
 		clQGuiCharaAbilityPanel	m_ability;
 		int	m_type;
-		public clQGuiCharaSkillButton( int type, PostRenderManager.emGuiLayer layer = PostRenderManager.emGuiLayer.DEFAULT ) : base( PostRenderManager.emGuiLayer.DEFAULT )
+		/// <summary>
+		/// Kind given to SetSkillKind: the skill panel shows ch_det_txt_00/01/02 for 0/1/2.
+		/// </summary>
+		public enum emSkillType{
+			QuickMagic,
+			BurstMagic,
+			Ability,
+		}
+		public clQGuiCharaSkillButton( int type = 0, PostRenderManager.emGuiLayer layer = PostRenderManager.emGuiLayer.DEFAULT ) : base( PostRenderManager.emGuiLayer.DEFAULT )
 		{
 			m_type	= type;
 		}

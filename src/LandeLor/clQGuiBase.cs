@@ -226,7 +226,11 @@ namespace LandeLor {
 			ANIM_18,
 			ANIM_19,
 			ANIM_END,
-			TERMINAL
+			TERMINAL,
+			// Other names of ON_00, the base that a go target is added to.
+			ON_TAP = ON_00,
+			ANIM_GO_00 = ON_00,
+			OFF_01 = ON_00
 		}
 
 		// 引数の layer で PostRenderManager.emGuiLayer のどの描画タイミングを使うかが決まる

@@ -19,6 +19,7 @@ namespace LandeLor
 			eParam,
 			eAbility,
 			eHelper,
+			eDeck,
 		}
 
 		private ListType m_type;

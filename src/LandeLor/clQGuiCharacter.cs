@@ -154,7 +154,7 @@ namespace LandeLor
 		/// <summary>
 		/// 被れ表示用設定
 		/// </summary>
-		public void UnuseLock(bool isenable)
+		public void UnuseLock(bool isenable = false)
 		{
 			// Child overlays are attached or detached together with their enabled flag, so a
 			// disabled overlay is not updated as a child.

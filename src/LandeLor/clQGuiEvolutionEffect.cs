@@ -207,9 +207,9 @@ namespace LandeLor
 			// not exist yet in Awake.
 			m_button[1].ChengeTexture( "txt", "party_pack", "party_btn_r_txt6" );
 			//スキルアビリティ
-			m_Ability[0].SetSkillKind( (int)clQGuiCharaSkillButton.SKILL_KIND.SKILL_QM );
-			m_Ability[1].SetSkillKind( (int)clQGuiCharaSkillButton.SKILL_KIND.SKILL_CM );
-			m_Ability[2].SetSkillKind( (int)clQGuiCharaSkillButton.SKILL_KIND.SKILL_AB );
+			m_Ability[0].SetSkillKind( (int)clQGuiCharaSkillButton.emSkillType.QuickMagic );
+			m_Ability[1].SetSkillKind( (int)clQGuiCharaSkillButton.emSkillType.BurstMagic );
+			m_Ability[2].SetSkillKind( (int)clQGuiCharaSkillButton.emSkillType.Ability );
 
 
 			// Assumes the layout has a name_base ImageView; a missing view would throw on the next

@@ -11,7 +11,7 @@ namespace LandeLor
 		/// </summary>
 		protected override void doAwake()
 		{
-			this.m_res = new clQGUiInfiniteEstimateResGreat();
+			this.m_res = new clQGuiInfiniteEstimateResGreat();
 			this.AddChild("res_01", this.m_res);
 		}
 	}

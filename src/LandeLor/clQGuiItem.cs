@@ -243,14 +243,14 @@ namespace LandeLor
                 case emPhase.ON_00:
                     if (GetOnEdge())
                     {
-                        Go(BUTTON_STAT.eOnEdge);
+                        Go((int)BUTTON_STAT.eOnEdge);
                     }
                     break;
                 case emPhase.ON_01:
                     // Touch leaving the icon or the finger lifting counts as a finished press.
                     if (IsNone() || GetOffEdge())
                     {
-                        Go(BUTTON_STAT.eOffEdge);
+                        Go((int)BUTTON_STAT.eOffEdge);
                     }
                     if(IsRelease())
                     {

@@ -25,7 +25,7 @@ namespace LandeLor {
 		/// <summary>
 		/// デリゲート
 		/// </summary>
-		private LanbeTix.InputDelegate	m_delegate;
+		private InputDelegate	m_delegate;
 		/// <summary>
 		/// ボタン（押されたボタンの格納に使う)
 		/// </summary>
@@ -125,7 +125,7 @@ namespace LandeLor {
 		/// デリゲート
 		/// </summary>
 		/// <param name="clDelegate"></param>
-		public void SetDelegate(LanbeTix.InputDelegate clDelegate)
+		public void SetDelegate(InputDelegate clDelegate)
 		{
 			m_delegate = clDelegate;
 		}

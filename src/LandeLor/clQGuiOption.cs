@@ -99,7 +99,7 @@ namespace LandeLor{
 		/// 呼び出し時用共通デリゲート設定
 		/// </summary>
 		/// <param name="back"></param>
-		public void SetDelegate(LanbeTix.InputDelegate back)
+		public void SetDelegate(InputDelegate back)
 		{
 			m_delegate = back;
 		}

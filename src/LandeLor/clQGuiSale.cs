@@ -81,6 +81,14 @@ namespace LandeLor
         private const int MATERIAL_NUM = 10;
         public const int MATERIAL_BUTTON = 0;
         public const int CHARALIST_BUTTON = 1;
+        /// <summary>
+        /// The button type a handler receives: a chosen material slot or an icon of the owned list.
+        /// </summary>
+        public enum emCustomButtonType
+        {
+            Remove = MATERIAL_BUTTON,
+            IconButton = CHARALIST_BUTTON,
+        }
 
         // 所持スクロールから選択するボタングループ
         private List<clQGuiCharaStatPanel> m_panels;

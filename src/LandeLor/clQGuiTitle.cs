@@ -10,6 +10,14 @@ namespace LandeLor
     {
         private const int BUTTON_NUM = 3;
 
+        /// <summary>
+        /// Button indexes for SetBtnEnable, in the order Initialize gives them.
+        /// </summary>
+        public static class BTN_ID
+        {
+            public const int OPTION = 2;
+        }
+
         private clQGuiTitleButton[] m_Info;
         private clQGuiButton m_TitleTap;
         private LanbeTix.Gfx.TextView m_Id;

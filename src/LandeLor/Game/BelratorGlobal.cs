@@ -1139,7 +1139,7 @@ namespace LandeLor.Game
 					var caller = scene.GetCommonFunction("MenuButtonCallback");
 					if(caller != null)
 					{
-						GameManager.Instance.SoundManager.PlaySE(LanbeTix.SoundManager.eSoundID.SE_ENTER, false);
+						GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
 						
 						caller.Call(index);
 					}

@@ -38,7 +38,7 @@ namespace LandeLor.Game
 			m_instance = null;
 		}
 
-		public EffectModel CreateEffect(GameObject prefab, Vector3 pos, Quaternion rot, float scale, bool autoDestroy)
+		public EffectModel CreateEffect(GameObject prefab, Vector3 pos, Quaternion rot, float scale = 1.0f, bool autoDestroy = false)
 		{
 			EffectModel effect = null;
 			GameObject goEffect = GameObject.Instantiate(prefab, pos, rot) as GameObject;

@@ -371,7 +371,7 @@ namespace LandeLor.Game
 
 			// This pop is paired with the push in InitializeGUI. If Leave runs when InitializeGUI
 			// never ran, the pop has no matching push.
-			LanbeTix.GameManager.Instance.QguiManager.PopTouchPriority();
+			GameManager.Instance.QguiManager.PopTouchPriority();
 		}
 
 		

@@ -1045,7 +1045,7 @@ namespace LandeLor.Game
 			m_bSeal					 = false;
 			{
 				int i;
-				for (i = 0;i < (int)BelratorGlobal.emElement.NUM;i++) {
+				for (i = 0;i < (int)BelratorGlobal.emElement.NUM_ELEMENT;i++) {
 					m_attributeAttackRatio[i]	 = 1.0f;
 					m_attributeDamageRatio[i]	 = 1.0f;
 				}

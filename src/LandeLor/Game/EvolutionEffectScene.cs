@@ -9,7 +9,7 @@ using LandeLor.Net;
 
 namespace LandeLor.Game
 {
-	public class EvolutionEffectScene : LandeLor.Core.LocalSceneBase
+	public class EvolutionEffectScene : LocalSceneBase
 	{
 		enum EffectID
 		{

@@ -113,7 +113,7 @@ namespace LandeLor.Game
 			}
 		}
 
-		public class CustomOperation : LandeLor.Game.OperationFuncs
+		public class CustomOperation : LandeLor.OperationFuncs
 		{
 			private global::LandeLor.Core.MainSceneBase _parent;
 
@@ -126,7 +126,7 @@ namespace LandeLor.Game
 			{
 				int type = int.Parse(param[0].ToString());
 				int index = int.Parse(param[1].ToString());
-				LandeLor.Game.EvolutionOperator evolutionOperator = (LandeLor.Game.EvolutionOperator)param[2];
+				LandeLor.EvolutionOperator evolutionOperator = (LandeLor.EvolutionOperator)param[2];
 				Debug.Log("TouchFunc Type[" + type + "] index[" + index + "]");
 				switch (type)
 				{
@@ -143,7 +143,7 @@ namespace LandeLor.Game
 			{
 				int type = int.Parse(param[0].ToString());
 				int index = int.Parse(param[1].ToString());
-				LandeLor.Game.EvolutionOperator evolutionOperator = (LandeLor.Game.EvolutionOperator)param[2];
+				LandeLor.EvolutionOperator evolutionOperator = (LandeLor.EvolutionOperator)param[2];
 				EvolutionScene evolutionScene = (EvolutionScene)this._parent;
 				Debug.Log("HoldingFunc Type[" + type + "] index[" + index + "]");
 				GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER);
@@ -176,7 +176,7 @@ namespace LandeLor.Game
 			{
 				int type = int.Parse(param[0].ToString());
 				int index = int.Parse(param[1].ToString());
-				LandeLor.Game.EvolutionOperator evolutionOperator = (LandeLor.Game.EvolutionOperator)param[2];
+				LandeLor.EvolutionOperator evolutionOperator = (LandeLor.EvolutionOperator)param[2];
 				EvolutionScene evolutionScene = (EvolutionScene)this._parent;
 				Debug.Log("ReleaseFunc Type[" + type + "] index[" + index + "]");
 				evolutionScene.Gui.CharaIconRemove();
@@ -248,7 +248,7 @@ namespace LandeLor.Game
 			{
 				int type = int.Parse(param[0].ToString());
 				int index = int.Parse(param[1].ToString());
-				LandeLor.Game.EvolutionOperator evolutionOperator = (LandeLor.Game.EvolutionOperator)param[2];
+				LandeLor.EvolutionOperator evolutionOperator = (LandeLor.EvolutionOperator)param[2];
 				Debug.Log("LiberationFunc Type[" + type + "] index[" + index + "]");
 				EvolutionScene evolutionScene = (EvolutionScene)this._parent;
 				evolutionScene.Gui.CharaIconRemove();

@@ -13,7 +13,7 @@ namespace LandeLor.Game
             m_numGUI = 0;
             m_qgui_ghost = null;
         }
-        public GhostInfoGUI(global::QuestData.GhostData[] ghostData)
+        public GhostInfoGUI(QuestData.GhostData[] ghostData)
         {
             m_currentWave = 0;
             m_ghostData = ghostData;
@@ -416,7 +416,7 @@ namespace LandeLor.Game
             private GhostInfo()
             {
             }
-            public GhostInfo(global::QuestData.GhostData ghostData)
+            public GhostInfo(QuestData.GhostData ghostData)
             {
                 m_ghostData = ghostData;
                 m_clearIndex = -1;
@@ -505,7 +505,7 @@ namespace LandeLor.Game
             }
 
 
-            global::QuestData.GhostData m_ghostData;
+            QuestData.GhostData m_ghostData;
             int m_answerIndex;
             int m_clearIndex = -1;
             bool m_bAnswered;

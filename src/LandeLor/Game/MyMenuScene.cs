@@ -425,7 +425,7 @@ public class MyMenuScene : GameSceneBase
 	}
 
 
-	private class MenuButtonDelegate : LandeLor.Core.InputDelegate
+	private class MenuButtonDelegate : InputDelegate
 	{
 		public MenuButtonDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ){}
 
@@ -455,7 +455,7 @@ public class MyMenuScene : GameSceneBase
 		}
 	}
 
-	public class CaptionDelegate : LandeLor.Core.InputDelegate
+	public class CaptionDelegate : InputDelegate
 	{
 		public CaptionDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ){}
 

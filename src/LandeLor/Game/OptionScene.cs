@@ -42,7 +42,7 @@ public class OptionScene : LocalSceneBase
 	private bool m_bIsRegisted;
 	private bool mAtidItemProc;
 
-	private class CaptionDelegate : LandeLor.Core.InputDelegate
+	private class CaptionDelegate : InputDelegate
 	{
 		public CaptionDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -54,7 +54,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class OptionButtonDelegate : LandeLor.Core.InputDelegate
+	private class OptionButtonDelegate : InputDelegate
 	{
 		public OptionButtonDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -65,7 +65,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class DownBGMDelegate : LandeLor.Core.InputDelegate
+	private class DownBGMDelegate : InputDelegate
 	{
 		public DownBGMDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -77,7 +77,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class UpBGMDelegate : LandeLor.Core.InputDelegate
+	private class UpBGMDelegate : InputDelegate
 	{
 		public UpBGMDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -89,7 +89,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class DownSEDelegate : LandeLor.Core.InputDelegate
+	private class DownSEDelegate : InputDelegate
 	{
 		public DownSEDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -101,7 +101,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class UpSEDelegate : LandeLor.Core.InputDelegate
+	private class UpSEDelegate : InputDelegate
 	{
 		public UpSEDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -113,7 +113,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class AttrDelegate : LandeLor.Core.InputDelegate
+	private class AttrDelegate : InputDelegate
 	{
 		public AttrDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -128,7 +128,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class NotificationDelegate : LandeLor.Core.InputDelegate
+	private class NotificationDelegate : InputDelegate
 	{
 		public NotificationDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -151,7 +151,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class HomeDelegate : LandeLor.Core.InputDelegate
+	private class HomeDelegate : InputDelegate
 	{
 		public HomeDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -164,7 +164,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class RegistDelegate : LandeLor.Core.InputDelegate
+	private class RegistDelegate : InputDelegate
 	{
 		public RegistDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -177,7 +177,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class PresentDelegate : LandeLor.Core.InputDelegate
+	private class PresentDelegate : InputDelegate
 	{
 		public PresentDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -191,7 +191,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class GooglePlayDelegate : LandeLor.Core.InputDelegate
+	private class GooglePlayDelegate : InputDelegate
 	{
 		public GooglePlayDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 
@@ -210,7 +210,7 @@ public class OptionScene : LocalSceneBase
 		}
 	}
 
-	private class AchievementDelegate : LandeLor.Core.InputDelegate
+	private class AchievementDelegate : InputDelegate
 	{
 		public AchievementDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) { }
 

@@ -659,7 +659,7 @@ namespace LandeLor.Game
                     if (this.m_PartyEditGui.IsPushCharaChange(i))
                     {
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                        PartyEditCharaSelectScene scene3 = new PartyEditCharaSelectScene(this.Parent, LandeLor.Game.Menu.clQGuiCharaList.ListType.eParam);
+                        PartyEditCharaSelectScene scene3 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eParam);
                         this.m_type = enEditType.eEdit_Chara;
                         // The child scene receives the working deck object itself. Its changes
                         // appear here when Resume runs.
@@ -714,7 +714,7 @@ namespace LandeLor.Game
                         else
                         {
                             GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                            PartyEditCharaSelectScene scene6 = new PartyEditCharaSelectScene(this.Parent, LandeLor.Game.Menu.clQGuiCharaList.ListType.eAbility);
+                            PartyEditCharaSelectScene scene6 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eAbility);
                             this.m_type = enEditType.eEdit_Ability;
                             scene6.EditDeck = this.m_deck[page];
                             scene6.EditCard = this.m_deck[page].Cards[i].MainCard;
@@ -743,7 +743,7 @@ namespace LandeLor.Game
                         else
                         {
                             GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                            PartyEditCharaSelectScene scene7 = new PartyEditCharaSelectScene(this.Parent, LandeLor.Game.Menu.clQGuiCharaList.ListType.eAbility);
+                            PartyEditCharaSelectScene scene7 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eAbility);
                             this.m_type = enEditType.eEdit_Ability;
                             scene7.EditDeck = this.m_deck[page];
                             scene7.EditCard = this.m_deck[page].Cards[i].MainCard;

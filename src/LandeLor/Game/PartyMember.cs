@@ -342,8 +342,8 @@ namespace LandeLor.Game
                 int cid = (int)(data.ID % 10000);
                 // m_size needs at least two characters, because the second one is read without a
                 // length check.
-                char parsChr = LanbeTix.Singleton<BelratorGlobal>.Instance.MonsterTable[cid].m_size[0];
-                char parsChr2 = LanbeTix.Singleton<BelratorGlobal>.Instance.MonsterTable[cid].m_size[1];
+                char parsChr = (char)LanbeTix.Singleton<BelratorGlobal>.Instance.MonsterTable[cid].m_size[0];
+                char parsChr2 = (char)LanbeTix.Singleton<BelratorGlobal>.Instance.MonsterTable[cid].m_size[1];
 
                 int sizeTbl;
 

@@ -42,7 +42,7 @@ namespace LandeLor.Game
             {
                 // A nonzero code is kept as the status, so a negative code is returned unchanged
                 // by later polls.
-                int responseCode = this.m_req.GetResponseCode();
+                int responseCode = (int)this.m_req.GetResponseCode();
                 if (responseCode != 0)
                 {
                     this.m_status = (long)responseCode;

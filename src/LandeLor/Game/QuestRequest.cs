@@ -53,7 +53,7 @@ namespace LandeLor.Game
 					m_status = 1;
 					return 1;
 				}
-				m_status	= m_req.GetResponseCode();
+				m_status	= (long)m_req.GetResponseCode();
 				return m_status;
 			}
 			return 0;

@@ -512,7 +512,7 @@ namespace LandeLor.Game
 
 					// The top GUI's layer gets exclusive touch, so other layers do not get input
 					// while this page is showing.
-					LanbeTix.GameManager.Instance.QguiManager.PushTouchPriority(this.m_qgui_event_top.Layer, clQGuiManager.emGuiTouchPriority.EXCLUSIVE);
+					GameManager.Instance.QguiManager.PushTouchPriority(this.m_qgui_event_top.Layer, clQGuiManager.emGuiTouchPriority.EXCLUSIVE);
 				}
 				else
 				{
@@ -534,7 +534,7 @@ namespace LandeLor.Game
 
 					// In ranking mode, exclusive touch goes to the top ranking GUI's layer.
 					// Exactly one push happens for any flag of 0 or more.
-					LanbeTix.GameManager.Instance.QguiManager.PushTouchPriority(this.m_qgui_event_top_rank.Layer, clQGuiManager.emGuiTouchPriority.EXCLUSIVE);
+					GameManager.Instance.QguiManager.PushTouchPriority(this.m_qgui_event_top_rank.Layer, clQGuiManager.emGuiTouchPriority.EXCLUSIVE);
 				
 				}
 			}
@@ -558,7 +558,7 @@ namespace LandeLor.Game
 
 			// This pops the priority pushed in InitializeGUI. When the flag was negative, nothing
 			// was pushed.
-			LanbeTix.GameManager.Instance.QguiManager.PopTouchPriority();
+			GameManager.Instance.QguiManager.PopTouchPriority();
 		}
 
 		
@@ -964,7 +964,7 @@ namespace LandeLor.Game
 			this.m_qgui_result_title = new clQGuiEventPatsScrollText();
 			this.m_qgui_result_title.Load();
 			//最前面を設定
-			LanbeTix.GameManager.Instance.QguiManager.PushTouchPriority(this.m_qgui_event_result.Layer, clQGuiManager.emGuiTouchPriority.EXCLUSIVE);
+			GameManager.Instance.QguiManager.PushTouchPriority(this.m_qgui_event_result.Layer, clQGuiManager.emGuiTouchPriority.EXCLUSIVE);
 		}
 
 		/// <summary>
@@ -976,7 +976,7 @@ namespace LandeLor.Game
 			// DoAwake.
 			Release();
 			//最前面を解除
-			LanbeTix.GameManager.Instance.QguiManager.PopTouchPriority();
+			GameManager.Instance.QguiManager.PopTouchPriority();
 		}
 
 		/// <summary>

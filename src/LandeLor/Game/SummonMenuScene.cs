@@ -36,7 +36,7 @@ namespace LandeLor.Game
 		{
 			InitializeLua( "Lua/Summon/SummonMenu.lua" );
 			
-			m_caption = new clQGuiMenuCaption( PostRenderManager.emGuiLayer.POPUP4 );
+			m_caption = new clQGuiMenuCaption( LanbeTix.Gfx.PostRenderManager.emGuiLayer.POPUP4 );
 			m_caption.Load();
 			m_caption.SetDelegate(new CaptionButtonDelegate(this));
 			

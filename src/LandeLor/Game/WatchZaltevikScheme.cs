@@ -13,6 +13,8 @@ namespace LandeLor.Game
         public const int AS_TYPE_ENTRY = 1;
         public const int AS_TYPE_TAKEOVER = 2;
         public const int AS_TYPE_CAMPAIGN = 3;
+        public enum SchemeType { ZALTEVIK = AS_TYPE_ENTRY, ZALTEVIK_MIGRATION = AS_TYPE_TAKEOVER }
+        public enum SceneNo { DEFAULT = 0, TAKE_OVER = 1 }
 
         private const string CHECK_STATE = "jogeo";
 
