@@ -321,6 +321,8 @@ public class AssetBundleRequest
 			}
 			Worker = null;
 		}
+		// A result still waiting for the previous request is not reported any more.
+		TryCancel();
 		DisposeDownload();
 		Previous = null;
 		if (Bundle != null)

@@ -211,8 +211,6 @@ namespace LandeLor
 
         public Vector2 GetPos()
         {
-            // MultiplyVector ignores translation and the input is zero, so the result is always
-            // the zero vector.
             return layout.Root.CurrentMtx.MultiplyVector(Vector2.zero);
         }
 

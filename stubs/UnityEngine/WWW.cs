@@ -101,17 +101,18 @@ namespace UnityEngine
 		{
 			try
 			{
-				Uri uri;
-				if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) { Finish(null, "Malformed URL: " + url); return; }
-				if (uri.IsFile)
+				if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
 				{
-					string p = uri.LocalPath;
+					// As on the device, any number of slashes may follow "file:" before an absolute path.
+					string p = "/" + Uri.UnescapeDataString(url.Substring(5)).TrimStart('/');
 					if (!File.Exists(p)) { Finish(null, "Couldn't open file " + p); return; }
 					byte[] b = await File.ReadAllBytesAsync(p, m_Cancel.Token).ConfigureAwait(false);
 					lock (m_Lock) { m_Expected = b.Length; m_Received = b.Length; }
 					Finish(b, null);
 					return;
 				}
+				Uri uri;
+				if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) { Finish(null, "Malformed URL: " + url); return; }
 				if (uri.Scheme != "http" && uri.Scheme != "https") { Finish(null, "Unsupported URL scheme: " + uri.Scheme); return; }
 				// The stand-in talks to this machine only.
 				if (!uri.IsLoopback) { Finish(null, "Cannot resolve destination host"); return; }
