@@ -130,10 +130,9 @@ namespace LuaInterface
 	}
 
 	/// <summary>
-	/// A Lua function. Call returns every result (an empty array when there is none). The base
-	/// class is explained in LandeLor.Game.LuaFunction below.
+	/// A Lua function. Call returns every result (an empty array when there is none).
 	/// </summary>
-	public sealed class LuaFunction : LandeLor.Game.LuaFunction
+	public sealed class LuaFunction
 	{
 		private readonly NLua.LuaFunction mFunc;
 
@@ -144,7 +143,7 @@ namespace LuaInterface
 
 		internal NLua.LuaFunction Raw { get { return mFunc; } }
 
-		public override object[] Call(params object[] args)
+		public object[] Call(params object[] args)
 		{
 			object[] a = args ?? new object[0];
 			object[] conv = new object[a.Length];
@@ -207,22 +206,6 @@ namespace LuaInterface
 			}
 			return list;
 		}
-	}
-}
-
-namespace LandeLor.Game
-{
-	/// <summary>
-	/// Base of LuaInterface.LuaFunction, under this name only for the compiler. Four scenes of
-	/// this namespace (Summon*Scene.cs) write `LuaFunction` with no `using LuaInterface;`, and
-	/// others write it with both `using LuaInterface;` and `using LanbeTix.Script;`. A type of
-	/// this name in the scenes' own namespace is found before any imported one, so every
-	/// `LuaFunction` written in namespace LandeLor.Game means this class, which is what
-	/// Lua.GetFunction's result converts to without a cast.
-	/// </summary>
-	public abstract class LuaFunction
-	{
-		public abstract object[] Call(params object[] args);
 	}
 }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
+using LuaInterface;
 
 using LanbeTix;
 using LanbeTix.Script;
