@@ -11,10 +11,11 @@ namespace LandeLor.Server
 	public sealed partial class Game
 	{
 		// Map state 1 locked, 2 open. Area state 1 locked, 2 open, 3 cleared (every quest but key
-		// quests cleared). Quest state 1 open, 2 cleared, 3 closed (a key quest whose key time is out).
+		// quests cleared). Quest state as MapScene.QuestPanel.SetState reads it: 2 new (open, not
+		// cleared), 3 cleared, 1 no mark (here: a key quest whose key time is out).
 		public const long MapLocked = 1, MapOpen = 2;
 		public const long AreaLocked = 1, AreaOpen = 2, AreaCleared = 3;
-		public const long QuestOpen = 1, QuestCleared = 2, QuestClosed = 3;
+		public const long QuestOpen = 2, QuestCleared = 3, QuestClosed = 1;
 
 		private IEnumerable<AreaDef> AreasInOrder() { return C.Maps.SelectMany(m => m.Areas); }
 

@@ -4,13 +4,19 @@
 // their length (WAV header; 0 otherwise). A ".prefab" file is a UTF-8 text file giving the GameObject
 // named after the file: one line per component type to add (full name, e.g. "UnityEngine.UI.Image",
 // "LanbeTix.InputManager"), or "clip <name> <seconds>" for an animation clip; '#' starts a comment
-// line; the file may be empty. Other files are TextAssets (text = UTF-8, bytes = raw).
+// line; the file may be empty. A component line may go on with a JSON object giving its serialized
+// fields by name (what a Unity prefab stores): numbers, strings (enums by name), booleans, arrays,
+// objects (a [Serializable] class), and "@path" for an asset of Resources (a prefab given for a
+// component field stands for that component of it), e.g.
+//   LanbeTix.FontManager {"fontTable": [{"size": 20}, {"size": 24}, {"size": 28}]}
+// Other files are TextAssets (text = UTF-8, bytes = raw).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -35,6 +41,8 @@ namespace UnityEngine
 			}
 		}
 		public byte[] bytes { get { return m_Bytes; } }
+		/// <summary>As in the engine: the text.</summary>
+		public override string ToString() { return text; }
 	}
 
 	public class Texture : Object
@@ -282,11 +290,57 @@ namespace UnityEngine
 					if (p.Length > 1) anim.AddClip(new AnimationClip(p[1], len), p[1]);
 					continue;
 				}
-				Type t = EngineHost.FindType(line);
-				if (t == null) { Debug.LogWarning("prefab " + name + ": unknown component type " + line); continue; }
-				EngineHost.AddComponentTo(go, t);
+				int brace = line.IndexOf('{');
+				string typeName = brace > 0 ? line.Substring(0, brace).Trim() : line;
+				Type t = EngineHost.FindType(typeName);
+				if (t == null) { Debug.LogWarning("prefab " + name + ": unknown component type " + typeName); continue; }
+				Component comp = EngineHost.AddComponentTo(go, t);
+				if (brace > 0 && comp != null)
+				{
+					try { using (JsonDocument doc = JsonDocument.Parse(line.Substring(brace))) SetFields(comp, doc.RootElement); }
+					catch (Exception e) { Debug.LogWarning("prefab " + name + ": bad fields for " + typeName + ": " + e.Message); }
+				}
 			}
 			return go;
+		}
+
+		/// <summary>Sets the fields named in the JSON object on target (instance fields of its class and bases).</summary>
+		static void SetFields(object target, JsonElement fields)
+		{
+			foreach (JsonProperty p in fields.EnumerateObject())
+			{
+				System.Reflection.FieldInfo f = null;
+				for (Type ty = target.GetType(); ty != null && f == null; ty = ty.BaseType)
+					f = ty.GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f == null) { Debug.LogWarning("prefab: " + target.GetType().Name + " has no field " + p.Name); continue; }
+				f.SetValue(target, FieldValue(f.FieldType, p.Value));
+			}
+		}
+
+		static object FieldValue(Type type, JsonElement v)
+		{
+			if (v.ValueKind == JsonValueKind.Null) return null;
+			if (v.ValueKind == JsonValueKind.String && v.GetString().StartsWith("@"))
+			{
+				Object asset = Resources.Load(v.GetString().Substring(1));
+				if (asset is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type);
+				return type.IsInstanceOfType(asset) ? asset : null;
+			}
+			if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+			{
+				Type et = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+				List<JsonElement> items = new List<JsonElement>(v.EnumerateArray());
+				Array arr = Array.CreateInstance(et, items.Count);
+				for (int i = 0; i < items.Count; i++) arr.SetValue(FieldValue(et, items[i]), i);
+				return type.IsArray ? arr : Activator.CreateInstance(type, arr);
+			}
+			if (type.IsEnum) return Enum.Parse(type, v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText());
+			if (type == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+			if (type == typeof(bool)) return v.GetBoolean();
+			if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(v.GetRawText(), type, CultureInfo.InvariantCulture);
+			object o = Activator.CreateInstance(type);
+			if (v.ValueKind == JsonValueKind.Object) SetFields(o, v);
+			return o;
 		}
 	}
 

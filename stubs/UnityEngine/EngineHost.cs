@@ -1,7 +1,8 @@
 // Plain stand-in for the Unity engine (no renderer): EngineHost is NOT a Unity API. It is the host
 // part that the real engine plays: the object lists, the frame loop (Start, Update, coroutines,
 // LateUpdate, OnGUI, end-of-frame destroys, scene loads), the scene table, input injection and
-// native (Java side) messages. The start program ("Player") and the tests drive it.
+// native (Java side) messages. The start program ("Player") and the tests drive it. A scene is its
+// registered root object plus the objects of Assets/Scenes/<scene>/*.prefab (what its scene file holds).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -761,6 +762,7 @@ namespace UnityEngine
 			s_PendingDestroy.RemoveAll(kv => kv.Key.m_Destroyed);
 			s_LoadedLevelName = s.Name;
 			Time.s_LevelLoadTime = Time.s_Time;
+			CreateSceneObjects(s.Name);
 			GameObject root = new GameObject(s.Name);
 			try
 			{
@@ -769,6 +771,27 @@ namespace UnityEngine
 			}
 			catch (Exception e) { Report(e); }
 			if (op != null) op.SetDone();
+		}
+
+		/// <summary>The scene's other objects (what an engine scene file holds besides the root): every
+		/// Assets/Scenes/&lt;scene&gt;/*.prefab under DataRoot, in name order, made as a root object named after the file.</summary>
+		static void CreateSceneObjects(string scene)
+		{
+			string dir = Path.Combine(DataRoot, "Assets", "Scenes", scene);
+			if (!Directory.Exists(dir)) return;
+			string[] files = Directory.GetFiles(dir, "*.prefab");
+			Array.Sort(files, StringComparer.Ordinal);
+			foreach (string f in files)
+			{
+				try
+				{
+					GameObject asset = AssetLoader.FromFile(f, typeof(GameObject)) as GameObject;
+					if (ReferenceEquals(asset, null)) continue;
+					Object go = Object.Instantiate(asset);
+					go.name = asset.name;
+				}
+				catch (Exception e) { Report(e); }
+			}
 		}
 
 		static void ProcessPendingDestroysAll()

@@ -1,0 +1,78 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.CompilerServices;
+using LanbeTix;
+using LandeLor.Core;
+using LandeLor.Game;
+using LandeLor.Net;
+using LandeLor.Server;
+using UnityEngine;
+using Xunit;
+
+namespace LandeLor.Tests
+{
+	/// <summary>
+	/// What the program's host does, for the tests: one game server stand-in for the whole run
+	/// (AppEnvAlt reads LANDELOR_SERVER once, so it is set before anything reads it), serving the
+	/// repository's bundles and the tests' own; and a fresh engine with a scene root loaded.
+	/// </summary>
+	static class TestGame
+	{
+		public static readonly string Root = Path.GetFullPath(Path.Combine(SourceDir(), "..", ".."));
+		public static readonly string Data = Path.Combine(Path.GetTempPath(), "landelor-tests-" + Environment.ProcessId);
+		public static GameServer Server;
+
+		static string SourceDir([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
+
+		[ModuleInitializer]
+		internal static void StartServer()
+		{
+			string bundles = Path.Combine(Data, "bundles");
+			Directory.CreateDirectory(Path.Combine(bundles, "Lua_TestsNet"));
+			string real = Path.Combine(Root, "Assets", "Bundles");
+			if (Directory.Exists(real))
+				foreach (string d in Directory.GetDirectories(real))
+					Directory.CreateSymbolicLink(Path.Combine(bundles, Path.GetFileName(d)), d);
+			// The script the Lua test runs: asset "Probe.lua", key "Lua/TestsNet/Probe.lua".
+			File.WriteAllText(Path.Combine(bundles, "Lua_TestsNet", "Probe.lua.txt"),
+				"function Twice(n) result = n * 2; scene.enableFade = false end\n" +
+				"function Update(dt) updates = (updates or 0) + 1 end\n");
+			Server = new GameServer(Path.Combine(Root, "stubs", "GameServer", "Content"), bundles, 0, null);
+			Server.Start();
+			Environment.SetEnvironmentVariable("LANDELOR_SERVER", Server.Url);
+			AppDomain.CurrentDomain.ProcessExit += (s, e) => { Server.Dispose(); try { Directory.Delete(Data, true); } catch (Exception) { } };
+		}
+
+		/// <summary>A fresh engine with scene "A" (a MainSceneBase root) loaded and one frame run.</summary>
+		public static void NewEngine()
+		{
+			EngineHost.Reset();
+			EngineHost.Init(Root, 640, 960, Data);
+			EngineHost.Quiet = true;
+			EngineHost.RegisterScene("A", typeof(MainSceneBase));
+			EngineHost.RegisterScene("B", typeof(MainSceneBase));
+			EngineHost.LoadScene("A");
+			EngineHost.RunFrame();
+		}
+
+		/// <summary>Reads the CDN's list and loads the tests' Lua bundle, as the data download does.</summary>
+		public static void LoadScripts()
+		{
+			IEnumerator setup = DataCacheControler.Instance.SetupInternal(AppEnvAlt.DataVer.ToString("D04"));
+			Assert.True(EngineHost.RunUntil(() => !setup.MoveNext(), 300));
+			BelratorGlobal global = Singleton<BelratorGlobal>.Instance;
+			global.LoadLuaScript(new[] { "Lua_TestsNet.xab" });
+			Assert.True(EngineHost.RunUntil(() => global.IsReadyLuaScript(), 300));
+			Assert.NotNull(global.GetLuaScript("Lua/TestsNet/Probe.lua"));
+		}
+
+		/// <summary>Sends the command and runs frames until the session has accepted its reply.</summary>
+		public static T Run<T>(T cmd) where T : NetBase
+		{
+			cmd.Send();
+			Assert.True(EngineHost.RunUntil(() => !cmd.IsRun(), 300), cmd.SubUrl + " did not finish");
+			return cmd;
+		}
+	}
+}
