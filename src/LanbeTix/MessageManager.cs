@@ -30,7 +30,8 @@ namespace LanbeTix {
 		}
 
 		/// <summary>
-		/// The text of label in bank, or an empty string when either is unknown.
+		/// The text of label in bank, or null when either is unknown (callers fall back to another
+		/// bank, e.g. "InApp", on null).
 		/// </summary>
 		public string GetMessage(string bank, string label) {
 			Dictionary<string, string> table;
@@ -40,7 +41,7 @@ namespace LanbeTix {
 				&& table.TryGetValue(label, out text)) {
 				return text;
 			}
-			return string.Empty;
+			return null;
 		}
 
 		public void Dispose() {

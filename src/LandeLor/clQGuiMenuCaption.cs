@@ -32,7 +32,7 @@ namespace LandeLor
 			info.bundle="Layout_main";
 			info.layout="main_root_midasi01_layout";
 			info.pack_list.Add("main_pack");
-			info.anim_list.Add("main_root_midasi01_layout");
+			info.anim_list.Add("main_root_midasi01_anim");
 			AddBundleFileInfo( info );
 
 			m_back_button = new clQGuiBackButton();

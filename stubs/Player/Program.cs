@@ -17,6 +17,7 @@
 //   tap X Y         a touch at screen pixel X,Y (origin top-left): begins this frame, ends the next
 //   tap ID          a touch at the middle of the drawn view with that id (from the last dump's list)
 //   back            the Android back key (KeyCode.Escape)
+//   type TEXT       finishes the open soft keyboard with TEXT (the rest of the line)
 //   frames N        run N frames
 //   wait SCENE [N]  run frames until SCENE is the loaded level (at most N frames)
 //   dump            what is on screen: every drawn view (layer, kind, id, place, text or image),
@@ -213,6 +214,13 @@ namespace PlayerHost
 					EngineHost.PressKey(KeyCode.Escape);
 					Step(2);
 					return true;
+				case "type":
+				{
+					string text = line.Length > 4 ? line.Substring(5) : "";
+					if (!EngineHost.KeyboardType(text)) Say("type: no soft keyboard is open");
+					Step(1);
+					return true;
+				}
 				case "frames":
 					Step(a.Length > 1 ? Math.Max(1, Int(a[1], 1)) : 1);
 					return true;
@@ -237,7 +245,7 @@ namespace PlayerHost
 				case "quit":
 					return false;
 				default:
-					Say("unknown command: " + a[0] + " (tap, back, frames, wait, dump, scene, quit)");
+					Say("unknown command: " + a[0] + " (tap, back, type, frames, wait, dump, scene, quit)");
 					Step(1);
 					return true;
 			}

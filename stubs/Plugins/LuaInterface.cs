@@ -48,17 +48,20 @@ namespace LuaInterface
 
 		public object[] DoString(string chunk, string chunkName)
 		{
-			return FromLua(mState.DoString(chunk, chunkName));
+			NLua.Lua st = mState;
+			return FromLua(Run(() => st.DoString(chunk, chunkName)));
 		}
 
 		public object[] DoString(byte[] chunk, string chunkName)
 		{
-			return FromLua(mState.DoString(chunk, chunkName));
+			NLua.Lua st = mState;
+			return FromLua(Run(() => st.DoString(chunk, chunkName)));
 		}
 
 		public object[] DoFile(string fileName)
 		{
-			return FromLua(mState.DoFile(fileName));
+			NLua.Lua st = mState;
+			return FromLua(Run(() => st.DoFile(fileName)));
 		}
 
 		/// <summary>The function at that path, or null when the path holds no function.</summary>
@@ -73,11 +76,42 @@ namespace LuaInterface
 			return (LuaFunction)FromLua(mState.RegisterFunction(path, target, function));
 		}
 
+		/// <summary>
+		/// Closes the state. A script often ends the scene that owns its state from inside one of
+		/// its own functions (scene.Parent:PopScene()), and closing a state under running code
+		/// would free it while it runs: so while any call into Lua is running, the close waits
+		/// until the outermost call has returned.
+		/// </summary>
 		public void Dispose()
 		{
 			if (mState != null) {
-				mState.Dispose();
+				if (sRunning > 0) {
+					sPending.Add(mState);
+				} else {
+					mState.Dispose();
+				}
 				mState = null;
+			}
+		}
+
+		[ThreadStatic] private static int sRunning;
+		[ThreadStatic] private static List<NLua.Lua> sPendingList;
+		private static List<NLua.Lua> sPending { get { return sPendingList ?? (sPendingList = new List<NLua.Lua>()); } }
+
+		/// <summary>Runs a call into Lua; closes the states whose Dispose came during it.</summary>
+		internal static object[] Run(Func<object[]> call)
+		{
+			sRunning++;
+			try {
+				return call();
+			} finally {
+				if (--sRunning == 0 && sPendingList != null && sPendingList.Count > 0) {
+					NLua.Lua[] done = sPendingList.ToArray();
+					sPendingList.Clear();
+					foreach (NLua.Lua l in done) {
+						l.Dispose();
+					}
+				}
 			}
 		}
 
@@ -150,7 +184,7 @@ namespace LuaInterface
 			for (int i = 0; i < a.Length; i++) {
 				conv[i] = Lua.ToLua(a[i]);
 			}
-			return Lua.FromLua(mFunc.Call(conv));
+			return Lua.FromLua(Lua.Run(() => mFunc.Call(conv)));
 		}
 	}
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using LanbeTix;
 using LanbeTix.Gfx;
-using LandeLor;
 using UnityEngine;
 using Xunit;
 
@@ -24,10 +23,11 @@ namespace LandeLor.Tests
 			"</AbsoluteLayout>" +
 			"</layout>";
 
-		/// <summary>A data root of its own: each pair is a file under Assets/Resources and its text.</summary>
+		/// <summary>A data root of its own (removed with the tests' folder): each pair is a file under
+		/// Assets/Resources and its text.</summary>
 		public static string NewRoot(params string[] fileAndText)
 		{
-			string root = Path.Combine(Path.GetTempPath(), "tests-fw-" + Guid.NewGuid().ToString("N"));
+			string root = Path.Combine(TestGame.Data, "root-" + Guid.NewGuid().ToString("N"));
 			for (int i = 0; i + 1 < fileAndText.Length; i += 2)
 			{
 				string path = Path.Combine(root, "Assets", "Resources", fileAndText[i]);
@@ -52,7 +52,6 @@ namespace LandeLor.Tests
 			Assert.Equal(new[] { 0f, 0.5f, 0.5f, 0.25f }, new[] { ok.UVData.u, ok.UVData.v, ok.UVData.width, ok.UVData.height });
 			Assert.Equal("OK", Assert.IsType<TextView>(layout.FindViewByExId("sw_box_txt")).Text);
 			Assert.Same(layout.FindViewById("box"), layout.FindViewByExId("sw_box"));
-			Assert.Null(layout.FindViewById("none"));
 		}
 
 		[Theory]

@@ -27,6 +27,17 @@ namespace LandeLor.Game
 									get {return m_qgui_map_root;}
 								}
 
+		// The script (Lua/Map/BtlPartySelect.lua) fills and reads both lists through these.
+		public clQGuiHelpSelectList	HelpListUI
+								{
+									get {return m_qgui_frame;}
+								}
+
+		public clQGuiBase		PartySelectUI
+								{
+									get {return m_qgui_party;}
+								}
+
 		public int				LOCAL
 								{
 									get;

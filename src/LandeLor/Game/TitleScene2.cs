@@ -887,7 +887,7 @@ namespace LandeLor.Game
 					// Options stay disabled until the review is marked finished.
 					if( !Singleton<clSaveData>.Instance.IsReviewEnd() )
 						m_qgui_title.SetBtnEnable( clQGuiTitle.BTN_ID.OPTION, false );
-					m_qgui_title.SetVersionAndID( "INVITE CODE: "+Singleton<clSaveData>.Instance.InviteCode, "APP VER: "+app_ver.ToString("0.00")+"  DATA VER: "+data_ver.ToString("0.00") );
+					m_qgui_title.SetVersionAndID( "APP VER: "+app_ver.ToString("0.00")+"  DATA VER: "+data_ver.ToString("0.00"), "INVITE CODE: "+Singleton<clSaveData>.Instance.InviteCode );
 					m_qgui_title.In();
 
 					PlayBGM( "BGM_TITLE" );
