@@ -143,7 +143,9 @@ namespace LandeLor.Server
 				if (p == null) return R();
 				if (p.GachaId != c.L(0)) throw new ServerError(Code.GachaBadRequest);
 				if (p.Type == "select") {
-					MonsterRec m = p.Results.FirstOrDefault(x => x.UniqueId == c.L(1));
+					// A redisplayed draw has no unique ids on the client (gacha/redisplay sends none): it names
+					// the candidate by its monster id.
+					MonsterRec m = p.Results.FirstOrDefault(x => x.UniqueId == c.L(1)) ?? p.Results.FirstOrDefault(x => x.MonsterId == c.L(1));
 					if (m == null) throw new ServerError(Code.GachaBadRequest, "not one of the candidates");
 					Keep(u, m);
 				}

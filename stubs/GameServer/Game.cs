@@ -207,11 +207,12 @@ namespace LandeLor.Server
 
 		private static string MakeInviteCode(long id)
 		{
-			// Base-32 of a scrambled id: distinct for distinct ids, 8 letters/digits.
+			// Base-32 of a scrambled id: distinct for distinct ids, 9 letters/digits (the client's code
+			// input takes 9 characters as an invite code, 11 as a serial code).
 			const string al = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 			ulong x = (ulong)id * 2654435761UL % 1099511627776UL;
 			StringBuilder sb = new StringBuilder();
-			for (int i = 0; i < 8; i++) { sb.Append(al[(int)(x % 32)]); x /= 32; }
+			for (int i = 0; i < 9; i++) { sb.Append(al[(int)(x % 32)]); x /= 32; }
 			return sb.ToString();
 		}
 

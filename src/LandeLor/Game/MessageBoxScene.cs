@@ -18,6 +18,7 @@ namespace LandeLor.Game
         {
             this.SetPermitBtnTouch( false );
         }
+        private MessageBoxScene() : base( null ){}
 
 		public bool IsLocal
 		{

@@ -81,6 +81,10 @@ namespace LandeLor.Game
 						this.m_ButtonDelegate.AnimeEndFunc(new object[] { touchIndex });
 					}
 					break;
+				default:
+					// Out (ANIM_EN) ends in Off as in the base, so a later In can show the menu again.
+					base.DoUpdate();
+					break;
 			}
 		}
 
