@@ -201,8 +201,11 @@ namespace LandeLor
 
 				// 更新を呼ぶ
 				bool bTouched = false;
-				foreach(clQGuiBase qgui in qguis)
+				// A press can close a screen that deletes panels of this layer (they leave the list):
+				// the loop runs over a copy and skips the ones gone meanwhile.
+				foreach(clQGuiBase qgui in qguis.ToArray())
 				{
+					if( !qguis.Contains(qgui) ) continue;
 					qgui.Update();
 					// Update is still called on every object; only touch detection depends on the
 					// flag.

@@ -218,7 +218,9 @@ namespace LandeLor
 
         public void SetText(string txt)
         {
-            SetText("sw_poptype_02_poptxt_00", txt);
+            // With two strings the call would bind to SetText(bank, key) above; the flag picks the base's
+            // SetText(view, text).
+            SetText("sw_poptype_02_poptxt_00", txt, true);
         }
         /// <summary>
         /// どのボタンが押されたか

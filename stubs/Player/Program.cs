@@ -18,6 +18,7 @@
 //   tap ID          a touch at the middle of the drawn view with that id (from the last dump's list)
 //   back            the Android back key (KeyCode.Escape)
 //   type TEXT       finishes the open soft keyboard with TEXT (the rest of the line)
+//   page MESSAGE    the shown web page sends MESSAGE (the rest of the line) to the game, as its links do
 //   frames N        run N frames
 //   wait SCENE [N]  run frames until SCENE is the loaded level (at most N frames)
 //   dump            what is on screen: every drawn view (layer, kind, id, place, text or image),
@@ -49,6 +50,7 @@ namespace PlayerHost
 		{
 			string first = "TitleScene", script = null, root = null;
 			bool server = true, log = false;
+			s_ErrorsShown = s_UrlsShown = 0; s_LastScene = ""; s_Server = null;   // a second run in the same process
 			for (int i = 0; i < args.Length; i++)
 			{
 				string next = i + 1 < args.Length ? args[i + 1] : null;
@@ -221,6 +223,14 @@ namespace PlayerHost
 					Step(1);
 					return true;
 				}
+				case "page":
+				{
+					WebViewObject page = WebViewObject.Last;
+					if (page == null || !page.Visible) Say("page: no web page is shown");
+					else page.CallFromJS(line.Length > 4 ? line.Substring(5) : "");
+					Step(1);
+					return true;
+				}
 				case "frames":
 					Step(a.Length > 1 ? Math.Max(1, Int(a[1], 1)) : 1);
 					return true;
@@ -245,7 +255,7 @@ namespace PlayerHost
 				case "quit":
 					return false;
 				default:
-					Say("unknown command: " + a[0] + " (tap, back, type, frames, wait, dump, scene, quit)");
+					Say("unknown command: " + a[0] + " (tap, back, type, page, frames, wait, dump, scene, quit)");
 					Step(1);
 					return true;
 			}

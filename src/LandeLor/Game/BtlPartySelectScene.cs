@@ -126,19 +126,6 @@ namespace LandeLor.Game
 		{
 			cap_btn_delegate.AnimeEndFunc();
 		}
-
-		/// <summary>
-		/// The script ends the screen by setting LOCAL. The pop is done here, once the script's
-		/// update has returned, because popping disposes the script's state.
-		/// </summary>
-		public override void DoUpdate()
-		{
-			base.DoUpdate();
-			if( LOCAL != 0 && Parent.Current == this )
-			{
-				Parent.PopScene();
-			}
-		}
 #endregion
 #region パネル生成処理
 		public clQGuiHelpSelectListItemFriend NewFriendHelperPanel()
