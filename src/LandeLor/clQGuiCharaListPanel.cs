@@ -54,6 +54,7 @@ namespace LandeLor
 			switch( m_Type )
 			{
 				case clQGuiCharaList.ListType.eParam:
+				case clQGuiCharaList.ListType.eDeck:
 					PanelParam.bundle = "Layout_party2";
 					PanelParam.layout = "party2_sw_kyo_status_layout";
 					break;

@@ -212,6 +212,22 @@ namespace PlayerHost
 					Step(2);
 					return true;
 				}
+				case "hold":
+				{
+					// hold X Y SECONDS, or hold ID SECONDS: the finger stays down that long.
+					float x, y, s;
+					bool byId = a.Length == 3;
+					if (!(byId ? FindView(a[1], out x, out y) : a.Length == 4
+						&& float.TryParse(a[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+						&& float.TryParse(a[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+						|| !float.TryParse(a[a.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out s))
+					{ Say("hold: give X Y SECONDS, or the id of a drawn view and SECONDS"); Step(1); return true; }
+					EngineHost.InjectTouchBegin(x, Screen.height - y);
+					Step(Math.Max(1, (int)Math.Ceiling(s / EngineHost.FrameTime)));
+					EngineHost.InjectTouchEnd(x, Screen.height - y);
+					Step(1);
+					return true;
+				}
 				case "back":
 					EngineHost.PressKey(KeyCode.Escape);
 					Step(2);
@@ -255,7 +271,7 @@ namespace PlayerHost
 				case "quit":
 					return false;
 				default:
-					Say("unknown command: " + a[0] + " (tap, back, type, page, frames, wait, dump, scene, quit)");
+					Say("unknown command: " + a[0] + " (tap, hold, back, type, page, frames, wait, dump, scene, quit)");
 					Step(1);
 					return true;
 			}

@@ -659,7 +659,7 @@ namespace LandeLor.Game
                     if (this.m_PartyEditGui.IsPushCharaChange(i))
                     {
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                        PartyEditCharaSelectScene scene3 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eParam);
+                        PartyEditCharaSelectScene scene3 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eDeck);
                         this.m_type = enEditType.eEdit_Chara;
                         // The child scene receives the working deck object itself. Its changes
                         // appear here when Resume runs.
