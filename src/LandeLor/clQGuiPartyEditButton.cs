@@ -213,6 +213,9 @@ namespace LandeLor
 			} else {
 				if( m_bLock )
 				{
+					// An In that went straight to the lock skipped the in animation, which is
+					// where touch checking is switched back on.
+					EnableTouchCheck( true, true );
 					layout.Root.StartAllAnimLoop( "lo_04" );
 					m_bLock	= false;
 					m_phase	= emPhase.ON_00;

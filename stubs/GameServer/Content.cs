@@ -151,6 +151,8 @@ namespace LandeLor.Server
 		public string Name = "", Comment = "";
 		public long Level = 1;
 		public List<Reward> Monsters = new List<Reward>();
+		/// <summary>Quiz record per category: [answered, right].</summary>
+		public Dictionary<long, long[]> Quiz = new Dictionary<long, long[]>();
 	}
 
 	public class Content

@@ -196,6 +196,7 @@ namespace LandeLor.Server
 			u.Name = su.Name;
 			u.Comment = su.Comment;
 			u.Level = su.Level;
+			foreach (KeyValuePair<long, long[]> q in su.Quiz) u.CategoryStats[q.Key] = q.Value;
 			u.Box.Clear();
 			u.Parties[0].Slots.Clear();
 			long pos = 1;

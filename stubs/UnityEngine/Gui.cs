@@ -1,6 +1,6 @@
 // Plain stand-in for the Unity engine (no renderer): immediate-mode GUI (GUI, GUIStyle, GUISkin), GL
 // and Graphics, GUIText/GUITexture/GUILayer. Nothing is drawn: the text of GUI calls is recorded in
-// EngineHost.GuiCalls; buttons are never pressed (they return false).
+// EngineHost.GuiCalls; a button is pressed when the finger is lifted inside it.
 using System;
 using System.Collections.Generic;
 
@@ -50,9 +50,16 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { Record("Label", text, position); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("Label", text, position); }
 		public static void Box(Rect position, string text) { Record("Box", text, position); }
-		/// <summary>Never pressed: always false.</summary>
-		public static bool Button(Rect position, string text) { Record("Button", text, position); return false; }
-		public static bool RepeatButton(Rect position, string text) { Record("Button", text, position); return false; }
+		/// <summary>Pressed (true) in the frame the finger (mouse button 0) is lifted inside the button.</summary>
+		public static bool Button(Rect position, string text) { Record("Button", text, position); return Released(position); }
+		public static bool RepeatButton(Rect position, string text) { Record("Button", text, position); return Released(position); }
+		static bool Released(Rect r)
+		{
+			if (!Input.GetMouseButtonUp(0)) return false;
+			Vector2 o = Offset;
+			Vector3 m = Input.mousePosition;
+			return new Rect(r.x + o.x, r.y + o.y, r.width, r.height).Contains(new Vector2(m.x, Screen.height - m.y));
+		}
 		/// <summary>Nobody types: the text comes back unchanged.</summary>
 		public static string TextField(Rect position, string text) { Record("TextField", text, position); return text; }
 		public static string TextArea(Rect position, string text) { Record("TextArea", text, position); return text; }

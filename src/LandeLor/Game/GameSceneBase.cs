@@ -307,14 +307,10 @@ namespace LandeLor.Game
 		/// <summary>
 		/// Shows tutorial talk id/sub on that list: the talk "tuto_&lt;id D2&gt;_&lt;sub D2&gt;"
 		/// (script bundle tuto_10_00.xab with tuto_10_00.lua, text bank msg_tuto_10_00_&lt;lang&gt;.xab).
-		/// IsRunLocalScene is true until it closes. A tutorial already finished shows nothing.
+		/// IsRunLocalScene is true until it closes.
 		/// </summary>
 		public void CreateTalkSubScene(int id, int sub, LocalSceneList list)
 		{
-			if (GetSaveDataInstance().IsEndTutorial(id))
-			{
-				return;
-			}
 			string name = "tuto_" + id.ToString("D2") + "_" + sub.ToString("D2");
 			DlTalkManager talk = Singleton<DlTalkManager>.Instance;
 			if (talk != null)

@@ -6,8 +6,9 @@ namespace LandeLor.Game
 	/// <summary>
 	/// The stack of sub-screens (local scenes) of a scene. Only the top one runs: DoUpdate and
 	/// DoOnGui go to it. Pushing puts the top to Sleep; popping finalizes the top, then Resumes
-	/// the one below, and RemoveFunc runs once the stack is empty again. The sub-screens hand
-	/// values back to their owner through the SetReturn* callbacks.
+	/// the one below (a talk, TalkSubScene, is shown over the screen below without either), and
+	/// RemoveFunc runs once the stack is empty again. The sub-screens hand values back to their
+	/// owner through the SetReturn* callbacks.
 	/// </summary>
 	public class LocalSceneList
 	{
@@ -70,7 +71,8 @@ namespace LandeLor.Game
 				Debug.LogWarning("LocalSceneList: no such local scene");
 				return;
 			}
-			if (Current != null)
+			// A talk is shown over the screen below, which stays as it is (no Sleep, no Resume).
+			if (Current != null && !(scene is TalkSubScene))
 			{
 				Current.Sleep();
 			}
@@ -88,7 +90,10 @@ namespace LandeLor.Game
 			top.DoFinalize();
 			if (Current != null)
 			{
-				Current.Resume();
+				if (!(top is TalkSubScene))
+				{
+					Current.Resume();
+				}
 			}
 			else if (RemoveFunc != null)
 			{

@@ -182,6 +182,7 @@ namespace LandeLor.Game
             if (base.GetSaveDataInstance().IsEndTutorial(id))
             {
                 yield return true;
+                yield break;
             }
             base.CreateTalkSubScene(id, sub, this.Parent);
             while (base.IsRunLocalScene(this.Parent))
