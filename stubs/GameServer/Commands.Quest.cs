@@ -103,7 +103,9 @@ namespace LandeLor.Server
 				User u = c.U;
 				AreaDef a = C.Maps.Where(m => m.MapId == c.L(0)).SelectMany(m => m.Areas).FirstOrDefault(x => x.AreaId == c.L(1))
 					?? AreasInOrder().FirstOrDefault(x => x.AreaId == c.L(1));
-				List<QuestDef> qs = a == null ? new List<QuestDef>() : VisibleQuests(u, a);
+				// Area 0 is the event list (the map's event button): the quests of the events still running.
+				List<QuestDef> qs = a != null ? VisibleQuests(u, a) : c.L(1) != 0 ? new List<QuestDef>()
+					: C.Settings.Events.Where(e => e.EndTime > c.Now).Select(e => C.Quest(e.QuestId)).Where(q => q != null).ToList();
 				Rec list = new Rec();
 				for (int i = 0; i < qs.Count; i++) {
 					QuestDef q = qs[i];
@@ -227,9 +229,9 @@ namespace LandeLor.Server
 					OrderRewards(e?.DailyRewards), OrderRewards(e?.AllRewards));
 			});
 
-			// RankingType 0 today, 1 overall; Order = the first place wanted (1-based).
+			// RankingType 1 today, 2 overall (the client's list kinds count from 1); Order = the first place wanted (1-based).
 			On("/quiz/event/subjugation_rank", c => RankPage(c.L(0), c.L(1), c.L(2)));
-			On("/quiz/event/magician_tour_rank", c => RankPage(c.L(0), c.L(1), c.L(2)));
+			On("/quiz/event/magician_tour_rank", c => RankPage(c.L(0) != 0 ? c.L(0) : EventFor("sagelympics", 0)?.QuestId ?? 0, c.L(1), c.L(2)));
 
 			// Events that are over, with the player's final place.
 			On("/quiz/event/subjugation_rank_past", c => {
@@ -422,7 +424,7 @@ namespace LandeLor.Server
 
 		private Rec RankPage(long qid, long type, long order)
 		{
-			List<KeyValuePair<User, long>> all = Ranking(qid, type == 0, false);
+			List<KeyValuePair<User, long>> all = Ranking(qid, type <= 1, C.Settings.Events.Any(e => e.QuestId == qid && e.Kind == "endless"));
 			int from = (int)Math.Max(0, order - 1);
 			Rec list = new Rec();
 			for (int i = from; i < all.Count && i < from + C.Settings.PageSize; i++) {
