@@ -61,14 +61,14 @@ namespace LandeLor
 			m_Rule.AddBundleFileInfo(ruleInfo);
 
 			AddChild("btn_bs", m_Rule);
-
-			m_common.Request("dl_event_pack_uvlist_" + LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.SettingLanguage + ".xab", AssetBundleRequest.CreateCallBack<int>(LoadedCommonUVData, 0), true);
 		}
 		protected override void Awake()
 		{
 			// doAwake must run first so the popup's own layout info is added before the children
 			// are attached.
 			doAwake();
+			// The banner's uv list is asked for here, so the ranking popup (own doAwake) gets it too.
+			m_common.Request("dl_event_pack_uvlist_" + LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.SettingLanguage + ".xab", AssetBundleRequest.CreateCallBack<int>(LoadedCommonUVData, 0), true);
 
 			m_Diff5 = new clQGuiEventTopDifficult5();
 			// Both star sets share the name "ene_st"; SetDifficult shows only the one whose range
