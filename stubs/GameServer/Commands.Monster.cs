@@ -219,8 +219,10 @@ namespace LandeLor.Server
 				return R(List(MorePage(all, c.L(0), c.L(1)), m => EnhanceRec(c.U, m)));
 			});
 
-			// Feed monsters to one: exp = feed exp x level of each; coins = per base level per monster;
-			// a great success (GreatRatePercent) gives half as much again.
+			// Feed monsters to one, as the power-up screen predicts it (PowerUpScene.CalcUseCoins/CalcExp,
+			// row rarity-1 of RarityRates): coins = the row's coins per material; exp = feed exp x
+			// (0.99 + level/100) x the row's exp rate, x1.5 for the base's element, summed in float and
+			// rounded up; a great success (GreatRatePercent) gives half as much again.
 			On("/quiz/monster/enhance", c => {
 				User u = c.U;
 				MonsterRec b = Own(u, c.L(0));
@@ -235,10 +237,16 @@ namespace LandeLor.Server
 					food.Add(m);
 				}
 				if (food.Count == 0) throw new ServerError(Code.EnhanceEmpty);
-				long cost = C.Settings.EnhanceCoinPerLevel * b.Level * food.Count;
+				Func<MonsterDef, RarityRateDef> rate = d => C.Settings.RarityRates.ElementAtOrDefault((int)d.Rarity - 1) ?? new RarityRateDef();
+				long cost = food.Sum(m => rate(C.Monster(m.MonsterId)).Coin);
 				if (u.Coin < cost) throw new ServerError(Code.EnhanceCoin);
 				u.Coin -= cost;
-				long exp = food.Sum(m => (C.Monster(m.MonsterId)?.FeedExp ?? 0) * m.Level);
+				float fexp = 0f;
+				foreach (MonsterRec m in food) {
+					MonsterDef d = C.Monster(m.MonsterId);
+					fexp += d.FeedExp * (0.99f + m.Level / 100.0f) * (rate(d).ExpRate / 10000.0f) * (d.Element == bd.Element ? 1.5f : 1.0f);
+				}
+				long exp = (long)MathF.Ceiling(fexp);
 				bool great = rnd.Next(100) < C.Settings.GreatRatePercent;
 				if (great) exp += exp / 2;
 				foreach (MonsterRec m in food) u.Box.Remove(m);

@@ -36,7 +36,9 @@ namespace LandeLor.Server
 		public List<Reward> LevelUpRewards = new List<Reward>();
 		public long HolderMaxLimit = 200, HolderUpStep = 5, HolderUpGems = 5;
 		public long RecoveryGems = 5, ContinueGems = 5;
-		public long EnhanceCoinPerLevel = 100, GreatRatePercent = 10;
+		public long GreatRatePercent = 10;
+		/// <summary>Power-up by material rarity (row rarity-1), the values of the client's RarityRate table.</summary>
+		public List<RarityRateDef> RarityRates = new List<RarityRateDef>();
 		public long FollowMaxBase = 20, FollowerMax = 100, BlockMax = 50;
 		public long InviteRewardLimit = 10;
 		public List<Reward> InviteRewards = new List<Reward>();
@@ -51,6 +53,8 @@ namespace LandeLor.Server
 		public List<EventDef> Events = new List<EventDef>();
 	}
 
+	/// <summary>ExpRate in ten-thousandths (10000 = x1), Coin per material.</summary>
+	public class RarityRateDef { public long ExpRate = 10000, Coin = 100; }
 	public class SerialCode { public string Code; public List<Reward> Rewards = new List<Reward>(); }
 	public class Information { public long Id, Type, Time; public string Subject = "", Body = ""; }
 	public class ItemDef { public long Id, DispOrder; public string Name = ""; }

@@ -69,6 +69,10 @@ namespace LandeLor.Game
 		public SagelympicsEntryScene( LocalSceneList parent ) : base( parent )
 		{
 		}
+		// MapScene.CreateSagelympicsEntrySubScene adds the scene as a component, then calls Init.
+		public SagelympicsEntryScene() : base( null )
+		{
+		}
 		public int RankingFlag
 		{
 			get{ return m_rankingFlag; }

@@ -10,7 +10,7 @@ namespace LandeLor.Game
 	/// </summary>
 	public class clQGuiMyMenu : clQGuiBase
 	{
-		public const int BUTTON_NUM = 9;
+		public const int BUTTON_NUM = 10;
 
 		private List<clQGuiFriendMenuButton> m_Button;
 
