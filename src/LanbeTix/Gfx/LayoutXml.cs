@@ -137,46 +137,11 @@ namespace LanbeTix.Gfx
 			return true;
 		}
 
-		private static ViewBase.EAlignH AlignH(string s)
+		/// <summary>The enum value written by its name ("center", "add", ...), else dflt.</summary>
+		private static T Named<T>(string s, T dflt) where T : struct
 		{
-			switch (s)
-			{
-				case "center":
-					return ViewBase.EAlignH.center;
-				case "right":
-					return ViewBase.EAlignH.right;
-				case "fit":
-					return ViewBase.EAlignH.fit;
-			}
-			return ViewBase.EAlignH.left;
-		}
-
-		private static ViewBase.EAlignV AlignV(string s)
-		{
-			switch (s)
-			{
-				case "center":
-					return ViewBase.EAlignV.center;
-				case "bottom":
-					return ViewBase.EAlignV.bottom;
-				case "fit":
-					return ViewBase.EAlignV.fit;
-			}
-			return ViewBase.EAlignV.top;
-		}
-
-		private static ViewBase.EBlendType Blend(string s)
-		{
-			switch (s)
-			{
-				case "add":
-					return ViewBase.EBlendType.add;
-				case "mul":
-					return ViewBase.EBlendType.mul;
-				case "monochrome":
-					return ViewBase.EBlendType.monochrome;
-			}
-			return ViewBase.EBlendType.normal;
+			T v;
+			return s != null && Enum.IsDefined(typeof(T), s) && Enum.TryParse(s, out v) ? v : dflt;
 		}
 
 		/// <summary>Reads a layout file into its node tree (the root is an AbsoluteLayout).</summary>
@@ -272,8 +237,8 @@ namespace LanbeTix.Gfx
 						}
 						c.ColorAtt = Get(n, "color");
 						c.TextSize = (int)GetNum(n, "size", 0);
-						c.TextAlignH = AlignH(Get(n, "talign"));
-						c.TextAlignV = AlignV(Get(n, "tvalign"));
+						c.TextAlignH = Named(Get(n, "talign"), ViewBase.EAlignH.left);
+						c.TextAlignV = Named(Get(n, "tvalign"), ViewBase.EAlignV.top);
 						c.TextId = Get(n, "textid");
 						c.Spacing = GetNum(n, "spacing", 0);
 						cache = c;
@@ -339,9 +304,9 @@ namespace LanbeTix.Gfx
 			cache.Col = col;
 			cache.CurrentCol = col;
 			cache.fontInfo = font;
-			cache.AlignH = AlignH(Get(n, "alignh"));
-			cache.AlignV = AlignV(Get(n, "alignv"));
-			cache.BlendType = Blend(Get(n, "blend"));
+			cache.AlignH = Named(Get(n, "alignh"), ViewBase.EAlignH.left);
+			cache.AlignV = Named(Get(n, "alignv"), ViewBase.EAlignV.top);
+			cache.BlendType = Named(Get(n, "blend"), ViewBase.EBlendType.normal);
 			return cache;
 		}
 
