@@ -95,7 +95,9 @@ namespace LandeLor.Server
 				CheckAchievements(u, c.Now);
 				Rec achieved = List(u.NewAchievements, x => (object)x);
 				u.NewAchievements.Clear();
-				return R(maps, home?.MapId ?? 0, areas, events, tournament, new Rec(), new Rec(), LivePresents(u, c.Now).Count,
+				Rec banners = List(C.Settings.Banners.Where(b => b.EndTime > c.Now).ToList(),
+					b => R(b.TextureId, b.Type, b.SubId, b.StartTime, b.EndTime, b.DispOrder));
+				return R(maps, home?.MapId ?? 0, areas, events, tournament, banners, new Rec(), LivePresents(u, c.Now).Count,
 					Math.Max(0, u.DailyIndex), u.Loop, daily, u.LoginDays, accum, achieved, UnreadInfo(u), C.Settings.InformationPageNumber);
 			});
 

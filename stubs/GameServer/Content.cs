@@ -48,6 +48,7 @@ namespace LandeLor.Server
 		public List<string> NgWords = new List<string>();
 		public List<SerialCode> SerialCodes = new List<SerialCode>();
 		public List<Information> Information = new List<Information>();
+		public List<BannerDef> Banners = new List<BannerDef>();
 		public List<ItemDef> Items = new List<ItemDef>();
 		public TournamentDef Tournament = new TournamentDef();
 		public List<EventDef> Events = new List<EventDef>();
@@ -57,6 +58,7 @@ namespace LandeLor.Server
 	public class RarityRateDef { public long ExpRate = 10000, Coin = 100; }
 	public class SerialCode { public string Code; public List<Reward> Rewards = new List<Reward>(); }
 	public class Information { public long Id, Type, Time; public string Subject = "", Body = ""; }
+	public class BannerDef { public long TextureId, SubId, StartTime, EndTime, DispOrder; public string Type = ""; }
 	public class ItemDef { public long Id, DispOrder; public string Name = ""; }
 
 	public class TournamentDef
