@@ -50,26 +50,10 @@ namespace LandeLor.Tests
 
 		string[] Seen() { lock (m_Seen) return m_Seen.ToArray(); }
 
-		/// <summary>What a new process of the program has: a fresh engine and none of the game's singletons; then runs the commands.</summary>
 		string Start(string data, params string[] commands)
 		{
-			EngineHost.Reset();
-			foreach (Type t in typeof(BelratorGlobal).Assembly.GetTypes())
-			{
-				Type b = t.BaseType;
-				if (b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>) && b.GetProperty("Instance").GetValue(null) != null)
-					b.GetMethod("Release").Invoke(null, null);
-			}
 			lock (m_Seen) m_Seen.Clear();
-			string script = data + ".txt";
-			File.WriteAllLines(script, commands);
-			Environment.SetEnvironmentVariable("LANDELOR_DATA", data);
-			TextWriter console = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try { Assert.Equal(0, PlayerProgram.Main(new[] { "--root", TestGame.Root, "--script", script })); }
-			finally { Console.SetOut(console); }
-			return output.ToString();
+			return TestGame.Play(data, commands);
 		}
 	}
 }

@@ -74,5 +74,31 @@ namespace LandeLor.Tests
 			Assert.True(EngineHost.RunUntil(() => !cmd.IsRun(), 300), cmd.SubUrl + " did not finish");
 			return cmd;
 		}
+
+		/// <summary>What a new process of the program has: a fresh engine and none of the game's singletons;
+		/// then the start program runs the commands with data as its persistent data. Gives what it printed.</summary>
+		public static string Play(string data, params string[] commands)
+		{
+			EngineHost.Reset();
+			foreach (Type t in typeof(BelratorGlobal).Assembly.GetTypes())
+			{
+				Type b = t.BaseType;
+				if (b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>) && b.GetProperty("Instance").GetValue(null) != null)
+					b.GetMethod("Release").Invoke(null, null);
+			}
+			string script = data + ".txt";
+			File.WriteAllLines(script, commands);
+			Environment.SetEnvironmentVariable("LANDELOR_DATA", data);
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try { Assert.Equal(0, PlayerHost.PlayerProgram.Main(new[] { "--root", Root, "--script", script })); }
+			finally
+			{
+				Console.SetOut(console);
+				Environment.SetEnvironmentVariable("LANDELOR_DATA", null);
+			}
+			return output.ToString();
+		}
 	}
 }
