@@ -79,6 +79,12 @@ namespace LandeLor.Tests
 		/// then the start program runs the commands with data as its persistent data. Gives what it printed.</summary>
 		public static string Play(string data, params string[] commands)
 		{
+			return PlayFrom("TitleScene", data, commands);
+		}
+
+		/// <summary>Play, with scene as the first scene (--scene; "Boot" is the debug start).</summary>
+		public static string PlayFrom(string scene, string data, params string[] commands)
+		{
 			EngineHost.Reset();
 			foreach (Type t in typeof(BelratorGlobal).Assembly.GetTypes())
 			{
@@ -92,7 +98,7 @@ namespace LandeLor.Tests
 			TextWriter console = Console.Out;
 			StringWriter output = new StringWriter();
 			Console.SetOut(output);
-			try { Assert.Equal(0, PlayerHost.PlayerProgram.Main(new[] { "--root", Root, "--script", script })); }
+			try { Assert.Equal(0, PlayerHost.PlayerProgram.Main(new[] { "--root", Root, "--scene", scene, "--script", script })); }
 			finally
 			{
 				Console.SetOut(console);
