@@ -85,6 +85,20 @@ namespace LandeLor.Tests
 		/// <summary>Play, with scene as the first scene (--scene; "Boot" is the debug start).</summary>
 		public static string PlayFrom(string scene, string data, params string[] commands)
 		{
+			string script = data + ".txt";
+			File.WriteAllLines(script, commands);
+			return Run(data, null, "--scene", scene, "--script", script);
+		}
+
+		/// <summary>Play from the title, each command chosen by next from what the program has printed so far
+		/// (null ends the input).</summary>
+		public static string Drive(string data, Func<string, string> next)
+		{
+			return Run(data, next);
+		}
+
+		static string Run(string data, Func<string, string> next, params string[] args)
+		{
 			EngineHost.Reset();
 			foreach (Type t in typeof(BelratorGlobal).Assembly.GetTypes())
 			{
@@ -92,19 +106,38 @@ namespace LandeLor.Tests
 				if (b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>) && b.GetProperty("Instance").GetValue(null) != null)
 					b.GetMethod("Release").Invoke(null, null);
 			}
-			string script = data + ".txt";
-			File.WriteAllLines(script, commands);
 			Environment.SetEnvironmentVariable("LANDELOR_DATA", data);
 			TextWriter console = Console.Out;
+			TextReader input = Console.In;
 			StringWriter output = new StringWriter();
 			Console.SetOut(output);
-			try { Assert.Equal(0, PlayerHost.PlayerProgram.Main(new[] { "--root", Root, "--scene", scene, "--script", script })); }
+			if (next != null) Console.SetIn(new Driven(output, next));
+			try
+			{
+				string[] all = new string[args.Length + 2];
+				all[0] = "--root";
+				all[1] = Root;
+				args.CopyTo(all, 2);
+				Assert.Equal(0, PlayerHost.PlayerProgram.Main(all));
+			}
 			finally
 			{
 				Console.SetOut(console);
+				Console.SetIn(input);
 				Environment.SetEnvironmentVariable("LANDELOR_DATA", null);
 			}
 			return output.ToString();
+		}
+
+		/// <summary>The program's standard input, answering from what it has printed.</summary>
+		sealed class Driven : TextReader
+		{
+			readonly StringWriter m_Output;
+			readonly Func<string, string> m_Next;
+
+			public Driven(StringWriter output, Func<string, string> next) { m_Output = output; m_Next = next; }
+
+			public override string ReadLine() { return m_Next(m_Output.ToString()); }
 		}
 	}
 }

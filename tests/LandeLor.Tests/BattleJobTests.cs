@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using LanbeTix;
+using LandeLor.Game;
+using UnityEngine;
+using Xunit;
+
+namespace LandeLor.Tests
+{
+	/// <summary>
+	/// Job 4: a quest played from the map through the party select to its result, each question answered as a
+	/// player who knows the answer would, reading it off the screen; the program then goes back to the map.
+	/// </summary>
+	public class BattleJobTests
+	{
+		[Fact]
+		public void Job4QuestIsAnsweredWonAndItsResultSent()
+		{
+			var answers = new Dictionary<string, string>();
+			using (JsonDocument quiz = JsonDocument.Parse(File.ReadAllText(Path.Combine(TestGame.Root, "stubs", "GameServer", "Content", "quiz.json")),
+				new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
+				foreach (JsonElement q in quiz.RootElement.GetProperty("Pack4").EnumerateArray())
+					answers[q.GetProperty("Question").GetString()] = q.GetProperty("Answers")[q.GetProperty("AnswerNo").GetInt32() - 1].GetString();
+			var start = new Queue<string>(new[] { "frames 300", "tap btn_agree", "frames 120", "tap btn_tap", "frames 300", "tap 320 555",
+				"frames 200", "tap namebase", "frames 5", "type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150",
+				"tap 100 200", "frames 60", "tap pop_ok", "frames 60", "tap 320 750", "frames 90", "tap 320 206", "frames 150",
+				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600",
+				"tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20",
+				"tap 320 790", "frames 150" });
+			var seen = new List<string>();
+			TestGame.Server.Log = s => { lock (seen) seen.Add(s); };
+			int turns = 0;
+			bool dumped = false;
+			try
+			{
+				string output = TestGame.Drive(Path.Combine(TestGame.Data, "battle-" + Guid.NewGuid().ToString("N")), printed => {
+					if (start.Count > 0) return start.Dequeue();
+					if (!dumped) { dumped = true; return turns++ < 250 ? "dump" : null; }
+					dumped = false;
+					string[] screen = printed.Substring(printed.LastIndexOf("== dump")).Split('\n');
+					if (screen[0].Contains("scene MapScene")) return null;
+					Match question = screen.Select(l => Regex.Match(l, "id=quiz_txt [^\"]*\"([^\"]*)")).FirstOrDefault(m => m.Success);
+					string tap;
+					// the question is written out letter by letter and may wrap: it is known once its start is unique
+					string[] known = question == null || question.Groups[1].Value.Length < 12 ? new string[0]
+						: answers.Keys.Where(k => k.StartsWith(question.Groups[1].Value)).ToArray();
+					if (question != null)
+						tap = known.Length == 1 ? screen.FirstOrDefault(l => l.Contains("id=answer") && l.Contains("\"" + answers[known[0]] + "\"")) : null;
+					else if (screen.Any(l => l.Contains("id=talk_skip")))
+						tap = screen.FirstOrDefault(l => l.Contains("[POPUP5]") && l.Contains("id=base ") && l.Contains("tap="));
+					else
+						tap = screen.LastOrDefault(l => (l.Contains("[POPUP") || l.Contains("[SYSTEM")) && Regex.IsMatch(l, @"id=\S*(btn|ok)") && l.Contains("tap="))
+							?? screen.FirstOrDefault(l => l.Contains("id=ctg_name") && l.Contains("tap="));
+					return tap == null ? "frames 30" : "tap " + Regex.Match(tap, @"tap=(\d+),(\d+)").Result("$1 $2");
+				});
+				Assert.True(Application.loadedLevelName == "MapScene", output);
+				string[] log;
+				lock (seen) log = seen.ToArray();
+				Assert.Contains(log, s => s.StartsWith("/quiz/quest/start") && s.EndsWith("-> 0"));
+				Assert.Contains(log, s => s.StartsWith("/quiz/quiz_data/quiz_pack4") && s.EndsWith("-> 0"));
+				Assert.Contains(log, s => s.StartsWith("/quiz/quest/result") && s.EndsWith("-> 0"));
+				clPlayerInfo info = Singleton<BelratorGlobal>.Instance.PlayerInfo;
+				Assert.True(info.Level > 1 || info.Exp > 0, output);   // the win's exp reached the player
+			}
+			finally
+			{
+				TestGame.Server.Log = null;
+			}
+		}
+	}
+}
