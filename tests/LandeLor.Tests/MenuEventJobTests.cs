@@ -148,7 +148,7 @@ namespace LandeLor.Tests
 		/// login reaches the server: the signature line names the user), so this one's next command
 		/// is answered SessionNotFound (-10): the message, then ErrScene, then the title.
 		/// </summary>
-		[Fact(Skip = "passes alone; after other tests in the same run the error window is drawn without its frame and OK button (state left from an earlier Play)")]
+		[Fact]
 		public void CommandAfterSessionReplacedShowsErrorAndGoesToTitle()
 		{
 			bool replaced = false;

@@ -100,6 +100,7 @@ namespace LandeLor.Tests
 		static string Run(string data, Func<string, string> next, params string[] args)
 		{
 			EngineHost.Reset();
+			clQGuiBase.layoutXmlCache.Clear();   // a new process reads its layouts anew, none left from another test
 			foreach (Type t in typeof(BelratorGlobal).Assembly.GetTypes())
 			{
 				Type b = t.BaseType;
