@@ -89,7 +89,8 @@ namespace LandeLor.Server
 				Rec maps = List(C.Maps, m => R(m.MapId, m.Name, MapIsOpen(u, m) ? MapOpen : MapLocked));
 				Rec areas = List(map?.Areas ?? new List<AreaDef>(), a => R(a.AreaId, a.Name, AreaState(u, a)));
 				long events = C.Settings.Events.Count(e => e.EndTime > c.Now);
-				long tournament = C.Settings.Tournament.QuestId != 0 ? 1 : 0;
+				// The tournament's quest (0 = none): the entry starts the race with it.
+				long tournament = C.Settings.Tournament.QuestId;
 				Rec daily = new Rec(), accum = new Rec();
 				LoginBonus(u, c.Now, daily, accum);
 				CheckAchievements(u, c.Now);
@@ -300,9 +301,14 @@ namespace LandeLor.Server
 			long exp = 0, mpUp = 0, deckUp = 0, followUp = 0;
 			List<ExpStep> steps;
 			Rec suppression = new Rec();
+			if (u.DailyClearsDay != Day(c.Now)) { u.DailyClears.Clear(); u.DailyBestWave.Clear(); u.DailyClearsDay = Day(c.Now); }
 			if (pq != null && q != null && won > 0) {
 				long best = u.BestWave.TryGetValue(questId, out long b) ? b : 0;
 				if (won > best) u.BestWave[questId] = won;
+				if (won > (u.DailyBestWave.TryGetValue(questId, out long db) ? db : 0)) u.DailyBestWave[questId] = won;
+				// The endless dungeon's wave rewards: each wave count reached for the first time.
+				EventDef inf = C.Settings.Events.FirstOrDefault(e => e.QuestId == questId && e.Kind == "endless");
+				if (inf != null) clearRewards.AddRange(inf.ClearRewards.Where(x => x.Count > best && x.Count <= won).SelectMany(x => x.Items));
 			}
 			if (clear) {
 				bool first = !u.Cleared.Contains(questId);
@@ -310,13 +316,11 @@ namespace LandeLor.Server
 				if (first) clearRewards.AddRange(q.FirstClearReward);
 				clearRewards.AddRange(q.ClearReward);
 				if (q.Coin > 0) clearRewards.Add(new Reward { Kind = 3, Id = 3, Num = q.Coin });
-				foreach (Reward r in clearRewards) Grant(u, r, q.Name, c.Now);
 				for (int i = 0; i < pq.Drops.Count; i++) {
 					if ((resultBit & (1L << i)) == 0) continue;
 					foreach (Reward r in pq.Drops[i]) Grant(u, r, q.Name, c.Now);
 				}
 				u.ClearCounts[questId] = (u.ClearCounts.TryGetValue(questId, out long n) ? n : 0) + 1;
-				if (u.DailyClearsDay != Day(c.Now)) { u.DailyClears.Clear(); u.DailyClearsDay = Day(c.Now); }
 				u.DailyClears[questId] = (u.DailyClears.TryGetValue(questId, out long d) ? d : 0) + 1;
 				exp = q.Exp;
 				if (pq.HelperUserId != 0) {
@@ -324,21 +328,31 @@ namespace LandeLor.Server
 					if (h != null) h.FriendPoints += 10;
 					u.FriendPoints += 10;
 				}
-				if (questId == C.Settings.Tournament.QuestId) TournamentPoints(u, c);
-				EventDef ev = C.Settings.Events.FirstOrDefault(e => e.QuestId == questId && e.Kind == "subjugation");
+				// The clear-count rewards of an event: the bounty's go with its own record, the others with the quest's.
+				EventDef ev = C.Settings.Events.FirstOrDefault(e => e.QuestId == questId && e.Kind != "endless");
 				if (ev != null) {
 					long count = u.ClearCounts[questId];
 					List<Reward> got = ev.ClearRewards.Where(x => x.Count == count).SelectMany(x => x.Items).ToList();
-					foreach (Reward r in got) Grant(u, r, "Event", c.Now);
-					suppression.AddRange(R(count, Rewards(got), 1L, Order(u, questId, true, false), Order(u, questId, false, false),
-						Math.Max(0, ev.EndTime - c.Now)));
+					if (ev.Kind != "subjugation") clearRewards.AddRange(got);
+					else {
+						foreach (Reward r in got) Grant(u, r, "Event", c.Now);
+						// A new record: an overall place better than the best the player held before.
+						long all = Order(u, questId, false, false);
+						long bestPlace = u.BestOrder.TryGetValue(questId, out long bp) ? bp : 0;
+						if (bestPlace == 0 || all < bestPlace) u.BestOrder[questId] = all;
+						suppression.AddRange(R(count, Rewards(got), bestPlace == 0 || all < bestPlace ? 1L : 0L, Order(u, questId, true, false), all,
+							Math.Max(0, ev.EndTime - c.Now)));
+					}
 				}
 			}
+			// A race ends with a place, won or lost; the prize of the place is paid with it.
+			if (pq != null && questId == C.Settings.Tournament.QuestId) clearRewards.AddRange(TournamentPoints(u, c));
+			foreach (Reward r in clearRewards) Grant(u, r, q?.Name ?? "", c.Now);
 			steps = AddPlayerExp(u, exp, c.Now, out mpUp, out deckUp, out followUp, rankup);
-			// Ghost data (tournament): the newest per user and quest is kept for others' races.
+			// Ghost data (tournament): the newest finished race per user and quest is kept for others' races.
 			foreach (object o in c.Arr(8)) {
 				List<object> g = o as List<object>;
-				if (g == null) continue;
+				if (g == null || !clear) continue;
 				S.Ghosts.RemoveAll(x => x.UserId == u.UserId && x.QuestId == questId);
 				S.Ghosts.Add(new Ghost { UserId = u.UserId, QuestId = questId, Rank = Wire.L(g, 0), Data = Wire.S(g, 1), Time = c.Now });
 			}
@@ -347,19 +361,23 @@ namespace LandeLor.Server
 				Rewards(clearRewards), Rewards(rankup), suppression);
 		}
 
-		/// <summary>Tournament points by the place in the race (ghost rank 1..4); enough points move up a rank.</summary>
-		private void TournamentPoints(User u, Ctx c)
+		/// <summary>Tournament points by the place in the race (ghost rank 1..4, 0 none); enough points move up a rank.
+		/// Gives the prize of the place in the rank the race was run in.</summary>
+		private List<Reward> TournamentPoints(User u, Ctx c)
 		{
 			TournamentDef t = C.Settings.Tournament;
 			List<object> g = c.Arr(8).FirstOrDefault() as List<object>;
-			long place = g == null ? 1 : Math.Max(1, Wire.L(g, 0));
+			long place = g == null ? 0 : Wire.L(g, 0);
+			if (place < 1) return new List<Reward>();
 			if (place <= t.RankPoints.Count) u.TourPoint += t.RankPoints[(int)place - 1];
 			if (place == 1) u.NumWin1++; else if (place == 2) u.NumWin2++; else if (place == 3) u.NumWin3++;
 			TournamentRank r = t.Ranks.FirstOrDefault(x => x.Rank == u.TourRank);
+			List<Reward> prize = r == null ? new List<Reward>() : place == 1 ? r.Rewards1 : place == 2 ? r.Rewards2 : place == 3 ? r.Rewards3 : new List<Reward>();
 			if (r != null && r.NeedPoint > 0 && u.TourPoint >= r.NeedPoint && t.Ranks.Any(x => x.Rank == u.TourRank + 1)) {
 				u.TourPoint -= r.NeedPoint;
 				u.TourRank++;
 			}
+			return prize;
 		}
 
 		// ------------------------------------------------------------------ login bonus
@@ -411,7 +429,8 @@ namespace LandeLor.Server
 			long day = Day(UnixNow());
 			return S.Users.Where(x => !x.Sample)
 				.Select(x => new KeyValuePair<User, long>(x,
-					waves ? (x.BestWave.TryGetValue(qid, out long w) ? w : 0)
+					waves ? (today ? (x.DailyClearsDay == day && x.DailyBestWave.TryGetValue(qid, out long dw) ? dw : 0)
+						: x.BestWave.TryGetValue(qid, out long w) ? w : 0)
 					: today ? (x.DailyClearsDay == day && x.DailyClears.TryGetValue(qid, out long d) ? d : 0)
 					: (x.ClearCounts.TryGetValue(qid, out long a) ? a : 0)))
 				.Where(p => p.Value > 0)

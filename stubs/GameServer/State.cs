@@ -69,6 +69,10 @@ namespace LandeLor.Server
 		public Dictionary<long, long> DailyClears = new Dictionary<long, long>();
 		/// <summary>Quest -> most waves won in one play (the endless dungeon's record).</summary>
 		public Dictionary<long, long> BestWave = new Dictionary<long, long>();
+		/// <summary>Quest -> most waves won in one play on DailyClearsDay.</summary>
+		public Dictionary<long, long> DailyBestWave = new Dictionary<long, long>();
+		/// <summary>Quest -> the best overall place the player has held (the bounty's record).</summary>
+		public Dictionary<long, long> BestOrder = new Dictionary<long, long>();
 		public long DailyClearsDay;
 		public Dictionary<long, long> KeyOpenUntil = new Dictionary<long, long>();
 		public PendingGacha Gacha;

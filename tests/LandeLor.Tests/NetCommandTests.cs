@@ -84,6 +84,42 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
+		public void RacePrizeIsPaidOnceAndABountyRecordIsNewOnlyWhenBetter()
+		{
+			clPlayerInfo player = Singleton<BelratorGlobal>.Instance.PlayerInfo;
+			int gems = player.FreeJems;
+			QuestResult race = Finish(9001, 1);   // first place: the rank's first prize, 3 gems
+			Assert.Equal(ResponseCode.Ok, race.GetResponseCode());
+			Assert.Contains(race.response_.ClearRewardList, r => r.ItemKind == 3 && r.ItemID == 1 && r.ItemNum == 3);
+			Assert.True(player.FreeJems >= gems + 3);   // with a level-up's gem, if any
+			gems = player.FreeJems;
+			QuestResult again = new QuestResult();   // the same result once more: no race in play, nothing paid
+			again.request_.QuestId = 9001;
+			again.request_.ResultBit = 1;
+			again.request_.GhostList.Add(new QuestResult.Request.GhostData { rank = 1, ghostData = "" });
+			TestGame.Run(again);
+			Assert.Empty(again.response_.ClearRewardList);
+			Assert.Equal(gems, player.FreeJems);
+
+			Assert.Equal(1L, Finish(9101, 0).response_.SuppressionInfoList[0].RankFlag);   // a first place held for the first time
+			Assert.Equal(0L, Finish(9101, 0).response_.SuppressionInfoList[0].RankFlag);   // still first: no new record
+		}
+
+		/// <summary>Starts the quest with party 1 and sends it won (wave 1), with a place for a race.</summary>
+		static QuestResult Finish(long questId, long place)
+		{
+			QuestStart quest = new QuestStart();
+			quest.request_.QuestId = questId;
+			quest.request_.PartyNo = 1;
+			Assert.Equal(ResponseCode.Ok, TestGame.Run(quest).GetResponseCode());
+			QuestResult result = new QuestResult();
+			result.request_.QuestId = questId;
+			result.request_.ResultBit = 1;
+			if (place > 0) result.request_.GhostList.Add(new QuestResult.Request.GhostData { rank = place, ghostData = "" });
+			return TestGame.Run(result);
+		}
+
+		[Fact]
 		public void SessionSignatureIsAcceptedAndAnAlteredHashIsRefused()
 		{
 			Assert.Equal(ResponseCode.Ok, TestGame.Run(new PartyFormList()).GetResponseCode());
