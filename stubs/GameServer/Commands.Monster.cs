@@ -297,7 +297,7 @@ namespace LandeLor.Server
 				return R(List(MorePage(all, c.L(0), c.L(1)), m => SellRec(c.U, m)));
 			});
 
-			// Sale: price + 10 per level above 1 for each; favourites and party members can't be sold.
+			// Sale: the master sell price of each, as the sale screen sums it; favourites and party members can't be sold.
 			On("/quiz/monster/sell", c => {
 				User u = c.U;
 				List<MonsterRec> sold = new List<MonsterRec>();
@@ -308,7 +308,7 @@ namespace LandeLor.Server
 					sold.Add(m);
 				}
 				if (sold.Count == 0) throw new ServerError(Code.EnhanceEmpty);
-				long coins = sold.Sum(m => (C.Monster(m.MonsterId)?.Sell ?? 0) + 10 * (m.Level - 1));
+				long coins = sold.Sum(m => C.Monster(m.MonsterId)?.Sell ?? 0);
 				foreach (MonsterRec m in sold) u.Box.Remove(m);
 				u.Coin += coins;
 				return R(coins, u.Coin);

@@ -1261,11 +1261,10 @@ namespace LandeLor.Game
 
 		private IEnumerator AsyncTutorial(int id, int sub, bool last)
 		{
-			// A finished tutorial yields a single value and then still shows the talk scene.
-			// Nothing skips to the end.
 			if (base.GetSaveDataInstance().IsEndTutorial(id))
 			{
 				yield return true;
+				yield break;
 			}
 			base.CreateTalkSubScene((ulong)id, sub, base.Parent);
 			while (base.IsRunLocalScene(base.Parent))

@@ -1667,6 +1667,7 @@ namespace LandeLor.Game
 			if (GetSaveDataInstance().IsEndTutorial(id))
 			{
 				yield return true;
+				yield break;
 			}
 			CreateTalkSubScene(id, sub, Parent);
 			while (IsRunLocalScene(Parent))
