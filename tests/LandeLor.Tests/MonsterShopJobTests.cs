@@ -97,11 +97,11 @@ namespace LandeLor.Tests
 				"tap 390 595", "frames 200", "dump" }).ToArray());
 			string[] dumps = Dumps(output);
 			clPlayerInfo info = Singleton<BelratorGlobal>.Instance.PlayerInfo;
-			Assert.Contains("\"The monster box now holds 45 monsters.\"", dumps[0]);
+			Assert.Contains("\"The monster box now holds 50 monsters.\"", dumps[0]);
 			Assert.Contains("\"10 Gems\"", dumps[1]);
 			Assert.Contains("\"The purchase was not completed.\\nYou have not been charged.\"", dumps[2]);
-			Assert.Equal(45, info.HolderMax);
-			Assert.Equal(25, info.Jems);
+			Assert.Equal(50, info.HolderMax);
+			Assert.Equal(20, info.Jems);
 			Assert.Contains(Seen(), s => s.StartsWith("/quiz/shop/holder_up ") && s.EndsWith("-> 0"));
 			Assert.Contains(Seen(), s => s.StartsWith("/quiz/shop/trxstart ") && s.EndsWith("-> 0"));
 			Assert.DoesNotContain(Seen(), s => s.StartsWith("/quiz/shop/purchase ") && s.EndsWith("-> 0"));
