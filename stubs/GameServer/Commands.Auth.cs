@@ -114,6 +114,7 @@ namespace LandeLor.Server
 				return R();
 			});
 
+			// A refused serial code has the invite code's error: the game knows one code for both.
 			On("/quiz/serialcode/input", c => {
 				string code = c.S(0).Trim().ToUpperInvariant();
 				SerialCode sc = C.Settings.SerialCodes.FirstOrDefault(x => x.Code.ToUpperInvariant() == code);
