@@ -234,7 +234,7 @@ namespace LandeLor.Server
 
 			// RankingType 1 today, 2 overall (the client's list kinds count from 1); Order = the first place wanted (1-based).
 			On("/quiz/event/subjugation_rank", c => RankPage(c.L(0), c.L(1), c.L(2)));
-			On("/quiz/event/magician_tour_rank", c => RankPage(c.L(0) != 0 ? c.L(0) : EventFor("sagelympics", 0)?.QuestId ?? 0, c.L(1), c.L(2)));
+			On("/quiz/event/magician_tour_rank", c => RankPage(c.L(0), c.L(1), c.L(2)));
 
 			// Events that are over, with the player's final place.
 			On("/quiz/event/subjugation_rank_past", c => {

@@ -15,8 +15,9 @@ namespace LandeLor.Game
 			// 特に何もする事が無い
 		}
 
-		public void Request()
+		public void Request(long questId)
 		{
+			m_questId = questId;
 			m_data = null;
 			m_req = new SagelympicsShow();
 			m_req.Send();
