@@ -159,10 +159,11 @@ namespace LandeLor.Server
 				MonsterRec hm = helper == null ? null : Own(helper, c.L(4));
 				if (hm != null) members.Add(R(5L, hm.MonsterId, hm.Level, Hp(hm), Atk(hm), 0L, 0L));
 
+				List<WaveDef> plan = PlayWaves(q);
 				PendingQuest pq = new PendingQuest { QuestId = q.QuestId, QuestType = c.L(1), EventType = c.L(2), Started = c.Now,
-					Waves = q.Waves.Count, HelperUserId = helper?.UserId ?? 0 };
+					Waves = plan.Count, HelperUserId = helper?.UserId ?? 0 };
 				Rec waves = new Rec();
-				foreach (WaveDef w in q.Waves) {
+				foreach (WaveDef w in plan) {
 					List<Reward> drops = new List<Reward>();
 					Rec enemies = new Rec();
 					foreach (EnemyDef e in w.Enemies) {
@@ -245,6 +246,24 @@ namespace LandeLor.Server
 				return R(pages, List(page, e => R(C.Quest(e.QuestId)?.Name ?? "", e.TextureId, Day(e.EndTime), Order(c.U, e.QuestId, false, false),
 					c.U.ClearCounts.TryGetValue(e.QuestId, out long n) ? n : 0)));
 			});
+		}
+
+		private EventDef EndlessOf(QuestDef q) { return C.Settings.Events.FirstOrDefault(e => e.Kind == "endless" && e.QuestId == q.QuestId); }
+
+		/// <summary>The waves of one play. An endless dungeon goes round its quest's waves again, up to
+		/// EndlessWaves, its enemies half again as strong (HP and attack) each time round.</summary>
+		private List<WaveDef> PlayWaves(QuestDef q)
+		{
+			if (EndlessOf(q) == null || q.Waves.Count == 0) return q.Waves;
+			List<WaveDef> r = new List<WaveDef>();
+			for (int i = 0; i < C.Settings.EndlessWaves; i++) {
+				WaveDef w = q.Waves[i % q.Waves.Count];
+				long pct = 100 + 50 * (i / q.Waves.Count);
+				r.Add(new WaveDef { Type = w.Type, Boss = w.Boss, StoryId = w.StoryId, Treasures = w.Treasures,
+					Enemies = w.Enemies.Select(e => new EnemyDef { Id = e.Id, HP = e.HP * pct / 100, Atk = e.Atk * pct / 100, AtkArea = e.AtkArea,
+						Target = e.Target, Act1 = e.Act1, Act2 = e.Act2, Skill = e.Skill, Skill1 = e.Skill1, Skill2 = e.Skill2, Drop = e.Drop }).ToList() });
+			}
+			return r;
 		}
 
 		private static string Ans(QuizDef q, int i) { return i < q.Answers.Count ? q.Answers[i] : ""; }
@@ -343,6 +362,12 @@ namespace LandeLor.Server
 						suppression.AddRange(R(count, Rewards(got), bestPlace == 0 || all < bestPlace ? 1L : 0L, Order(u, questId, true, false), all,
 							Math.Max(0, ev.EndTime - c.Now)));
 					}
+				}
+			}
+			// An endless run ends with a fall: the drops of the waves won go with it (a full clear has had them).
+			if (pq != null && q != null && !clear && EndlessOf(q) != null) {
+				for (int i = 0; i < pq.Drops.Count; i++) {
+					if ((resultBit & (1L << i)) != 0) clearRewards.AddRange(pq.Drops[i]);
 				}
 			}
 			// A race ends with a place, won or lost; the prize of the place is paid with it.

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using LanbeTix;
 using LandeLor.Game;
 using UnityEngine;
@@ -59,6 +61,64 @@ namespace LandeLor.Tests
 			Assert.Contains("\"Endless dungeon\"", d[0]);
 			Assert.Contains("\"Best wave\"", d[0]);
 			Answered("event/inf_dngn_show");
+		}
+
+		/// <summary>
+		/// The endless dungeon's battle in the infinite mode, every question answered right and a retire once a
+		/// wave is won: the wave clear, the challenge over, the rating (nine right answers in ten or more:
+		/// excellent) and the reward icon of the won wave's drop, then the map.
+		/// </summary>
+		[Fact]
+		public void EndlessDungeonRunAllRightIsRatedExcellent()
+		{
+			var answers = new Dictionary<string, string>();
+			using (JsonDocument quiz = JsonDocument.Parse(File.ReadAllText(Path.Combine(TestGame.Root, "stubs", "GameServer", "Content", "quiz.json")),
+				new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
+				foreach (JsonElement q in quiz.RootElement.GetProperty("Pack4").EnumerateArray())
+					answers[q.GetProperty("Question").GetString()] = q.GetProperty("Answers")[q.GetProperty("AnswerNo").GetInt32() - 1].GetString();
+			var start = new Queue<string>(Map.Concat(new[] { "tap 60 350", "frames 200", "tap 320 326", "frames 300", "tap 320 735", "frames 200",
+				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600", "frames 300" }));
+			bool dumped = false, retired = false;
+			int turns = 0;
+			lock (m_Seen) m_Seen.Clear();
+			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
+			string output;
+			try
+			{
+				output = TestGame.Drive(Path.Combine(TestGame.Data, "job20-run-" + Guid.NewGuid().ToString("N")), printed => {
+					if (start.Count > 0) return start.Dequeue();
+					if (!dumped) { dumped = true; return turns++ < 600 ? "dump" : null; }
+					dumped = false;
+					string[] screen = printed.Substring(printed.LastIndexOf("== dump")).Split('\n');
+					if (screen[0].Contains("scene MapScene")) return null;
+					Match question = screen.Select(l => Regex.Match(l, "id=quiz_txt [^\"]*\"([^\"]*)")).FirstOrDefault(m => m.Success);
+					string tap;
+					if (question != null)
+					{
+						// written out letter by letter: known once its start is unique
+						string[] known = question.Groups[1].Value.Length < 12 ? new string[0] : answers.Keys.Where(k => k.StartsWith(question.Groups[1].Value)).ToArray();
+						tap = known.Length == 1 ? screen.FirstOrDefault(l => l.Contains("id=answer") && l.Contains("\"" + answers[known[0]] + "\"")) : null;
+					}
+					else if (!retired && printed.Contains("sw_waveclear_anim_txt") && screen.Any(l => l.Contains("id=ctg_name")))
+					{
+						retired = true;
+						tap = screen.FirstOrDefault(l => l.Contains("id=tap_battle_sw_retire_btn"));
+					}
+					else
+						tap = screen.LastOrDefault(l => (l.Contains("[POPUP") && Regex.IsMatch(l, @"id=\S*(btn|ok)") || l.Contains("id=tap_result_sw_btn_anim")) && l.Contains("tap="))
+							?? screen.FirstOrDefault(l => l.Contains("id=ctg_name") && l.Contains("tap="));
+					return tap == null ? "frames 10" : "tap " + Regex.Match(tap, @"tap=(\d+),(\d+)").Result("$1 $2");
+				});
+			}
+			finally { TestGame.Server.Log = null; }
+			string[] d = Dumps(output);
+			Assert.Contains(d, x => x.Contains("id=num_inf"));
+			Assert.Contains(d, x => x.Contains("image=bte_waveclear"));
+			Assert.Contains(d, x => x.Contains("image=bte_charrengef"));
+			Assert.Contains(d, x => x.Contains("\"Excellent\""));
+			Assert.Contains(d, x => x.Contains("sw_mugen_kakutoku_kakutokunum") && x.Contains("\"x50\""));
+			Assert.True(Application.loadedLevelName == "MapScene", output);
+			Answered("quest/result");
 		}
 
 		[Fact]
