@@ -20,43 +20,11 @@ namespace LandeLor.Tests
 		[Fact]
 		public void Job4QuestIsAnsweredWonAndItsResultSent()
 		{
-			var answers = new Dictionary<string, string>();
-			using (JsonDocument quiz = JsonDocument.Parse(File.ReadAllText(Path.Combine(TestGame.Root, "stubs", "GameServer", "Content", "quiz.json")),
-				new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
-				foreach (JsonElement q in quiz.RootElement.GetProperty("Pack4").EnumerateArray())
-					answers[q.GetProperty("Question").GetString()] = q.GetProperty("Answers")[q.GetProperty("AnswerNo").GetInt32() - 1].GetString();
-			var start = new Queue<string>(new[] { "frames 300", "tap btn_agree", "frames 120", "tap btn_tap", "frames 300", "tap 320 555",
-				"frames 200", "tap namebase", "frames 5", "type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150",
-				"tap 100 200", "frames 60", "tap pop_ok", "frames 60", "tap 320 750", "frames 90", "tap 320 206", "frames 150",
-				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600",
-				"tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20",
-				"tap 320 790", "frames 150" });
 			var seen = new List<string>();
 			TestGame.Server.Log = s => { lock (seen) seen.Add(s); };
-			int turns = 0;
-			bool dumped = false;
 			try
 			{
-				string output = TestGame.Drive(Path.Combine(TestGame.Data, "battle-" + Guid.NewGuid().ToString("N")), printed => {
-					if (start.Count > 0) return start.Dequeue();
-					if (!dumped) { dumped = true; return turns++ < 250 ? "dump" : null; }
-					dumped = false;
-					string[] screen = printed.Substring(printed.LastIndexOf("== dump")).Split('\n');
-					if (screen[0].Contains("scene MapScene")) return null;
-					Match question = screen.Select(l => Regex.Match(l, "id=quiz_txt [^\"]*\"([^\"]*)")).FirstOrDefault(m => m.Success);
-					string tap;
-					// the question is written out letter by letter and may wrap: it is known once its start is unique
-					string[] known = question == null || question.Groups[1].Value.Length < 12 ? new string[0]
-						: answers.Keys.Where(k => k.StartsWith(question.Groups[1].Value)).ToArray();
-					if (question != null)
-						tap = known.Length == 1 ? screen.FirstOrDefault(l => l.Contains("id=answer") && l.Contains("\"" + answers[known[0]] + "\"")) : null;
-					else if (screen.Any(l => l.Contains("id=talk_skip")))
-						tap = screen.FirstOrDefault(l => l.Contains("[POPUP5]") && l.Contains("id=base ") && l.Contains("tap="));
-					else
-						tap = screen.LastOrDefault(l => (l.Contains("[POPUP") || l.Contains("[SYSTEM")) && Regex.IsMatch(l, @"id=\S*(btn|ok)") && l.Contains("tap="))
-							?? screen.FirstOrDefault(l => l.Contains("id=ctg_name") && l.Contains("tap="));
-					return tap == null ? "frames 30" : "tap " + Regex.Match(tap, @"tap=(\d+),(\d+)").Result("$1 $2");
-				});
+				string output = PlayFirstQuest("battle");
 				Assert.True(Application.loadedLevelName == "MapScene", output);
 				string[] log;
 				lock (seen) log = seen.ToArray();
@@ -70,6 +38,48 @@ namespace LandeLor.Tests
 			{
 				TestGame.Server.Log = null;
 			}
+		}
+
+		/// <summary>
+		/// The first quest from a first start, played to the map; between the commands, during is called
+		/// (it sees the live battle). Gives what the program printed.
+		/// </summary>
+		internal static string PlayFirstQuest(string name, Action during = null)
+		{
+			var answers = new Dictionary<string, string>();
+			using (JsonDocument quiz = JsonDocument.Parse(File.ReadAllText(Path.Combine(TestGame.Root, "stubs", "GameServer", "Content", "quiz.json")),
+				new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
+				foreach (JsonElement q in quiz.RootElement.GetProperty("Pack4").EnumerateArray())
+					answers[q.GetProperty("Question").GetString()] = q.GetProperty("Answers")[q.GetProperty("AnswerNo").GetInt32() - 1].GetString();
+			var start = new Queue<string>(new[] { "frames 300", "tap btn_agree", "frames 120", "tap btn_tap", "frames 300", "tap 320 555",
+				"frames 200", "tap namebase", "frames 5", "type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150",
+				"tap 100 200", "frames 60", "tap pop_ok", "frames 60", "tap 320 750", "frames 90", "tap 320 206", "frames 150",
+				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600",
+				"tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20",
+				"tap 320 790", "frames 150" });
+			int turns = 0;
+			bool dumped = false;
+			return TestGame.Drive(Path.Combine(TestGame.Data, name + "-" + Guid.NewGuid().ToString("N")), printed => {
+				if (during != null) during();
+				if (start.Count > 0) return start.Dequeue();
+				if (!dumped) { dumped = true; return turns++ < 250 ? "dump" : null; }
+				dumped = false;
+				string[] screen = printed.Substring(printed.LastIndexOf("== dump")).Split('\n');
+				if (screen[0].Contains("scene MapScene")) return null;
+				Match question = screen.Select(l => Regex.Match(l, "id=quiz_txt [^\"]*\"([^\"]*)")).FirstOrDefault(m => m.Success);
+				string tap;
+				// the question is written out letter by letter and may wrap: it is known once its start is unique
+				string[] known = question == null || question.Groups[1].Value.Length < 12 ? new string[0]
+					: answers.Keys.Where(k => k.StartsWith(question.Groups[1].Value)).ToArray();
+				if (question != null)
+					tap = known.Length == 1 ? screen.FirstOrDefault(l => l.Contains("id=answer") && l.Contains("\"" + answers[known[0]] + "\"")) : null;
+				else if (screen.Any(l => l.Contains("id=talk_skip")))
+					tap = screen.FirstOrDefault(l => l.Contains("[POPUP5]") && l.Contains("id=base ") && l.Contains("tap="));
+				else
+					tap = screen.LastOrDefault(l => (l.Contains("[POPUP") || l.Contains("[SYSTEM")) && Regex.IsMatch(l, @"id=\S*(btn|ok)") && l.Contains("tap="))
+						?? screen.FirstOrDefault(l => l.Contains("id=ctg_name") && l.Contains("tap="));
+				return tap == null ? "frames 30" : "tap " + Regex.Match(tap, @"tap=(\d+),(\d+)").Result("$1 $2");
+			});
 		}
 	}
 }
