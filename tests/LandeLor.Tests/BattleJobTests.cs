@@ -40,26 +40,46 @@ namespace LandeLor.Tests
 			}
 		}
 
+		/// <summary>The first start's commands up to the first quest's battle (name, map, area, quest, party).</summary>
+		internal static readonly string[] FirstQuest = { "frames 300", "tap btn_agree", "frames 120", "tap btn_tap", "frames 300", "tap 320 555",
+			"frames 200", "tap namebase", "frames 5", "type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150",
+			"tap 100 200", "frames 60", "tap pop_ok", "frames 60", "tap 320 750", "frames 90", "tap 320 206", "frames 150",
+			"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600" };
+
 		/// <summary>
 		/// The first quest from a first start, played to the map; between the commands, during is called
 		/// (it sees the live battle). Gives what the program printed.
 		/// </summary>
 		internal static string PlayFirstQuest(string name, Action during = null)
 		{
+			return Battle(Path.Combine(TestGame.Data, name + "-" + Guid.NewGuid().ToString("N")), q => true, during,
+				FirstQuest.Concat(new[] { "tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790",
+					"frames 20", "tap 320 790", "frames 150" }).ToArray());
+		}
+
+		/// <summary>The right answer of each question of the server's quiz content.</summary>
+		internal static Dictionary<string, string> Answers()
+		{
 			var answers = new Dictionary<string, string>();
 			using (JsonDocument quiz = JsonDocument.Parse(File.ReadAllText(Path.Combine(TestGame.Root, "stubs", "GameServer", "Content", "quiz.json")),
 				new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
 				foreach (JsonElement q in quiz.RootElement.GetProperty("Pack4").EnumerateArray())
 					answers[q.GetProperty("Question").GetString()] = q.GetProperty("Answers")[q.GetProperty("AnswerNo").GetInt32() - 1].GetString();
-			var start = new Queue<string>(new[] { "frames 300", "tap btn_agree", "frames 120", "tap btn_tap", "frames 300", "tap 320 555",
-				"frames 200", "tap namebase", "frames 5", "type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150",
-				"tap 100 200", "frames 60", "tap pop_ok", "frames 60", "tap 320 750", "frames 90", "tap 320 206", "frames 150",
-				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600",
-				"tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20", "tap 320 790", "frames 20",
-				"tap 320 790", "frames 150" });
+			return answers;
+		}
+
+		/// <summary>
+		/// Runs the program: the start commands, then the battle played from the screen, each question answered as
+		/// right says (given the question: true right, false wrong); at a genre choice right(null) gives null to
+		/// quit the program there. Between the commands, during is called. Ends on the map otherwise.
+		/// </summary>
+		internal static string Battle(string data, Func<string, bool?> right, Action during, params string[] commands)
+		{
+			Dictionary<string, string> answers = Answers();
+			var start = new Queue<string>(commands);
 			int turns = 0;
 			bool dumped = false;
-			return TestGame.Drive(Path.Combine(TestGame.Data, name + "-" + Guid.NewGuid().ToString("N")), printed => {
+			return TestGame.Drive(data, printed => {
 				if (during != null) during();
 				if (start.Count > 0) return start.Dequeue();
 				if (!dumped) { dumped = true; return turns++ < 250 ? "dump" : null; }
@@ -67,12 +87,17 @@ namespace LandeLor.Tests
 				string[] screen = printed.Substring(printed.LastIndexOf("== dump")).Split('\n');
 				if (screen[0].Contains("scene MapScene")) return null;
 				Match question = screen.Select(l => Regex.Match(l, "id=quiz_txt [^\"]*\"([^\"]*)")).FirstOrDefault(m => m.Success);
-				string tap;
 				// the question is written out letter by letter and may wrap: it is known once its start is unique
 				string[] known = question == null || question.Groups[1].Value.Length < 12 ? new string[0]
 					: answers.Keys.Where(k => k.StartsWith(question.Groups[1].Value)).ToArray();
+				if (question == null && screen.Any(l => l.Contains("id=ctg_name")) && right(null) == null)
+					return null;
+				string tap;
 				if (question != null)
-					tap = known.Length == 1 ? screen.FirstOrDefault(l => l.Contains("id=answer") && l.Contains("\"" + answers[known[0]] + "\"")) : null;
+				{
+					bool? r = known.Length == 1 ? right(known[0]) : null;
+					tap = r == null ? null : screen.FirstOrDefault(l => l.Contains("id=answer") && l.Contains("\"" + answers[known[0]] + "\"") == r.Value);
+				}
 				else if (screen.Any(l => l.Contains("id=talk_skip")))
 					tap = screen.FirstOrDefault(l => l.Contains("[POPUP5]") && l.Contains("id=base ") && l.Contains("tap="));
 				else

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using LanbeTix;
 using LandeLor.Game;
@@ -71,11 +70,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void EndlessDungeonRunAllRightIsRatedExcellent()
 		{
-			var answers = new Dictionary<string, string>();
-			using (JsonDocument quiz = JsonDocument.Parse(File.ReadAllText(Path.Combine(TestGame.Root, "stubs", "GameServer", "Content", "quiz.json")),
-				new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
-				foreach (JsonElement q in quiz.RootElement.GetProperty("Pack4").EnumerateArray())
-					answers[q.GetProperty("Question").GetString()] = q.GetProperty("Answers")[q.GetProperty("AnswerNo").GetInt32() - 1].GetString();
+			Dictionary<string, string> answers = BattleJobTests.Answers();
 			var start = new Queue<string>(Map.Concat(new[] { "tap 60 350", "frames 200", "tap 320 326", "frames 300", "tap 320 735", "frames 200",
 				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600", "frames 300" }));
 			bool dumped = false, retired = false;
