@@ -326,7 +326,7 @@ namespace LandeLor.Server
 				if (won > best) u.BestWave[questId] = won;
 				if (won > (u.DailyBestWave.TryGetValue(questId, out long db) ? db : 0)) u.DailyBestWave[questId] = won;
 				// The endless dungeon's wave rewards: each wave count reached for the first time.
-				EventDef inf = C.Settings.Events.FirstOrDefault(e => e.QuestId == questId && e.Kind == "endless");
+				EventDef inf = EndlessOf(q);
 				if (inf != null) clearRewards.AddRange(inf.ClearRewards.Where(x => x.Count > best && x.Count <= won).SelectMany(x => x.Items));
 			}
 			if (clear) {
@@ -358,8 +358,9 @@ namespace LandeLor.Server
 						// A new record: an overall place better than the best the player held before.
 						long all = Order(u, questId, false, false);
 						long bestPlace = u.BestOrder.TryGetValue(questId, out long bp) ? bp : 0;
-						if (bestPlace == 0 || all < bestPlace) u.BestOrder[questId] = all;
-						suppression.AddRange(R(count, Rewards(got), bestPlace == 0 || all < bestPlace ? 1L : 0L, Order(u, questId, true, false), all,
+						bool record = bestPlace == 0 || all < bestPlace;
+						if (record) u.BestOrder[questId] = all;
+						suppression.AddRange(R(count, Rewards(got), record ? 1L : 0L, Order(u, questId, true, false), all,
 							Math.Max(0, ev.EndTime - c.Now)));
 					}
 				}
