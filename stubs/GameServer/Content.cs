@@ -34,7 +34,7 @@ namespace LandeLor.Server
 		public long MonsterExpBase = 30, MonsterExpPerLevel = 20;
 		public long LevelUpMp = 1, LevelUpCost = 2, LevelUpFollow = 1;
 		public List<Reward> LevelUpRewards = new List<Reward>();
-		public long HolderMaxLimit = 200, HolderUpStep = 5, HolderUpGems = 5;
+		public long HolderMaxLimit = 300, HolderUpStep = 5, HolderUpGems = 5;
 		public long RecoveryGems = 5, ContinueGems = 5;
 		public long GreatRatePercent = 10;
 		/// <summary>Power-up by material rarity (row rarity-1), the values of the client's RarityRate table.</summary>
