@@ -48,10 +48,11 @@ namespace LanbeTix {
 		public static List<string> productIds = new List<string>();
 
 		/// <summary>
-		/// The test scene offers no product of its own, so the list is left empty.
+		/// The store's product ids of the gems the shop sells (the server's shop list names the same
+		/// ids, stubs/GameServer/Content/shop.json).
 		/// </summary>
 		public static void SettingProductIds() {
-			productIds = new List<string>();
+			productIds = new List<string> { "gem_pack_010", "gem_pack_060", "gem_pack_130" };
 		}
 
 		private static string ReadServer() {

@@ -238,13 +238,14 @@ namespace LandeLor.Tests
 			try
 			{
 				output = TestGame.PlayFrom("Boot", data, "frames 30", "dump", "tap 150 815", "wait TestPurchase 200", "frames 5",
-					"tap 64 384", "frames 60", "tap 64 240", "frames 100", "dump", "tap 64 48", "wait Boot 200", "frames 30",
+					"tap 64 384", "frames 60", "tap 64 528", "frames 100", "tap 448 192", "frames 5", "dump", "tap 64 48", "wait Boot 200", "frames 30",
 					"tap 360 815", "wait TestEtc 200", "frames 5");
 			}
 			finally { TestGame.Server.Log = null; }
 			string[] d = Dumps(output);
 			Assert.Contains("gui Button: ETC", d[0]);
 			Assert.True(d[1].Contains("Purchase.state = GotProductList"), output);
+			Assert.Contains("productId=gem_pack_010", d[1]);
 			Assert.Contains("-- scene Boot loaded", output.Substring(output.IndexOf("Purchase.state")));
 			Assert.Equal("TestEtc", Application.loadedLevelName);
 			Assert.NotEqual(PurchaseState.Purchased, LanbeTix.Purchase.state);
