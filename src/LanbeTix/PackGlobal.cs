@@ -3,11 +3,11 @@ namespace LanbeTix {
 	/// Values shared by the packed GUI data.
 	/// </summary>
 	public static class PackGlobal {
-		// 大会報酬の種類 (the int sent with a reward: 0 none, 1 character, 2 coin)
+		// 大会報酬の種類 (0 none, 1 an item or coins: TournamentTop.SetItemById shows it, 2 a monster)
 		public enum emArenaRewardType {
 			Null = 0,
-			Character = 1,
-			Coin = 2,
+			Coin = 1,
+			Character = 2,
 		}
 	}
 }

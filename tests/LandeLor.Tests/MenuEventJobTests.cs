@@ -26,22 +26,42 @@ namespace LandeLor.Tests
 		readonly List<string> m_Seen = new List<string>();
 		Action<string> m_Hook;
 
+		/// <summary>
+		/// The tournament's entry (points, the places' prizes with their items' icons), its party select (the
+		/// newest monster as the fifth member), a race answered right to its result, back to the map with the
+		/// place's prize paid once.
+		/// </summary>
 		[Fact]
-		public void TournamentEntryShowsPointsAndPrizes()
+		public void TournamentRaceRunsToTheMapAndPaysThePrize()
 		{
-			string[] d = Dumps(Play("job17", Map, "tap 60 460", "frames 300", "dump"));
+			string output = Race("job17", q => true, "tap 60 460", "frames 300", "dump", "tap 480 765", "frames 300", "tap 74 274", "frames 300",
+				"tap 320 665", "wait QuestScene 600");
+			string[] d = Dumps(output);
 			Assert.Contains("\"Tournament\"", d[0]);
 			Assert.Contains("\"Points to the next rank\"", d[0]);
+			Assert.Contains("sw_item_item_tex 190,365 100x100 image=common_icon_gem", d[0]);
+			Assert.Contains("sw_item_item_tex 190,480 100x100 image=common_icon_coin", d[0]);
+			Assert.Contains(d, x => x.Contains("image=res_tour_txtrank_01") && x.Contains("sw_tourpop_coin_num 167,610 462x42 \"x3\""));
+			Assert.True(Application.loadedLevelName == "MapScene", output);
 			Answered("tournament/show");
+			Assert.Single(Seen(), s => s.StartsWith("/quiz/quest/result "));
+			Assert.Equal(30 + 3 + 1, Singleton<BelratorGlobal>.Instance.PlayerInfo.Jems);   // the first place's 3 gems, the level up's 1
 		}
 
+		/// <summary>The Sagelympics' entry (class and place), a race answered right to its result in the class mode, back to the map.</summary>
 		[Fact]
-		public void SagelympicsEntryShowsClassAndPlace()
+		public void SagelympicsRaceRunsToTheMapAndPaysThePrize()
 		{
-			string[] d = Dumps(Play("job18", Map, "tap 60 350", "frames 200", "tap 320 446", "frames 300", "dump"));
+			string output = Race("job18", q => true, "tap 60 350", "frames 200", "tap 320 446", "frames 300", "dump", "tap 320 735", "frames 200",
+				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600");
+			string[] d = Dumps(output);
 			Assert.Contains("midasil2 190,20 420x60 \"Sagelympics\"", d[0]);
 			Assert.Contains("\"Class points\"", d[0]);
+			Assert.Contains(d, x => x.Contains("image=res_txt_04") && x.Contains("image=res_tour_makairank_name2") && x.Contains("\"x300\""));
+			Assert.True(Application.loadedLevelName == "MapScene", output);
 			Answered("event/magician_tour_show");
+			Assert.Single(Seen(), s => s.StartsWith("/quiz/quest/result "));
+			Assert.Equal(3000 + 200 + 300, Singleton<BelratorGlobal>.Instance.PlayerInfo.Coin);   // the quest's coins, the first clear's prize
 		}
 
 		[Fact]
@@ -252,6 +272,15 @@ namespace LandeLor.Tests
 		}
 
 		// ------------------------------------------------------------------ helpers
+		/// <summary>A race from the map: the commands to the battle, then the battle as BattleJobTests.Battle plays it.</summary>
+		string Race(string job, Func<string, bool?> right, params string[] commands)
+		{
+			lock (m_Seen) m_Seen.Clear();
+			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
+			try { return BattleJobTests.Battle(Path.Combine(TestGame.Data, job + "-" + Guid.NewGuid().ToString("N")), right, null, Map.Concat(commands).ToArray()); }
+			finally { TestGame.Server.Log = null; }
+		}
+
 		string Play(string job, string[] prefix, params string[] commands)
 		{
 			string data = Path.Combine(TestGame.Data, job + "-" + Guid.NewGuid().ToString("N"));
