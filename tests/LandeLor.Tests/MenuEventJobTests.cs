@@ -27,20 +27,24 @@ namespace LandeLor.Tests
 		Action<string> m_Hook;
 
 		/// <summary>
-		/// The tournament's entry (points, the places' prizes with their items' icons), its party select (the
-		/// newest monster as the fifth member), a race answered right to its result, back to the map with the
-		/// place's prize paid once.
+		/// The tournament's entry (points, the places' prizes with their items' icons), its party select (sorted by
+		/// HP; a long press opens a monster's detail; the first one as the fifth member), a race answered right to
+		/// its result, back to the map with the place's prize paid once.
 		/// </summary>
 		[Fact]
 		public void TournamentRaceRunsToTheMapAndPaysThePrize()
 		{
-			string output = Race("job17", q => true, "tap 60 460", "frames 300", "dump", "tap 480 765", "frames 300", "tap 74 274", "frames 300",
-				"tap 320 665", "wait QuestScene 600");
+			string output = Race("job17", q => true, "tap 60 460", "frames 300", "dump", "tap 480 765", "frames 300", "tap 540 185", "frames 100",
+				"tap 470 598", "frames 30", "tap 320 760", "frames 300", "dump", "hold 74 274 3", "frames 300", "dump", "tap 60 50", "frames 200",
+				"tap 74 274", "frames 300", "tap 320 665", "wait QuestScene 600");
 			string[] d = Dumps(output);
 			Assert.Contains("\"Tournament\"", d[0]);
 			Assert.Contains("\"Points to the next rank\"", d[0]);
 			Assert.Contains("sw_item_item_tex 190,365 100x100 image=common_icon_gem", d[0]);
 			Assert.Contains("sw_item_item_tex 190,480 100x100 image=common_icon_coin", d[0]);
+			// HP 140, 130, 120: the Drop Sprite (3), the Sprout Imp (5), the Ember Pup (1); newest first they were 5, 3, 1
+			Assert.Matches(@"(?s)ch_ch 24,224 [^\n]*face_0003.*ch_ch 24,384 [^\n]*face_0005.*ch_ch 142,224 [^\n]*face_0001", d[1]);
+			Assert.Contains("root_det_name_txt 90,108 340x60 \"Drop Sprite\"", d[2]);
 			Assert.Contains(d, x => x.Contains("image=res_tour_txtrank_01") && x.Contains("sw_tourpop_coin_num 167,610 462x42 \"x3\""));
 			Assert.True(Application.loadedLevelName == "MapScene", output);
 			Answered("tournament/show");
@@ -62,6 +66,36 @@ namespace LandeLor.Tests
 			Answered("event/magician_tour_show");
 			Assert.Single(Seen(), s => s.StartsWith("/quiz/quest/result "));
 			Assert.Equal(3000 + 200 + 300, Singleton<BelratorGlobal>.Instance.PlayerInfo.Coin);   // the quest's coins, the first clear's prize
+		}
+
+		/// <summary>A race (no fifth member) left at its first genre choice: the failed result is sent, then the map.</summary>
+		[Fact]
+		public void TournamentRetiredBeforeTheFirstAnswerSendsTheFailedResult()
+		{
+			var start = new Queue<string>(Map.Concat(new[] { "tap 60 460", "frames 300", "tap 480 765", "frames 300", "tap 320 805", "frames 300",
+				"tap 320 665", "wait QuestScene 600" }));
+			bool dumped = false, retired = false;
+			int turns = 0;
+			lock (m_Seen) m_Seen.Clear();
+			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
+			string output;
+			try
+			{
+				output = TestGame.Drive(Path.Combine(TestGame.Data, "job17-retire-" + Guid.NewGuid().ToString("N")), printed => {
+					if (start.Count > 0) return start.Dequeue();
+					if (!dumped) { dumped = true; return turns++ < 200 ? "dump" : null; }
+					dumped = false;
+					string[] screen = printed.Substring(printed.LastIndexOf("== dump")).Split('\n');
+					if (screen[0].Contains("scene MapScene")) return null;
+					string tap = !retired && screen.Any(l => l.Contains("id=ctg_name")) ? screen.FirstOrDefault(l => l.Contains("id=tap_battle_sw_retire_btn"))
+						: screen.LastOrDefault(l => l.Contains("[POPUP") && Regex.IsMatch(l, @"id=\S*(btn|ok)") && l.Contains("tap="));
+					retired |= tap != null && tap.Contains("retire");
+					return tap == null ? "frames 10" : "tap " + Regex.Match(tap, @"tap=(\d+),(\d+)").Result("$1 $2");
+				});
+			}
+			finally { TestGame.Server.Log = null; }
+			Assert.True(retired && Application.loadedLevelName == "MapScene", output);
+			Assert.Single(Seen(), s => s.StartsWith("/quiz/quest/result ") && s.EndsWith(" -> 0"));
 		}
 
 		[Fact]
