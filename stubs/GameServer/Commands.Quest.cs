@@ -144,7 +144,9 @@ namespace LandeLor.Server
 				Party party = u.Parties.FirstOrDefault(p => p.No == c.L(3)) ?? u.Parties.FirstOrDefault(p => p.Slots.Count > 0);
 				if (party == null || !party.Slots.Any(s => s.SupNo == 0)) throw new ServerError(Code.PartyNoCost, "empty party");
 				if (PartyCost(u, party) > u.CostMax) throw new ServerError(Code.PartyNoCost);
-				long cost = q.QuestId == C.Settings.Tournament.QuestId && C.Settings.Tournament.Cost > 0 ? C.Settings.Tournament.Cost : q.UseMP;
+				// An endless run in play goes on: the battle asks for its next round (the last one won), free of MP.
+				PendingQuest run = u.Quest != null && u.Quest.QuestId == q.QuestId && EndlessOf(q) != null ? u.Quest : null;
+				long cost = run != null ? 0 : q.QuestId == C.Settings.Tournament.QuestId && C.Settings.Tournament.Cost > 0 ? C.Settings.Tournament.Cost : q.UseMP;
 				if (Mp(u, c.Now) < cost) throw new ServerError(Code.ClientStamina);
 				SetMp(u, c.Now, u.Mp - cost);
 
@@ -159,9 +161,11 @@ namespace LandeLor.Server
 				MonsterRec hm = helper == null ? null : Own(helper, c.L(4));
 				if (hm != null) members.Add(R(5L, hm.MonsterId, hm.Level, Hp(hm), Atk(hm), 0L, 0L));
 
-				List<WaveDef> plan = PlayWaves(q);
-				PendingQuest pq = new PendingQuest { QuestId = q.QuestId, QuestType = c.L(1), EventType = c.L(2), Started = c.Now,
-					Waves = plan.Count, HelperUserId = helper?.UserId ?? 0 };
+				List<WaveDef> plan = PlayWaves(q, run == null ? 0 : run.Round + 1);
+				PendingQuest pq = new PendingQuest { QuestId = q.QuestId, QuestType = c.L(1), EventType = c.L(2), Started = run?.Started ?? c.Now,
+					Waves = plan.Count, HelperUserId = helper?.UserId ?? 0, Round = run == null ? 0 : run.Round + 1,
+					WavesBefore = run == null ? 0 : run.WavesBefore + run.Waves };
+				if (run != null) pq.Drops.AddRange(run.Drops);
 				Rec waves = new Rec();
 				foreach (WaveDef w in plan) {
 					List<Reward> drops = new List<Reward>();
@@ -250,20 +254,15 @@ namespace LandeLor.Server
 
 		private EventDef EndlessOf(QuestDef q) { return C.Settings.Events.FirstOrDefault(e => e.Kind == "endless" && e.QuestId == q.QuestId); }
 
-		/// <summary>The waves of one play. An endless dungeon goes round its quest's waves again, up to
-		/// EndlessWaves, its enemies half again as strong (HP and attack) each time round.</summary>
-		private List<WaveDef> PlayWaves(QuestDef q)
+		/// <summary>The waves of one play. An endless dungeon's run goes round its quest's waves, a round each
+		/// quest/start, its enemies half again as strong (HP and attack) each round after the first.</summary>
+		private List<WaveDef> PlayWaves(QuestDef q, long round)
 		{
-			if (EndlessOf(q) == null || q.Waves.Count == 0) return q.Waves;
-			List<WaveDef> r = new List<WaveDef>();
-			for (int i = 0; i < C.Settings.EndlessWaves; i++) {
-				WaveDef w = q.Waves[i % q.Waves.Count];
-				long pct = 100 + 50 * (i / q.Waves.Count);
-				r.Add(new WaveDef { Type = w.Type, Boss = w.Boss, StoryId = w.StoryId, Treasures = w.Treasures,
-					Enemies = w.Enemies.Select(e => new EnemyDef { Id = e.Id, HP = e.HP * pct / 100, Atk = e.Atk * pct / 100, AtkArea = e.AtkArea,
-						Target = e.Target, Act1 = e.Act1, Act2 = e.Act2, Skill = e.Skill, Skill1 = e.Skill1, Skill2 = e.Skill2, Drop = e.Drop }).ToList() });
-			}
-			return r;
+			if (round == 0) return q.Waves;
+			long pct = 100 + 50 * round;
+			return q.Waves.Select(w => new WaveDef { Type = w.Type, Boss = w.Boss, StoryId = w.StoryId, Treasures = w.Treasures,
+				Enemies = w.Enemies.Select(e => new EnemyDef { Id = e.Id, HP = e.HP * pct / 100, Atk = e.Atk * pct / 100, AtkArea = e.AtkArea,
+					Target = e.Target, Act1 = e.Act1, Act2 = e.Act2, Skill = e.Skill, Skill1 = e.Skill1, Skill2 = e.Skill2, Drop = e.Drop }).ToList() }).ToList();
 		}
 
 		private static string Ans(QuizDef q, int i) { return i < q.Answers.Count ? q.Answers[i] : ""; }
@@ -312,9 +311,11 @@ namespace LandeLor.Server
 			u.Quest = null;
 			QuestDef q = C.Quest(questId);
 			long waves = pq?.Waves ?? 0;
-			long won = 0;
+			// The result's bits are the waves of the last round; an endless run's earlier rounds were won.
+			long won = pq?.WavesBefore ?? 0;
 			for (int i = 0; i < waves; i++) if ((resultBit & (1L << i)) != 0) won++;
-			bool clear = pq != null && q != null && waves > 0 && (resultBit & (1L << (int)(waves - 1))) != 0;
+			// An endless run is not cleared: it goes on round after round until a fall or a retire.
+			bool clear = pq != null && q != null && waves > 0 && (resultBit & (1L << (int)(waves - 1))) != 0 && EndlessOf(q) == null;
 
 			List<Reward> clearRewards = new List<Reward>(), rankup = new List<Reward>();
 			long exp = 0, mpUp = 0, deckUp = 0, followUp = 0;
@@ -365,10 +366,10 @@ namespace LandeLor.Server
 					}
 				}
 			}
-			// An endless run ends with a fall: the drops of the waves won go with it (a full clear has had them).
-			if (pq != null && q != null && !clear && EndlessOf(q) != null) {
+			// An endless run ends with a fall or a retire: the drops of the waves won in all its rounds go with it.
+			if (pq != null && q != null && EndlessOf(q) != null) {
 				for (int i = 0; i < pq.Drops.Count; i++) {
-					if ((resultBit & (1L << i)) != 0) clearRewards.AddRange(pq.Drops[i]);
+					if (i < pq.WavesBefore || (resultBit & (1L << (int)(i - pq.WavesBefore))) != 0) clearRewards.AddRange(pq.Drops[i]);
 				}
 			}
 			// A race ends with a place, won or lost; the prize of the place is paid with it.

@@ -52,8 +52,6 @@ namespace LandeLor.Server
 		public List<ItemDef> Items = new List<ItemDef>();
 		public TournamentDef Tournament = new TournamentDef();
 		public List<EventDef> Events = new List<EventDef>();
-		/// <summary>The waves of one endless dungeon play (its quest's waves, round again); at most 31, one bit each in a result.</summary>
-		public long EndlessWaves = 30;
 	}
 
 	/// <summary>ExpRate in ten-thousandths (10000 = x1), Coin per material.</summary>

@@ -43,6 +43,8 @@ namespace LandeLor.Server
 	public class PendingQuest
 	{
 		public long QuestId, QuestType, EventType, Started, Waves, HelperUserId;
+		/// <summary>An endless run: the rounds before this one and the waves they had (all won).</summary>
+		public long Round, WavesBefore;
 		public List<List<Reward>> Drops = new List<List<Reward>>();
 	}
 

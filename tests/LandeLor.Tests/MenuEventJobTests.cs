@@ -63,9 +63,10 @@ namespace LandeLor.Tests
 		}
 
 		/// <summary>
-		/// The endless dungeon's battle in the infinite mode, every question answered right and a retire once a
-		/// wave is won: the wave clear, the challenge over, the rating (nine right answers in ten or more:
-		/// excellent) and the reward icon of the won wave's drop, then the map.
+		/// The endless dungeon's battle in the infinite mode, every question answered right: the first round's three
+		/// waves, the second round asked for from the battle, a retire once its first wave is won: the wave clear
+		/// counts on (4), the challenge over, the rating (four waves; nine right answers in ten or more:
+		/// excellent), "Waves cleared" 04 and the reward icons (the first wave's drop each round), then the map.
 		/// </summary>
 		[Fact]
 		public void EndlessDungeonRunAllRightIsRatedExcellent()
@@ -73,7 +74,7 @@ namespace LandeLor.Tests
 			Dictionary<string, string> answers = BattleJobTests.Answers();
 			var start = new Queue<string>(Map.Concat(new[] { "tap 60 350", "frames 200", "tap 320 326", "frames 300", "tap 320 735", "frames 200",
 				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600", "frames 300" }));
-			bool dumped = false, retired = false;
+			bool dumped = false, fourth = false, retired = false;
 			int turns = 0;
 			lock (m_Seen) m_Seen.Clear();
 			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
@@ -87,6 +88,7 @@ namespace LandeLor.Tests
 					string[] screen = printed.Substring(printed.LastIndexOf("== dump")).Split('\n');
 					if (screen[0].Contains("scene MapScene")) return null;
 					Match question = screen.Select(l => Regex.Match(l, "id=quiz_txt [^\"]*\"([^\"]*)")).FirstOrDefault(m => m.Success);
+					fourth |= screen.Any(l => Regex.IsMatch(l, "swtex_wave_num_num_00 .*image=bte_num_04"));
 					string tap;
 					if (question != null)
 					{
@@ -94,7 +96,7 @@ namespace LandeLor.Tests
 						string[] known = question.Groups[1].Value.Length < 12 ? new string[0] : answers.Keys.Where(k => k.StartsWith(question.Groups[1].Value)).ToArray();
 						tap = known.Length == 1 ? screen.FirstOrDefault(l => l.Contains("id=answer") && l.Contains("\"" + answers[known[0]] + "\"")) : null;
 					}
-					else if (!retired && printed.Contains("sw_waveclear_anim_txt") && screen.Any(l => l.Contains("id=ctg_name")))
+					else if (!retired && fourth && screen.Any(l => l.Contains("id=ctg_name")))
 					{
 						retired = true;
 						tap = screen.FirstOrDefault(l => l.Contains("id=tap_battle_sw_retire_btn"));
@@ -110,9 +112,11 @@ namespace LandeLor.Tests
 			Assert.Contains(d, x => x.Contains("id=num_inf"));
 			Assert.Contains(d, x => x.Contains("image=bte_waveclear"));
 			Assert.Contains(d, x => x.Contains("image=bte_charrengef"));
-			Assert.Contains(d, x => x.Contains("\"Excellent\""));
+			Assert.Contains(d, x => x.Contains("\"Excellent\"") && Regex.IsMatch(x, "swtex_mugen_res_num [^\n]*\"4\""));
+			Assert.Contains(d, x => Regex.IsMatch(x, "id=num_01 [^\n]*image=res_num_mugen_04"));
 			Assert.Contains(d, x => x.Contains("sw_mugen_kakutoku_kakutokunum") && x.Contains("\"x50\""));
 			Assert.True(Application.loadedLevelName == "MapScene", output);
+			Assert.Equal(2, Seen().Count(s => s.StartsWith("/quiz/quest/start ")));
 			Answered("quest/result");
 		}
 
