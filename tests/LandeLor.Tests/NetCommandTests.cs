@@ -103,6 +103,8 @@ namespace LandeLor.Tests
 
 			Assert.Equal(1L, Finish(9101, 0).response_.SuppressionInfoList[0].RankFlag);   // a first place held for the first time
 			Assert.Equal(0L, Finish(9101, 0).response_.SuppressionInfoList[0].RankFlag);   // still first: no new record
+			// The race sent here carries no answers (ghostData ""), as no client's does: it is no rival for the job tests' races.
+			TestGame.Server.Game.S.Ghosts.RemoveAll(g => g.Data == "");
 		}
 
 		/// <summary>Starts the quest with party 1 and sends it won (wave 1), with a place for a race.</summary>
