@@ -256,13 +256,13 @@ namespace LandeLor.Server
 			});
 
 			On("/quiz/monster/evolution_top", c => {
-				List<MonsterRec> all = Sorted(c.U, c.LL(0), c.L(1), CanEvolve);
+				List<MonsterRec> all = Sorted(c.U, c.LL(0), c.L(1));
 				return R(all.Count, List(FirstPage(all), m => ShortRec(m)),
 					List(c.U.Items.Where(p => p.Value > 0).OrderBy(p => p.Key), p => R(p.Key, p.Value)));
 			});
 
 			On("/quiz/monster/evolution_more", c => {
-				List<MonsterRec> all = Sorted(c.U, c.LL(2), c.L(3), CanEvolve);
+				List<MonsterRec> all = Sorted(c.U, c.LL(2), c.L(3));
 				return R(List(MorePage(all, c.L(0), c.L(1)), m => ShortRec(m)));
 			});
 
