@@ -72,6 +72,19 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
+		public void Job5TutorialPanelSkipEndsTheTalk()
+		{
+			string output = Play(Map, "tap 192 895", "wait PartyScene 600", "frames 200", "dump", "tap talk_skip", "frames 60", "dump", "tap finger", "frames 300", "dump");
+			string[] dumps = Dumps(output);
+			Assert.Contains("\"Skip\"", dumps[0]);
+			Assert.DoesNotContain("\"Skip\"", dumps[1]);
+			Assert.DoesNotContain("\"This is the party menu: edit your party, power up and evolve your monsters here.\"", dumps[1]);
+			Assert.Contains("id=finger", dumps[1]);
+			Assert.Contains("\"Edit Party\"", dumps[2]);
+			Assert.Contains(Seen(), s => s.StartsWith("/quiz/tutorial/save ") && s.EndsWith("-> 0"));
+		}
+
+		[Fact]
 		public void Job6PartyEditAutoAndSave()
 		{
 			string output = Play(Map, Party.Concat(new[] { "tap 170 295", "frames 300", "tap 170 830", "frames 200", "dump" }).ToArray());
