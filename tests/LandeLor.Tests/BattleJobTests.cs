@@ -25,6 +25,15 @@ namespace LandeLor.Tests
 			try
 			{
 				string output = PlayFirstQuest("battle");
+				// the battle's screens: no main menu over them, the round counter (the final-round form on the last wave),
+				// no chain count over the result; the menu back on the map
+				string[] dumps = output.Split("== dump").Skip(1).ToArray();
+				string[] battle = dumps.Where(d => d.Contains("scene QuestScene")).ToArray();
+				Assert.DoesNotContain(battle, d => d.Contains("exid=root_pl_btn_pos_bar") || d.Contains("exid=sw_pl_pos_bg"));
+				Assert.Contains(battle, d => d.Contains("id=battle0 "));
+				Assert.Contains(battle, d => d.Contains("id=final "));
+				Assert.DoesNotContain(battle, d => d.Contains("id=coin_num") && d.Contains("image=battle_chain_num"));
+				Assert.Contains("exid=root_pl_btn_pos_bar", dumps.Last());
 				Assert.True(Application.loadedLevelName == "MapScene", output);
 				string[] log;
 				lock (seen) log = seen.ToArray();
