@@ -24,6 +24,8 @@ public class DataCacheControler
 
 	private const int Reserves = 1000;
 
+	private static bool LastParseFailed;
+
 	public DataError Error;
 
 	public class Stat
@@ -54,12 +56,7 @@ public class DataCacheControler
 
 	public DataCacheControler()
 	{
-		// Creates the cache folder so later File.Open calls in Append mode and WriteSum do not
-		// fail on a first run.
-		if (!Directory.Exists(this.InternalBase))
-		{
-			Directory.CreateDirectory(this.InternalBase);
-		}
+		// The cache folder is created on first use of InternalBase, not here.
 	}
 
 	private AssetObjectsCache Cache
@@ -76,7 +73,17 @@ public class DataCacheControler
 		{
 			// Built lazily because persistentDataPath is read only on first use, not in a field
 			// initializer.
-			return this.InternalBase_ ?? (this.InternalBase_ = UnityEngine.Application.persistentDataPath + "/.data");
+			// The cache folder is created at the same time so later File.Open calls in Append mode
+			// and WriteSum do not fail on a first run.
+			if (this.InternalBase_ == null)
+			{
+				this.InternalBase_ = UnityEngine.Application.persistentDataPath + "/.data";
+				if (!Directory.Exists(this.InternalBase_))
+				{
+					Directory.CreateDirectory(this.InternalBase_);
+				}
+			}
+			return this.InternalBase_;
 		}
 	}
 
@@ -348,6 +355,11 @@ public class DataCacheControler
 				str, "\r\n|\r|\n"
 			);
 			this.External = CreateAssetDataDict(lines);
+			if (LastParseFailed)
+			{
+				this.Error = new DataError(DataError.Id.CantGetSumByte);
+				yield break;
+			}
 		}
 		{
 			string path0 = this.InternalPath("sum.bytes");
@@ -376,6 +388,7 @@ public class DataCacheControler
 	}
 
 	public static Dictionary<string, Stat> CreateAssetDataDict(string[] lists) {
+		LastParseFailed = false;
 		try
 		{
 			Dictionary<string, Stat> dict = new Dictionary<string, Stat>(Reserves);
@@ -431,8 +444,9 @@ public class DataCacheControler
 		catch (System.OverflowException)
 		{
 		}
-		// Malformed numbers or names give an empty list instead of throwing, so every cached file
-		// is then removed as unknown.
+		// Malformed numbers or names give an empty list instead of throwing, and the parse is
+		// marked as failed.
+		LastParseFailed = true;
 		return new Dictionary<string, Stat>(Reserves);
 	}
 
