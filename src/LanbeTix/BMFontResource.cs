@@ -79,7 +79,7 @@ public class BMFontResource : ImageFontResource {
             float v1 = 1.0f - ((y + height) / tex.texture.height);
 
 			// 日本語Unicodeに対応していないフォントが読み込まれることがあるので、制限する
-			if (119155 <= id) {	// 0x01D173
+			if (119155 <= id || char.MaxValue < id) {	// 0x01D173
 				// The page lookup happens before this check, so a skipped id still needs a valid
 				// page.
 				continue;
