@@ -110,6 +110,7 @@ namespace CSV {
 	
 						if(s_i < 0) {
 							Debug.Break();
+							throw new FormatException("CSV text has a quoted cell with no closing quote.");
 						}
 
 						// A quote followed by another quote is an escaped pair, so step past both
