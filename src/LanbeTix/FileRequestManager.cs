@@ -219,6 +219,9 @@ public class FileRequestManager : MonoBehaviour {
         if (0 == mRequestList[listIndex].Count) {
             return;
         }
+        if (IsExecuting(listIndex)) {
+            return;
+        }
 
         mExecuteList[listIndex].Clear();
         foreach (Net.UrlRequest req in mRequestList[listIndex]) {
