@@ -316,6 +316,10 @@ namespace LanbeTix.Gfx
                         if (m_mode == EMode.manual)
                         {
                             m_ScrollPos.x = ContentWidth - Width;
+                            if (m_ScrollPos.x < 0)
+                            {
+                                m_ScrollPos.x = 0;
+                            }
                             m_state = EState.wait;
                         }
                         else
@@ -354,6 +358,10 @@ namespace LanbeTix.Gfx
                         if (m_mode == EMode.manual)
                         {
                             m_ScrollPos.y = ContentHeight - Height;
+                            if (m_ScrollPos.y < 0)
+                            {
+                                m_ScrollPos.y = 0;
+                            }
                             m_state = EState.wait;
                         }
                         else
@@ -636,6 +644,7 @@ namespace LanbeTix.Gfx
 
             target.Mode = Mode;
             target.ScrollType = ScrollType;
+            target.ScrollArea = ScrollArea;
             target.State = State;
             target.WaitTime = WaitTime;
             target.IsXScroll = IsXScroll;
