@@ -99,6 +99,8 @@ namespace LanbeTix.Gfx
             EditTextView target = (EditTextView)view;
             target.TextLength = TextLength;
             target.LineMax = LineMax;
+            target.Editable = Editable;
+            target.Receivable = Receivable;
         }
         public override ViewBase DeepClone()
         {
