@@ -283,8 +283,8 @@ namespace LanbeTix.Gfx
             }
 
             view.TextSize = TextSize;
-            view.TextAlignH = AlignH;
-            view.TextAlignV = AlignV;
+            view.TextAlignH = TextAlignH;
+            view.TextAlignV = TextAlignV;
             view.TextId = TextId;
             view.Spacing = Spacing;
             view.InitFont(fontInfo);
@@ -310,8 +310,8 @@ namespace LanbeTix.Gfx
             }
 
             view.TextSize = TextSize;
-            view.TextAlignH = AlignH;
-            view.TextAlignV = AlignV;
+            view.TextAlignH = TextAlignH;
+            view.TextAlignV = TextAlignV;
             view.TextId = TextId;
             view.Spacing = Spacing;
             view.InitFont(fontInfo);
@@ -339,8 +339,15 @@ namespace LanbeTix.Gfx
                 view.SwfId = SwfId;
             }
 
-            view.ScaleX = ScaleX;
-            view.ScaleY = ScaleY;
+            if (ScaleX != 0.0f)
+            {
+                view.ScaleX = ScaleX;
+            }
+
+            if (ScaleY != 0.0f)
+            {
+                view.ScaleY = ScaleY;
+            }
 
             parent.AddView(view);
             parent.AddXmlChildView(view);
@@ -386,6 +393,18 @@ namespace LanbeTix.Gfx
         {
             MaskView layout = new MaskView();
             Copy(layout);
+            layout.BaseX = BaseX;
+            layout.BaseY = BaseY;
+            layout.IsApplyColor = IsApplyColor;
+            if (ColorAtt != null)
+            {
+                layout.SetColorFromString(ColorAtt);
+            }
+
+            for (int i = 0; i < Children.Count; i++)
+            {
+                Children[i].Create(layout);
+            }
 
             if (parent != null)
             {
