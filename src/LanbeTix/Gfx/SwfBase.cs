@@ -866,6 +866,7 @@ namespace LanbeTix.Gfx
 			endFloatFrame      = (float)endFrame;	
 			// フレーム変更	 
 			isChangedFrame = true;
+			isEndFrame = false;
 			
 			// 再生方向
 			if ( beginFrame > endFrame ) {
