@@ -149,6 +149,10 @@ namespace LanbeTix.Gfx
 		/// <param name="resetColor">リセット時の色</param>
 		public void Reset( Color resetColor )
 		{
+			if ( isExecuting )
+			{
+				InputManager.Instance.TouchCutOff = false;
+			}
 			isExecuting = false;
             mSprite.SetBaseColor(resetColor);
             startColor = resetColor;
