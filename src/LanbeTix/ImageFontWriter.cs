@@ -87,16 +87,21 @@ public class ImageFontRenderElementWriter : ImageFontWriter, LanbeTix.Gfx.IRende
 
     public void Begin() {
 		// Needs at least one queued, non-empty string, otherwise this throws. The pass is set for
-		// the first character's page.
+		// the first character's page when the font has that character.
 		var firstChar = mStringList[0].text[0];
 		var chara = this.resource.Get(firstChar);
 
-        var texture = this.resource.GetTexture(chara.page);
-        var material = texture.material;
-        material.SetPass(0);
+		if (null == chara) {
+			// No page yet, so RenderString sets the pass at the first drawable character.
+			mCurrentPage = -1;
+		} else {
+			var texture = this.resource.GetTexture(chara.page);
+			var material = texture.material;
+			material.SetPass(0);
 
-		// Remembered so RenderString restarts the quad batch only when the page changes.
-		mCurrentPage = chara.page;
+			// Remembered so RenderString restarts the quad batch only when the page changes.
+			mCurrentPage = chara.page;
+		}
 
         GL.Begin(GL.QUADS);
         GL.Color(Color.white);
