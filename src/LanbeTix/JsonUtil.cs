@@ -18,7 +18,8 @@ namespace LanbeTix
 		/// <returns></returns>
 		public static JsonData GetArray(JsonData jdata, string key)
 		{
-			// The key is read without a ContainsKey check, unlike GetObject.
+			// The key is checked first, as in GetObject.
+			if(!jdata.ContainsKey(key)) return null;
 			JsonData jsonArray = jdata[key];
 			if(jsonArray.IsArray)
 			{
@@ -105,10 +106,15 @@ namespace LanbeTix
 			float ret = 0.0f;
 			JsonData tmp = jdata[key];
 			if(tmp.IsDouble){
-				// Only double and string values are read; a JSON integer such as 3 falls through
-				// and gives 0.
+				// Double, int, long and string values are read.
 				ret = (float)(double)jdata[key];
 			}else 
+			if(tmp.IsInt){
+				ret = (float)(int)jdata[key];
+			}else
+			if(tmp.IsLong){
+				ret = (float)(long)jdata[key];
+			}else
 			if(tmp.IsString){
 				string strValue = (string)jdata[key]; // lv 扱い
 		 		if(!float.TryParse(strValue, out ret)){ ret = 0.0f;}
@@ -170,10 +176,12 @@ namespace LanbeTix
 			}
 			long ret = 0L;
 			JsonData tmp = jdata[key];
-			// Only long values and strings are read here; a value small enough to be held as an
-			// int gives 0, while the single-argument overload below also accepts int.
+			// Long, int and string values are read here, as in the single-argument overload below.
 			if(tmp.IsLong){
 				ret = (long)jdata[key];
+			}else
+			if(tmp.IsInt){
+				ret = (long)(int)jdata[key];
 			}else
 			if(tmp.IsString){
 				string strValue = (string)jdata[key]; // lv 扱い
@@ -210,6 +218,7 @@ namespace LanbeTix
 		{
 			// -1 means the key is missing, so a stored -1 also returns notExistValue; any other
 			// nonzero number counts as true.
+			if(jdata.ContainsKey(key) && jdata[key].IsBoolean) return (bool)jdata[key];
 			int flag = GetInt(jdata, key, -1);
 			switch(flag)
 			{
@@ -244,7 +253,15 @@ namespace LanbeTix
 		    else if (value is long   ){ writer.Write(((long)  value).ToString()); }
 		    else if (value is ulong  ){ writer.Write(((ulong) value).ToString()); }
 		    else if (value is float  ){ writer.Write(((float) value).ToString()); }
-		    else if (value is bool   ){ writer.Write(((bool)  value).ToString()); }
+		    else if (value is bool   ){ writer.Write((bool)  value); }
+		    else if (value is double ){ writer.Write((double)value); }
+		    else if (value is Dictionary<string,object>){ WriteObject(writer, null, (Dictionary<string,object>)value); }
+		    else if (value is List<object>){
+		        writer.WriteArrayStart();
+		        foreach (object item in (List<object>)value){ WriteValue(writer, string.Empty, item); }
+		        writer.WriteArrayEnd();
+		    }
+		    else if (value == null   ){ writer.Write((string)null); }
 		}
 		
 		/// <summary> 辞書形式を書き込む再帰処理 </summary>
