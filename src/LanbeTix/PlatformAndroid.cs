@@ -151,7 +151,7 @@ namespace LanbeTix
 		{
 			if(null != mActivity)
 			{
-				mActivity.Call("RegisterInBackground");
+				mActivity.Call("UnregisterInBackground");
 			}
 			else
 			{
@@ -185,7 +185,7 @@ namespace LanbeTix
 	            string locale = mActivity.CallStatic<string>("GetLocale");
 	            string[] splitted = locale.Split ('_');
 	            lang = splitted[0];
-	            country = splitted[1];
+	            country = splitted.Length > 1 ? splitted[1] : "";
             }
             else
             {
