@@ -10,6 +10,7 @@ namespace LanbeTix {
   public class SceneAsyncLoader : MonoBehaviour {
     public static SceneAsyncLoader Create( string sceneName ) {
       var go = new GameObject( "SceneAsyncLoader" );
+      DontDestroyOnLoad( go );
       var sc = go.AddComponent<SceneAsyncLoader>();
       sc.sceneName = sceneName;
       return sc;
