@@ -45,8 +45,14 @@ namespace LanbeTix {
 		
 		
 		// アプリケーションが終了するときは、シングルトンのMonoBehaviourは新規生成しない
-		void OnDestroy () {
+		void OnApplicationQuit () {
 			mApplicationIsQuitting = true;
+		}
+
+		void OnDestroy () {
+			if (mInstance == this) {
+				mInstance = null;
+			}
 		}
 		
 		

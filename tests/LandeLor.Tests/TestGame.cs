@@ -126,6 +126,9 @@ namespace LandeLor.Tests
 				Console.SetOut(console);
 				Console.SetIn(input);
 				Environment.SetEnvironmentVariable("LANDELOR_DATA", null);
+				foreach (Type t in typeof(BelratorGlobal).Assembly.GetTypes())   // the program's process ends: the next one is not quitting
+					if (t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>))
+						t.BaseType.GetField("mApplicationIsQuitting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			}
 			return output.ToString();
 		}
