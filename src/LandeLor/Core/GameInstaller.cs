@@ -94,6 +94,7 @@ namespace LandeLor.Core
 				StartCoroutine("Co_Install");
 			} else {
 				update = Update_Idle;
+				mIsCompleted = true;
 			}
 		}
 
