@@ -60,7 +60,7 @@ namespace LandeLor.Game
 
 		/// <summary>
 		/// Sends every pending achievement one at a time; the loop ends when the save data returns
-		/// -1 for "no pending ID" or the game service becomes inactive.
+		/// -1 for "no pending ID", the game service becomes inactive or a send fails.
 		/// </summary>
 		private IEnumerator AsyncLoadFunc()
 		{
@@ -81,8 +81,8 @@ namespace LandeLor.Game
 				{
 					yield return null;
 				}
-				// On failure the ID is not cleared, so the same ID is sent again on the next pass
-				// of the loop.
+				// On failure the ID is not cleared and the loop ends, so the ID stays pending for a
+				// later send.
 				if( GetGameManager().GameCenterResponseSuccess()  )
 				{
 					GetSaveDataInstance().ClearAchievementID( id );
@@ -90,6 +90,10 @@ namespace LandeLor.Game
 					// not sent again if the app stops partway.
 					GetSaveDataInstance().Export();
 					id = GetSaveDataInstance().GetAchievementID();
+				}
+				else
+				{
+					yield break;
 				}
 			}
 		}
