@@ -96,7 +96,7 @@ namespace LandeLor.Game
 					}
 
 					// エフェクトの参照を作成(歯車落下位置計算用)
-					GameObject animRef = GameObject.Instantiate(orgEffect, Vector3.zero, Quaternion.identity) as GameObject;
+					GameObject animRef = orgEffect ? GameObject.Instantiate(orgEffect, Vector3.zero, Quaternion.identity) as GameObject : null;
 					if(animRef!=null)
 					{
 						animRef.SetActive(false);
@@ -159,7 +159,7 @@ namespace LandeLor.Game
 			m_motionEnable = false;
 
 			// アニメーションセット
-			if(m_animationRef && m_animationRef.animation)
+			if(m_animationRef && m_animationRef.animation && m_animationRef.animation.clip)
 			{
 				m_animationRef.animation.Rewind();
 				// 速度調整
