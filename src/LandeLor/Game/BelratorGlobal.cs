@@ -713,6 +713,10 @@ namespace LandeLor.Game
 
 			int rate = 0;
 
+			if(growupList == null){
+				return 0;
+			}
+
 			if(level -1 >= growupList.Length) {
 
 			}
@@ -775,6 +779,9 @@ namespace LandeLor.Game
 			}
 
 			int rate = 0;
+			if(growupList == null){
+				return 0;
+			}
 			if(level -1 >= growupList.Length) {
 			}
 
