@@ -705,6 +705,7 @@ namespace LandeLor.Game
 			STR = data.STR;
 			Attribute = data.Attribute;
 			AttackType = data.AttackType;
+			RaceType = data.RaceType;
 			ChargeMagicID = data.ChargeMagicID;
 			QuickMagicID = data.QuickMagicID;
 			AbilityID = data.AbilityID;
@@ -717,6 +718,7 @@ namespace LandeLor.Game
 			Exp = data.Exp;
 			NextExp = data.NextExp;
 			Favorite = data.Favorite;
+			EvolItem.Clear();
 			for (int i = 0; i < data.EvolItem.Count; i++)
 			{
 				clItemInfo obj = new clItemInfo();
