@@ -240,10 +240,11 @@ namespace LandeLor.Game
 			{
 				chara_model.ModelBase.SetActive(true);
 			}
-			// This assumes the model has loaded. If the scene resumes before loading completes,
-			// ModelBase may be null here.
+			// If the scene resumes before loading completes, ModelBase may be null here, and the
+			// motion is started once loading finishes.
 			string		motion = "M" + (m_info.ID % 10000).ToString("D4");
-			chara_model.ModelBase.PlayMotion(motion + "_00", true);
+			if (chara_model != null && chara_model.ModelBase != null)
+				chara_model.ModelBase.PlayMotion(motion + "_00", true);
 			// The favourite flag may have changed in a pushed scene, such as the forum, so the
 			// button is refreshed from the card data on resume.
 			m_gui.SetFavorite(m_info.Favorite != 0);
@@ -472,8 +473,8 @@ namespace LandeLor.Game
 				m_gui.SetRarityIcon(m_info.Rarity, m_info.ID);
 				m_gui.SetFavorite(protocol.response_.Favorite == 1);
 				m_info.Favorite = (int)protocol.response_.Favorite;
-				m_gui.SetSkillData(0, m_info.ChargeMagicID);
-				m_gui.SetSkillData(1, m_info.QuickMagicID);
+				m_gui.SetSkillData(0, m_info.QuickMagicID);
+				m_gui.SetSkillData(1, m_info.ChargeMagicID);
 				m_gui.SetSkillData(2, m_info.AbilityID);
 				m_gui.SetAbilityCost(0, m_info.Capacity);
 			}
@@ -493,8 +494,8 @@ namespace LandeLor.Game
 				m_gui.SetType(m_info.Attribute);
 				m_gui.SetRarityIcon(m_info.Rarity, m_info.ID);
 				m_gui.SetFavorite(m_info.Favorite == 1);
-				m_gui.SetSkillData(0, m_info.ChargeMagicID);
-				m_gui.SetSkillData(1, m_info.QuickMagicID);
+				m_gui.SetSkillData(0, m_info.QuickMagicID);
+				m_gui.SetSkillData(1, m_info.ChargeMagicID);
 				m_gui.SetSkillData(2, m_info.AbilityID);
 				m_gui.SetAbilityCost(0, m_info.Capacity);
 			}
