@@ -45,6 +45,7 @@ public class CharaIconTextureManager
 	{
 		if(resTextureNameList.Count>0) {
 			mDataTextureList = new List<UnityEngine.Texture2D>(resTextureNameList.Count);
+			mDataTextureList.AddRange(new UnityEngine.Texture2D[resTextureNameList.Count]);
 			mDataUvFileList = new List<byte[]>(resTextureNameList.Count);
 			for(int i=0;i<resTextureNameList.Count;i++){
 				string texName = resTextureNameList[i];
@@ -62,7 +63,7 @@ public class CharaIconTextureManager
 		{
 			return;
 		}
-		mDataTextureList.Insert(n, req.Response.Objects[0] as UnityEngine.Texture2D);
+		mDataTextureList[n] = req.Response.Objects[0] as UnityEngine.Texture2D;
 	}
 
 	private void LoadedUvListAb(AssetBundleRequest req, int n)
