@@ -735,6 +735,15 @@ namespace LandeLor.Game
                 {
                     poss = DataPool[counter]; //高速化用のプール参照                    
                 }
+                CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
+                if (picked != null)
+                {
+                    poss._info = picked;
+                }
+                else if (Materials.Exists(obj => obj == poss._info))
+                {
+                    poss._info = new CardData();
+                }
                 panel.Load();
 
                 var card = poss._info;
@@ -745,7 +754,7 @@ namespace LandeLor.Game
                 card.SetDefaultData(card.ID, card.Lv);
                 card.HP = (int)info.Hp;
                 card.STR = (int)info.Atk;
-                poss._use = false;
+                poss._use = (picked != null);
                 poss._inParty = (info.InParty == 1);
                 Charas.Add(poss);
                 ViewChara.Add(poss);
@@ -800,6 +809,7 @@ namespace LandeLor.Game
                 }
             }
 
+            UpdateButtonParam();
             GameManager.Instance.LoadingInfo = false;
         }
 
@@ -857,6 +867,17 @@ namespace LandeLor.Game
                 {
                     poss = DataPool[counter]; //高速化用のプール参照
                 }
+                // A picked card of the same character is reused, and a picked card is never
+                // overwritten with another character.
+                CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
+                if (picked != null)
+                {
+                    poss._info = picked;
+                }
+                else if (Materials.Exists(obj => obj == poss._info))
+                {
+                    poss._info = new CardData();
+                }
                 panel.Load();
 
                 var card = poss._info;
@@ -867,10 +888,10 @@ namespace LandeLor.Game
                 card.SetDefaultData(card.ID, card.Lv);
                 card.HP = (int)info.Hp;
                 card.STR = (int)info.Atk;
-                poss._use = false;
+                poss._use = (picked != null);
                 poss._inParty = (info.InParty == 1);
-                // Only ViewChara receives these entries here. Charas stays cleared until more
-                // pages arrive.
+                // These entries go to both Charas and ViewChara, so paging and lookups see them.
+                Charas.Add(poss);
                 ViewChara.Add(poss);
                 Buttons.Add(panel);
 
@@ -922,6 +943,7 @@ namespace LandeLor.Game
                 }
             }
 
+            UpdateButtonParam();
             GameManager.Instance.LoadingInfo = false;
         }
 
@@ -1267,10 +1289,13 @@ namespace LandeLor.Game
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_CANCEL, false);
                         CardData _mat_data = owner.Materials[index];
                         secret.RemoveMaterialChara( _mat_data );
-                        // Materials shares CardData objects with Charas, so the owning entry is
-                        // found by reference and its check flag cleared.
+                        // Materials shares CardData objects with Charas, so the owning entry, when
+                        // loaded, is found by reference and its check flag cleared.
                         PossessionData _poss = owner.Charas.Find(obj => obj._info == _mat_data);
-                        _poss._use = false;
+                        if (_poss != null)
+                        {
+                            _poss._use = false;
+                        }
                         owner.Materials.Remove(_mat_data);
                         owner.UpdateButtonParam();
                         break; //削除レーンの場合はイベントとして処理
@@ -1307,9 +1332,7 @@ namespace LandeLor.Game
                     case (int)SaleOperator.emCustomButtonType.Remove:
 					{
                         //詳細画面に飛ぶ
-						CardData choice_info = scene.Materials[index];
-						// Found by reference to reach the same CardData in Charas.
-						CardData select_info = scene.Charas.Find(obj => obj._info == choice_info)._info;
+						CardData select_info = scene.Materials[index];
 						Singleton<BelratorGlobal>.Instance.InfomationCard = select_info;
 
 						// 遷移
