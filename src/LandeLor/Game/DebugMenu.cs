@@ -50,7 +50,7 @@ namespace LandeLor.Game
 			this.mScrollPosition = new Vector2 (0, 0);
 			float view_width = 350;
 			// Sized from the two built-in items: 2 × 110 + 50 = 270, where 110 is one button
-			// height plus BUTTON_SPAN. Items added later do not change it.
+			// height plus BUTTON_SPAN. Menu items added later grow it in Add.
 			float view_height = this.mList.Count * 110.0f + 50.0f;
 			this.mViewRect = new Rect (0, 0, view_width, view_height);
 			// Runs from y 100 to 50 above the bottom of the base screen size.
@@ -64,6 +64,7 @@ namespace LandeLor.Game
 			// 未使用パラメータ排除
 			Item add = new Item (title, scene);
 			this.mList.Add (add);
+			this.mViewRect.height = this.mList.Count * 110.0f + 50.0f;
 		}
 
 		private void Add(string title, Item.Type itemType)
@@ -130,6 +131,7 @@ namespace LandeLor.Game
 					//戻る
 					if (ScaleGUI.Button(new Rect(x, y, width, height), item.Name))
 					{
+						ScaleGUI.EndScrollView ();
 						return true;
 					}
 					y += height + BUTTON_SPAN;
@@ -138,6 +140,7 @@ namespace LandeLor.Game
 					if (ScaleGUI.Button(new Rect(x, y, width, height), item.Name))
 					{
 						this.mChooseItem = item;
+						ScaleGUI.EndScrollView ();
 						return true;
 					}
 					y += height + BUTTON_SPAN;
