@@ -55,7 +55,7 @@ namespace LandeLor.Game
 
 		private void SetAssetBundleData()
 		{
-			for (int i = 0; i < name_list.Count; ++i)
+			for (int i = 0; i < bundle_list.Count; ++i)
 			{
 				// Relies on bundle_list[i] matching name_list[i]; a failed bundle is skipped and
 				// its bank is not registered.
