@@ -23,6 +23,10 @@ namespace LandeLor.Game
 		{
 			// Old data is dropped before the send, so the getters return their defaults until the
 			// reply arrives.
+			if( m_questId != questId )
+			{
+				System.Array.Clear( m_rankingData, 0, m_rankingData.Length );
+			}
 			m_questId	= questId;
 			m_data		= null;
 			m_req = new LandeLor.Net.EventEndlessDungeonShow();

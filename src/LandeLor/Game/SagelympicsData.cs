@@ -17,6 +17,9 @@ namespace LandeLor.Game
 
 		public void Request(long questId)
 		{
+			if (m_questId != questId) {
+				Array.Clear(m_rankingData, 0, m_rankingData.Length);
+			}
 			m_questId = questId;
 			m_data = null;
 			m_req = new SagelympicsShow();

@@ -52,6 +52,10 @@ namespace LandeLor.Game
 		/// </summary>
 		public void Request(long questId)
 		{
+			if (this.m_questId != questId)
+			{
+				System.Array.Clear(this.m_rankingData, 0, this.m_rankingData.Length);
+			}
 			this.m_questId = questId;
 			// Old data is cleared, so the getters return their defaults until Wait sees a
 			// successful response.
