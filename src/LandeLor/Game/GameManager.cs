@@ -504,8 +504,12 @@ namespace LandeLor.Game
 		/// </summary>
 		static public void FadeReset()
 		{
-			// Snaps straight to transparent with no animation. This method has no null check on
-			// fade.
+			if (null == Instance.fade)
+			{
+				return;
+			}
+
+			// Snaps straight to transparent with no animation.
 			Instance.fade.Reset(new Color(0, 0, 0, 0));
 		}
 
