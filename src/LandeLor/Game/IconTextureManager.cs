@@ -211,6 +211,7 @@ namespace LandeLor.Game
 		{
 			if (req.HasError())
 			{
+				m_LoadList.Remove( tex );
 				return;
 			}
 
@@ -246,6 +247,7 @@ namespace LandeLor.Game
 		public void ReleaseStand()
 		{
 			m_StandUv.Clear();
+			m_LoadList.Clear();
 			mAssetBundleRequests.CleanUp();
 		}
 	}
