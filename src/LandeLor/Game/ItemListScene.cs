@@ -175,10 +175,10 @@ namespace LandeLor.Game
 			{
 				yield return null;
 			}
-			// One panel is built for each of the ITEM_TYPE_MAX kinds. They are created only after
-			// the preload panel is ready and are reused by index below, so at most ITEM_TYPE_MAX
-			// item entries can be shown.
-			for (int i = 0; i < ITEM_TYPE_MAX; ++i)
+			// One panel is built for each of the ITEM_TYPE_MAX kinds, or for each received item
+			// entry if there are more. They are created only after the preload panel is ready and
+			// are reused by index below.
+			for (int i = 0; i < System.Math.Max(ITEM_TYPE_MAX, m_ItemInfo.Count); ++i)
 			{
 				var panel = new clQGuiItemListPanel();
 				panel.Load();
@@ -245,7 +245,7 @@ namespace LandeLor.Game
 				}
 			} else {
 				// Reached when chkData returned -1, which means the item request failed.
-				throw new UnityEngine.UnityException( "Item通信がうまく行かなかったらしい" );
+				Leave();
 			}
 			GameManager.Instance.LoadingInfo = false;
 		}
