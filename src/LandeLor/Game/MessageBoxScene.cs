@@ -152,6 +152,7 @@ namespace LandeLor.Game
         {
             if( this.m_caption != null)    {   this.m_caption.Delete(); }
             if( this.m_gui != null)        {   this.m_gui.Delete(); }
+            if( this.m_bg != null)         {   this.m_bg.Delete(); }
         }
 
         
@@ -200,6 +201,7 @@ namespace LandeLor.Game
 			List<clQGuiMessageBoxListButton> buttons = new List<clQGuiMessageBoxListButton>();
 			List<MessageBoxScene.stMessageInfo> infoList = new List<MessageBoxScene.stMessageInfo>();
 			m_messageSum = this.m_proto.response_.InformationDataList.Count;
+			this.m_pages.Add( this.m_proto );
 			int messageNum = this.getMessageNum();
 			// At most 30 entries are shown per response.
 			if( messageNum > 30 )
@@ -331,7 +333,16 @@ namespace LandeLor.Game
 		
 		private void GotoMessageDispScene( int index )
 		{
-			this.Parent.PushScene ( new MessageDispScene( Parent ,this.m_proto.response_.InformationDataList[index], (uint)(this.m_proto.response_.InformationDataList[index].Id) ) );
+			foreach( LandeLor.Net.InfomationList page in this.m_pages )
+			{
+				int n = Math.Min( page.response_.InformationDataList.Count, 30 );
+				if( index < n )
+				{
+					this.Parent.PushScene ( new MessageDispScene( Parent ,page.response_.InformationDataList[index], (uint)(page.response_.InformationDataList[index].Id) ) );
+					return;
+				}
+				index -= n;
+			}
 		}
 		
         private class MenuButtonDelegate : InputDelegate
@@ -369,6 +380,7 @@ namespace LandeLor.Game
 		//データ読み込み時に使用
 		private System.Collections.IEnumerator m_async_func = null;
 		private LandeLor.Net.InfomationList m_proto;
+		private List<LandeLor.Net.InfomationList> m_pages = new List<LandeLor.Net.InfomationList>();
 		
 		private int m_lastMessageId = 0;
 		private int m_messageSum = 0;
