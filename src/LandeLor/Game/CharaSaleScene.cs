@@ -291,6 +291,16 @@ namespace LandeLor.Game
                 m_preLoad.Delete();
             }
 
+            if (m_sort != null)
+            {
+                m_sort.Delete();
+            }
+
+            if (m_qgui_overlay_sort != null)
+            {
+                m_qgui_overlay_sort.Delete();
+            }
+
             
         }
 

@@ -534,6 +534,14 @@ namespace LandeLor.Game
 			{
 				this.m_preLoad.Delete();
 			}
+			if (this.m_sort != null)
+			{
+				this.m_sort.Delete();
+			}
+			if (this.m_qgui_overlay_sort != null)
+			{
+				this.m_qgui_overlay_sort.Delete();
+			}
 		}
 
 		public bool InBaseArea()

@@ -278,6 +278,8 @@ namespace LandeLor.Game
 		{
 			if(m_gui != null) { m_gui.Delete(); }
 			if(m_caption != null) { m_caption.Delete(); }
+			if(m_sort != null) { m_sort.Delete(); }
+			if(m_qgui_overlay_sort != null) { m_qgui_overlay_sort.Delete(); }
 		}
 		public void DoSort(clSortMonster.SortType sort, clRefineMonster.RefineType refine)
 		{
@@ -1130,7 +1132,7 @@ namespace LandeLor.Game
 				// cleared before it is placed on the card being edited, so one character is never
 				// a support in two places at once.
 				EditDeck.Cards[same_idx].SupportCard[slot] = null;
-				EditDeck.Cards[CardIndex].SupportCard[slot] = card;
+				EditDeck.Cards[CardIndex].SupportCard[AbilityIndex] = card;
 				Leave();
 			}
 		}

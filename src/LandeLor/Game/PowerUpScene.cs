@@ -591,6 +591,8 @@ namespace LandeLor.Game
 			if( m_caption != null      ) m_caption.Delete();
 			if( m_gui != null  	       ) m_gui.Delete();
 			if( m_preLoad != null      ) m_preLoad.Delete();
+			if( m_sort != null         ) m_sort.Delete();
+			if( m_qgui_overlay_sort != null ) m_qgui_overlay_sort.Delete();
 		}
 
 		public bool InBaseArea()
