@@ -169,6 +169,7 @@ namespace LandeLor.Game
 						// The slot unlocks once Lv reaches OpenLevel. For example, Lv 10 with
 						// OpenLevel 10 counts as unlocked.
 						m_gui.CharaStat[index].Status.AbilityButton[0].SetChangeIcon( true );
+						m_gui.CharaStat[index].Status.AbilityButton[0].SetSelecatable( true );
 
 					} else {
 						//ロック状態の表示
@@ -193,6 +194,7 @@ namespace LandeLor.Game
 						//有効状態の時
 						m_gui.CharaStat[index].Status.AbilityButton[1].SetDispLock( false, string.Empty );
 						m_gui.CharaStat[index].Status.AbilityButton[1].SetChangeIcon( true );
+						m_gui.CharaStat[index].Status.AbilityButton[1].SetSelecatable( true );
 
 					} else {
 						//ロック状態の表示
