@@ -1023,9 +1023,9 @@ namespace LandeLor.Game
             int hpOld = m_hp;
             m_hp -= damage;
 
-            // Death is only handled when HP drops below 0. Damage that exactly reaches 0 leaves HP
-            // at 0 without calling ClearStatus or QuestScene.Dead.
-            if (m_hp < 0)
+            // Death is handled when HP drops below 0, or when damage takes a living member exactly
+            // to 0.
+            if (m_hp < 0 || (m_hp == 0 && hpOld > 0))
             {
                 m_hp = 0;
                 ClearStatus(false);
