@@ -413,6 +413,13 @@ namespace LandeLor.Game
 					}
 				}
 			}
+			// バンドルロード失敗.
+			if (m_bookModelPrefab == null)
+			{
+				SetPermitBtnTouch(true);
+				m_gui.In();
+				m_step = eEffectStep.eStep_Result;
+			}
 		}
 
 		public void EffectLoadCB(AssetBundleRequest req, int index)
@@ -442,6 +449,13 @@ namespace LandeLor.Game
 						set++;
 					}
 				}
+			}
+			else
+			{
+				// バンドルロード失敗.
+				SetPermitBtnTouch(true);
+				m_gui.In();
+				m_step = eEffectStep.eStep_Result;
 			}
 		}
 

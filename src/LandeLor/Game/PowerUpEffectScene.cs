@@ -501,9 +501,11 @@ namespace LandeLor.Game
 				}
 				if ( m_bookModelPrefab == null ) {
 					// バンドルロード失敗.
+					Step = eSceneStep.eStep_CardUpdate;
 				}
 			} else {
 				// バンドルロード失敗.
+				Step = eSceneStep.eStep_CardUpdate;
 			}
 		}
 
@@ -531,6 +533,7 @@ namespace LandeLor.Game
 				}
 			} else {
 				// バンドルロード失敗.
+				Step = eSceneStep.eStep_CardUpdate;
 			}
 		}
 
