@@ -473,6 +473,9 @@ namespace LandeLor.Game
 			for (int i = 0; i < res.PartyMonsterList.Count; i++) {
 				LandeLor.Net.QuestStart.Response.PartyMonsterInfo pmonst = res.PartyMonsterList [i];
 				if (pmonst.MonsterId > 0 && pmonst.Pos >= 1 && pmonst.Pos <= 5) {
+					if (pindex [pmonst.Pos - 1] < 0) {
+						numParty ++;
+					}
 					pindex [pmonst.Pos - 1] = i;
 					// Position 5 is the helper slot. It is left out of the level average so it
 					// cannot raise its own cap.
@@ -480,7 +483,6 @@ namespace LandeLor.Game
 						sumLV += (int)pmonst.Lv;
 						numLV ++;
 					}
-					numParty ++;
 				}
 			}
 			// 助っ人LV
@@ -596,7 +598,7 @@ namespace LandeLor.Game
 			int numBattle = this.m_battleData.Length;
 			nbytes += 4;
 			for (int i = 0; i < numBattle; i++) {
-				BattleData bd = this.m_battleData [i];
+				BattleData bd = this.m_battleData [i] ?? new BattleData ();
 				int numTreasure = bd.TreasureInfoData != null ? bd.TreasureInfoData.Length : 0;
 				int numEnemy = bd.EnemyInfoData != null ? bd.EnemyInfoData.Length : 0;
 				nbytes += 4;	// BattleType
@@ -729,7 +731,7 @@ namespace LandeLor.Game
 			numBattleData.CopyTo (buf, offset);
 			offset += numBattleData.Length;
 			for (int i = 0; i < numBattle; i++) {
-				BattleData bd = this.m_battleData [i];
+				BattleData bd = this.m_battleData [i] ?? new BattleData ();
 				// バトルタイプ・話ID
 				byte[] battleType = System.BitConverter.GetBytes ((int)bd.BattleType);
 				battleType.CopyTo (buf, offset);
