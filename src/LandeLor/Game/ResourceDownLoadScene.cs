@@ -5,7 +5,7 @@ namespace LandeLor.Game
 {
 	/// <summary>
 	/// Asks the player to confirm, then downloads the missing bundles in batches whose total
-	/// extract size stays under 70 MiB, one batch at a time.
+	/// extract size stays under 70 MiB (a larger single bundle gets its own batch), one batch at a time.
 	/// </summary>
 	public class ResourceDownLoadScene : LocalSceneBase
 	{
@@ -168,7 +168,7 @@ namespace LandeLor.Game
 
 		/// <summary>
 		/// Greedy packing: each pass takes, in order, every remaining name that still fits under 70
-		/// MiB. A single file of 70 MiB or more never fits, so the outer loop never ends.
+		/// MiB. A single file of 70 MiB or more is placed alone in its own batch.
 		/// </summary>
 		private void MakeList()
 		{
@@ -184,7 +184,7 @@ namespace LandeLor.Game
 				while (need_to_dl_names.Count > count)
 				{
 					name = need_to_dl_names [count];
-					if (total + LanbeTix.SingletonMonoBehaviour<DataCacheControler>.Instance.GetExtractLength(name) < 70 * 1024 * 1024)
+					if (temp_list.Count == 0 || total + LanbeTix.SingletonMonoBehaviour<DataCacheControler>.Instance.GetExtractLength(name) < 70 * 1024 * 1024)
 					{
 						total += LanbeTix.SingletonMonoBehaviour<DataCacheControler>.Instance.GetExtractLength(name);
 						temp_list.Add(name);
