@@ -228,8 +228,8 @@ namespace LandeLor.Game
 		}
 
 		/// <summary>
-		/// The array is resized to the server's total count, keeping rows already loaded; if the
-		/// total shrinks, CopyTo throws.
+		/// The array is resized to the server's total count, keeping rows already loaded up to the
+		/// new count.
 		/// </summary>
 		private void UpdateRankingArray(SagelympicsRank.Response data)
 		{
@@ -238,7 +238,7 @@ namespace LandeLor.Game
 			}
 			if (data.RankingSum != m_rankingArray.Length) {
 				RankingNode[] tmp = new RankingNode[data.RankingSum];
-				m_rankingArray.CopyTo(tmp, 0);
+				Array.Copy(m_rankingArray, tmp, Math.Min(m_rankingArray.Length, tmp.Length));
 				m_rankingArray = tmp;
 			}
 			m_rankingNum = data.RankingSum;
@@ -265,15 +265,18 @@ namespace LandeLor.Game
 		public long RankingDataNum { get { return (m_rankingArray != null) ? (long)m_rankingArray.Length : 0; } }
 
 		/// <summary>
-		/// Before any response m_rankingArray is null and this throws. A missing row starts a
+		/// Before any response this returns null. A row without data gives null and starts a
 		/// request for that rank unless one is running.
 		/// </summary>
 		public RankingNode GetRankingData(long rank)
 		{
-			if (rank <= 0 || rank > m_rankingArray.Length) {
+			if (m_rankingArray == null || rank <= 0 || rank > m_rankingArray.Length) {
 				return null;
 			}
 			RankingNode node = m_rankingArray[rank - 1];
+			if (node != null && !node.HasData) {
+				node = null;
+			}
 			if (node == null && m_reqStatus != 0) {
 				Request(rank);
 			}
@@ -282,11 +285,11 @@ namespace LandeLor.Game
 		
 		public bool HasRankingData(long rank)
 		{
-			if (rank <= 0 || rank > m_rankingArray.Length) {
+			if (m_rankingArray == null || rank <= 0 || rank > m_rankingArray.Length) {
 				return false;
 			}
 			RankingNode node = m_rankingArray[rank - 1];
-			if (node == null) {
+			if (node == null || !node.HasData) {
 				return false;
 			}
 			return true;
