@@ -276,9 +276,11 @@ namespace LandeLor.Game
 			{
 				m_qgui_menu_caption.Out();
 			}
-			// Pops on every leave, even when InitializeGUI pushed nothing because the flag was
-			// zero or negative.
-			GameManager.Instance.QguiManager.PopTouchPriority();
+			// Pops only when InitializeGUI pushed, which is when the top panel was created.
+			if( m_qgui_event_top_rank != null )
+			{
+				GameManager.Instance.QguiManager.PopTouchPriority();
+			}
 		}
 
 		/// <summary>

@@ -496,7 +496,7 @@ namespace LandeLor.Game
 		public void InitializeGUI(int rankingFlag)
 		{
 			// The flag chooses which set of GUIs gets built. A negative flag builds nothing and
-			// pushes no touch priority, yet Leave still pops one.
+			// pushes no touch priority, and Leave then pops none.
 			this.m_rankingFlag = rankingFlag;
 			if (this.m_rankingFlag >= 0)
 			{
@@ -556,9 +556,12 @@ namespace LandeLor.Game
 			// fields to null. Coming back after this needs InitializeGUI to run again.
 			this.Release();
 
-			// This pops the priority pushed in InitializeGUI. When the flag was negative, nothing
-			// was pushed.
-			GameManager.Instance.QguiManager.PopTouchPriority();
+			// This pops the priority pushed in InitializeGUI, which pushes only when the flag is 0
+			// or more.
+			if (this.m_rankingFlag >= 0)
+			{
+				GameManager.Instance.QguiManager.PopTouchPriority();
+			}
 		}
 
 		
