@@ -661,7 +661,7 @@ namespace LandeLor.Game
 			for (int i = 0; i < m_audioSourceSE.Length; i++) {
 				AudioSource audioSource = m_audioSourceSE[i];
 				// Stops every slot holding this clip, whichever request started it.
-				if ( audioSource.clip.Equals( audioClip ) )
+				if ( audioSource.clip == audioClip )
 				{
 					if ( audioSource.isPlaying == true)
 					{
