@@ -264,6 +264,16 @@ namespace LandeLor.Game
 				m_back.Delete();
 			}
 
+			if (m_comPop != null)
+			{
+				m_comPop.Delete();
+			}
+
+			if (m_preload != null)
+			{
+				m_preload.Delete();
+			}
+
 			if (m_panels != null)
 			{
 				foreach (var i in m_panels)
