@@ -58,7 +58,7 @@ namespace LandeLor.Game
 				return m_reqStatus;
 			}
 			
-			if( m_req.IsRun() == false )
+			if( m_reqStatus == 0 && m_req.IsRun() == false )
 			{
 				if( m_req.GetResponseCode() == 0 )
 				{

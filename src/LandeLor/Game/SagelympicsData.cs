@@ -49,7 +49,7 @@ namespace LandeLor.Game
 				return m_reqStatus;
 			}
 
-			if (m_req.IsRun() == false) {
+			if (m_reqStatus == 0 && m_req.IsRun() == false) {
 				// 通信完了
 				if (m_req.GetResponseCode() == 0) {
 					// 通信に成功した

@@ -95,7 +95,7 @@ namespace LandeLor.Game
 			}
 			// Nothing changes while the request is still running, so Wait keeps returning 0 and is
 			// meant to be polled each frame.
-			if(m_req.IsRun() == false)
+			if(m_reqStatus == 0 && m_req.IsRun() == false)
 			{
 				// A response code of 0 is the only success. Any other code sets -1, which stays in
 				// place because of the check on m_reqStatus above.
