@@ -94,7 +94,7 @@ namespace LandeLor.Game
             if(data.RankingSum != m_rankingArray.Length)
             {
                 RankingNode[] temp = new RankingNode[data.RankingSum];
-                m_rankingArray.CopyTo(temp,0);
+                Array.Copy(m_rankingArray, temp, Math.Min(m_rankingArray.Length, temp.Length));
                 m_rankingArray = temp;
             }
 
@@ -132,18 +132,19 @@ namespace LandeLor.Game
         }
 
         /// <summary>
-        /// Rank is 1-based. Out-of-range ranks return null. A null slot starts a fetch unless one
-        /// is already pending, and the caller gets null for now.
+        /// Rank is 1-based. Out-of-range ranks return null. A slot without data starts a fetch
+        /// unless one is already pending, and the caller gets null for now.
         /// </summary>
         public RankingNode GetRankingData(long rank)
         {
-            if (rank <= 0 || rank > m_rankingArray.Length) return null;
+            if (m_rankingArray == null || rank <= 0 || rank > m_rankingArray.Length) return null;
 
             RankingNode node = m_rankingArray[rank - 1];
 
-            if(node == null && m_reqStatus != 0)
+            if(node == null || !node.HasData)
             {
-                Request(rank);
+                if (m_reqStatus != 0) Request(rank);
+                return null;
             }
 
             return node;
@@ -153,11 +154,11 @@ namespace LandeLor.Game
         /// </summary>
         public bool HasRankingData(long rank)
         {
-            if (rank <= 0 || rank > m_rankingArray.Length) return false;
+            if (m_rankingArray == null || rank <= 0 || rank > m_rankingArray.Length) return false;
 
             RankingNode node = m_rankingArray[rank - 1];
 
-            if (node == null) return false;
+            if (node == null || !node.HasData) return false;
 
             return true;
         }
