@@ -93,6 +93,12 @@ namespace LandeLor.Game
 				m_gui.Off();
 				m_gui.Delete();
 			}
+			if ( m_detail != null )
+			{
+				m_detail.Off();
+				m_detail.Delete();
+				m_detail = null;
+			}
 		}
 		
 		public override bool IsReady()
