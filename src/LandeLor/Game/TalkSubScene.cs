@@ -266,7 +266,10 @@ namespace LandeLor.Game
             if (m_skip_mode)
             {
                 // A model switched off during skip must not reappear at cd_skipend.
-                m_skip_monster_id = -1;
+                if (m_skip_monster_id == monster_id)
+                {
+                    m_skip_monster_id = -1;
+                }
             }
 
             if (type == MOD_ANIM_NONE)
@@ -991,9 +994,9 @@ namespace LandeLor.Game
 
             foreach (var bb in model_dic)
             {
-                // Models 10001 and 10002 can be shared instances held by BelratorGlobal, so they are
-                // not released here.
-                if (bb.Value.ModelId != 10001 && bb.Value.ModelId != 10002)
+                // Models 10001 and 10002 can be shared instances held by BelratorGlobal, so those
+                // shared instances are not released here.
+                if (!ReferenceEquals(bb.Value, LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10001) && !ReferenceEquals(bb.Value, LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10002))
                 {
                     bb.Value.Release();
                 }
