@@ -836,7 +836,7 @@ namespace LandeLor.Game
 					else if( (first_boot_ == true) && (schemeType == (int)WatchZaltevikScheme.SchemeType.ZALTEVIK_MIGRATION) && (time != "-1") )
 					{
 						// 最初の起動、引き継ぎチェック
-						phase_ = emPhase.F_ZALTEVIK_SCHEME_WAIT;
+						phase_ = emPhase.FCP_TITLE_ACTIVE_TOP;
 					}
 					else
 					{
