@@ -103,8 +103,18 @@ namespace LandeLor.Game
 			if(m_caption != null) {
 				m_caption.Delete();
 			}
+			if(m_panel != null) {
+				foreach(clQGuiTorophyListEx panel in m_panel)
+				{
+					m_gui.RemovePanel(panel);
+					panel.Delete();
+				}
+			}
 			if(m_gui != null) {
 				m_gui.Delete();
+			}
+			if(m_preload != null) {
+				m_preload.Delete();
 			}
 		}
 
