@@ -967,9 +967,9 @@ namespace LandeLor.Game
 			//--------------------------------------------------------------
 			//2.AuthIDは40byte固定。使ってない所は0で埋める
 			var temp = m_auth_id;
-			// A string over the field width is skipped entirely and idx does not advance, so every
-			// later field is written at the wrong offset. The byte count equals temp.Length only
-			// when every character is ASCII.
+			// A string over the field width is not written; the field is left as zeros and idx
+			// still advances by its width. The byte count equals temp.Length only when every
+			// character is ASCII.
 			if( temp.Length <= 40 ){
 				System.Text.Encoding.ASCII.GetBytes(temp).CopyTo(array, idx);
 				idx += temp.Length;
@@ -979,6 +979,7 @@ namespace LandeLor.Game
 				}
 			}
 			else {
+				idx += 40;
 			}
 			
 			//3.m_tutorial
@@ -1018,6 +1019,7 @@ namespace LandeLor.Game
 				}
 			}
 			else {
+				idx += 150;
 			}
 			
 			//5.m_param_02〜m_param_06(ビット演算用),実績
@@ -1064,6 +1066,7 @@ namespace LandeLor.Game
 				}
 			}
 			else {
+				idx += 40;
 			}
 
 			//7.最後に選択したパーティ
