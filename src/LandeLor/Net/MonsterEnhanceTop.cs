@@ -76,6 +76,7 @@ namespace LandeLor.Net
 				var Unpacker	= new PostMessageUnpacker(objs);
 				// Reads into the field declared in this class.
 				Unpacker.Get(ref ResponseCode);
+				base.ResponseCode = ResponseCode;
 				// On a negative code both lists stay empty and MonsterSum stays 0.
 				if(ResponseCode < 0)
 				{

@@ -40,8 +40,8 @@ namespace LandeLor.Net
 		public class Response : ResponseBase
 		{
 			/// <summary>
-			/// This field hides the inherited ResponseCode, so the base class member is not set by
-			/// this unpack.
+			/// This field hides the inherited ResponseCode; the unpack copies the code into the base
+			/// class member too.
 			/// </summary>
 			public ResponseCode ResponseCode;
 			public long MonsterSum;
@@ -58,6 +58,7 @@ namespace LandeLor.Net
 				ResponseBase.PostMessageUnpacker unpack = new ResponseBase.PostMessageUnpacker(objs);
 
 				unpack.Get(ref ResponseCode);
+				base.ResponseCode = ResponseCode;
 
 				if (ResponseCode < 0)
 				{
