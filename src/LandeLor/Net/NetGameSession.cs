@@ -433,10 +433,11 @@ namespace LandeLor.Net
         if(request_data_type_miss != -1){//データ化失敗
           GameManager.Instance.LoadingInfo = false;
           DispErrNoticeOK("NET_ERR_REQUEST_NULL",1);
+          check_watch_ = WatchList[WatchList.Count-1];
           request_data_type_miss = -1;
         }
       //vvvv response行列を監視してエラーチェック
-        for(int cnt = WatchList.Count-1;cnt >= 0;cnt--){
+        for(int cnt = WatchList.Count-1;cnt >= 0 && state_ == emState.ERR_WATCH;cnt--){
           check_watch_ = WatchList[cnt];
           Net.UrlRequestRawHandler hn = WatchList[cnt].handler_;
           debug_resp_ = "SEND";
@@ -549,6 +550,9 @@ namespace LandeLor.Net
             string mt_url = Singleton<MessageManager>.Instance.GetMessage("InApp","Maintenance_URL");
             GameManager.Instance.CreateWebView(new WebView.CallBack(CallbackWebView));
             GameManager.Instance.OpenWebView(mt_url);
+            check_watch_.handler_.hm_state_ = Net.UrlRequestRawHandler.HM_State.FATAL;
+            WatchList.Remove(check_watch_);
+            check_watch_ = null;
             state_ = emState.ERR_WATCH;
             break;
           }
@@ -752,10 +756,9 @@ namespace LandeLor.Net
       // A message that does not start with "EXIT" recreates the web view with this same callback.
       if(msg.IndexOf("EXIT") == 0){
         string[] commands = msg.Split(',');
-        if(commands[0].IndexOf("EXIT") != 0)
+        if(commands[0].IndexOf("EXIT") == 0)
         {
           GameManager.Instance.DestroyWebView();
-          GameManager.Instance.CreateWebView(new WebView.CallBack(CallbackWebView));
         }
       }
       else{
