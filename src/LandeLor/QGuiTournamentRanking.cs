@@ -342,9 +342,9 @@ namespace LandeLor
 
       for ( int i = 0; i < digitNum; i++ )
       {
-        // One digit uses the odd column, so 7 lands in [0,1], which is the null slot of row 0.
-        turnNumImageView[i + offset, tmpOddEven].IsRender = true;
-        turnNumImageView[i + offset, tmpOddEven].SetTexture( uvList, uvMan.GetUVData( turnStringHead + outputValue[i].ToString() ) );
+        // One digit uses row 1 (the centred view), two digits use row 0 with the tens digit in column 0.
+        turnNumImageView[tmpOddEven, digitNum - 1 - i + offset].IsRender = true;
+        turnNumImageView[tmpOddEven, digitNum - 1 - i + offset].SetTexture( uvList, uvMan.GetUVData( turnStringHead + outputValue[i].ToString() ) );
       }
     }
 

@@ -45,6 +45,9 @@ namespace LandeLor.Tests
 			// HP 140, 130, 120: the Drop Sprite (3), the Sprout Imp (5), the Ember Pup (1); newest first they were 5, 3, 1
 			Assert.Matches(@"(?s)ch_ch 24,224 [^\n]*face_0003.*ch_ch 24,384 [^\n]*face_0005.*ch_ch 142,224 [^\n]*face_0001", d[1]);
 			Assert.Contains("root_det_name_txt 90,108 340x60 \"Drop Sprite\"", d[2]);
+			// the race table's one-digit turn count stands in the centred view
+			Assert.Matches(@"id=turnnum_01 [^\n]*image=tour_rank_turnnum_0[1-9]", output);
+			Assert.DoesNotContain("id=turnnum_1 ", output);
 			Assert.Contains(d, x => x.Contains("image=res_tour_txtrank_01") && x.Contains("sw_tourpop_coin_num 167,610 462x42 \"x3\""));
 			Assert.True(Application.loadedLevelName == "MapScene", output);
 			Answered("tournament/show");
