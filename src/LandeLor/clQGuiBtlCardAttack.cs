@@ -100,6 +100,7 @@ namespace LandeLor
 			TexUVList texData = LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.GetIconTextureManager().GetStandIconTexList( monster_id );
 			if( texData != null ) {
 				SetTexture( texData, texData.GetUVData( "body_0001" ) );
+				m_CharaTexWait = CHARATEXWAIT_NOACTION;
 			}
 			else {
 				// A later call overwrites any pending id, so only the most recent request is
