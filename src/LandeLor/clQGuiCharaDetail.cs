@@ -627,8 +627,7 @@ namespace LandeLor
 
 			//各レアリティの図表示最大値を限界突破に合わせて非表示にする
 			int maxRarity = LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.GetMonsterRarityMax(monster_id);
-			// Stars above the monster's rarity ceiling are hidden; this loop never shows any stars
-			// again, so a star hidden here stays hidden.
+			// Stars above the monster's rarity ceiling are hidden and the others are shown.
 			for(int i = 1; i <= RARITY_MAX; i ++)
 			{
 				LanbeTix.Gfx.ImageView ImageView_rarity = (LanbeTix.Gfx.ImageView)layout.Root.FindViewByExId("root_det_rare" + i.ToString());
@@ -637,6 +636,7 @@ namespace LandeLor
 					ImageView_rarity.Show = false;
 					continue;
 				}
+				ImageView_rarity.Show = true;
 			}
 			
 			// Stars 1 through rarity get the same filled texture; stars above it keep whatever
