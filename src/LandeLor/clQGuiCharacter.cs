@@ -233,6 +233,7 @@ namespace LandeLor
 			{
 				SetDispLoading(false); ;
 				m_chara.SetTexture(list, data_tex);
+				m_CharaTexWait = CHARATEXWAIT_NOACTION;
 			}
 			else
 			{
