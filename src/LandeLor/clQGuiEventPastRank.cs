@@ -101,6 +101,7 @@ namespace LandeLor
                 return;
             }
             this.layout.Root.StartAllAnimGoStop("en_");
+            this.m_phase = clQGuiBase.emPhase.ANIM_EN;
         }
 
         public void AddRankingObject(clQGuiEventPastRankItem item)
