@@ -124,6 +124,7 @@ namespace LandeLor
 								return;
 						}
 						layout.Root.StartAllAnimGoStop("en_");
+						m_phase = emPhase.ANIM_EN;
 				}
 
 				protected override void Initialize()
