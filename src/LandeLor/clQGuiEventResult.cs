@@ -15,6 +15,8 @@ namespace LandeLor
 		ImageView m_Banner;
 
 		private string m_uvData;
+		private AssetBundleRequest m_pendingBannerRq;
+		private RequestParam m_pendingBannerParam;
 
 		AssetBundleRequests m_common = new AssetBundleRequests(150);
 		AssetBundleRequests m_bundle = new AssetBundleRequests(150);
@@ -120,8 +122,14 @@ namespace LandeLor
 				return;
 			}
 
-			// Needs m_uvData from LoadedCommonUVData; if the banner bundle arrives first, m_uvData
-			// is still null here.
+			// Needs m_uvData from LoadedCommonUVData; if the banner bundle arrives first, it is
+			// held until the UV list has been loaded.
+			if (m_uvData == null)
+			{
+				m_pendingBannerRq = rq;
+				m_pendingBannerParam = param;
+				return;
+			}
 			m_UvMan.Initialize( System.Text.Encoding.UTF8.GetBytes( m_uvData), rq.Response.Objects[0] as Texture2D);
 
 			// シートの取得
@@ -142,6 +150,12 @@ namespace LandeLor
 			// The first object in the bundle is kept as text and used as the UV list when the
 			// banner texture arrives.
 			m_uvData = rq.Response.Objects[0].ToString();
+			if (m_pendingBannerRq != null)
+			{
+				AssetBundleRequest pending = m_pendingBannerRq;
+				m_pendingBannerRq = null;
+				LoadedBundleTexture(pending, m_pendingBannerParam);
+			}
 		}
 
 		private class RequestParam
