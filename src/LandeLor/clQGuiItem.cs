@@ -158,6 +158,7 @@ namespace LandeLor
 
         public void SetItemById(int itemType, int itemId)
         {
+            m_ItemTexWait = ITEMTEXWAIT_NOACTION;
             // Type 1 uses the monster icon manager and may wait for the texture; other types use
             // the downloaded item textures and are skipped if not yet available.
             if (itemType == 1)

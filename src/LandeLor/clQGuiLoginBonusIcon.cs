@@ -113,6 +113,7 @@ namespace LandeLor
         /// </summary>
         public void SetItemById(int itemType,int itemId)
         {
+            m_ItemTexWait = ITEMTEXWAIT_NOACTION;
             //キャラ
             if (itemType == 1)
             {
