@@ -44,9 +44,8 @@ namespace LandeLor
             m_button[0].ChangeTextImage("uf_btn_c00_5");
             m_chara.SetDispLoading(false);
 
-            // Formatting with no arguments turns doubled braces into single braces. A lone brace
-            // throws a FormatException.
-            SetText("sw_list_00_jikotext", string.Format(userinfo, new object[] {}));
+            // The user's text is shown as written, braces included.
+            SetText("sw_list_00_jikotext", userinfo);
             SetText("sw_list_00_lv", string.Format(lv, new object[] {}));
             
             TextView nameView = (TextView)layout.FindViewByExId("sw_list_00_name");
