@@ -955,8 +955,11 @@ namespace LandeLor
 			/// </summary>
 			public void AttachBunnderData()
 			{
+				if( null == m_uvData ) { return; }
 				//テクスチャのリストを初期化
 				m_Textures.Clear();
+				List<LandeLor.Net.QuestMap.Response.BannerInfo> loaded = new List<LandeLor.Net.QuestMap.Response.BannerInfo>();
+				List<AssetBundleRequest> loadedRq = new List<AssetBundleRequest>();
 				//一括でテクスチャ張り付け用のデータを作成
 				for (int i = 0; i < m_BunnerInfo.Count; i++)
 				{
@@ -967,6 +970,8 @@ namespace LandeLor
 						if(obj != null)
 						{
 							m_Textures.Add( obj );
+							loaded.Add( m_BunnerInfo[i] );
+							loadedRq.Add( bundle_list[i] );
 						}
 						else
 						{
@@ -980,6 +985,10 @@ namespace LandeLor
 					}
 
 				}
+
+				m_BunnerInfo = loaded;
+				bundle_list = loadedRq;
+				if( 0 == m_Textures.Count ) { return; }
 
 				//下地の更新
 				m_UvMan.Clear();
@@ -1072,7 +1081,7 @@ namespace LandeLor
 
 			protected void LoadedCommonUVData( AssetBundleRequest rq, int index )
 			{
-				if( rq.HasError() == true ) { return; }
+				if( rq.HasError() == true ) { Debug.LogError( "UV list load failed" ); return; }
 				
 				UnityEngine.Object obj = rq.Response.Objects[0];
 				
