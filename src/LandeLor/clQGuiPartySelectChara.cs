@@ -124,6 +124,7 @@ namespace LandeLor
 			if( monster_id == -1 )
 			{
 				m_IsSetMonster = false;
+				m_CharaTexWait = CHARATEXWAIT_NOACTION;
 				SetDispLoading( false );
 				SetCircle( 0 );	// 認識不可能な値を入れると 0番目が表示される
 				
@@ -143,6 +144,7 @@ namespace LandeLor
 				if( uvlist != null )
 				{
 					SetDispLoading( false );
+					m_CharaTexWait = CHARATEXWAIT_NOACTION;
 					{
 						SetCharaTexture( 3, uvlist, uvlist.GetUVData( "body_0001" ) );
 					}
@@ -197,6 +199,7 @@ namespace LandeLor
 			// -1 hides the tag, since SetTag shows nothing for unknown types.
 			m_Tag.SetTag( CHARATEXWAIT_NOACTION );
 			m_IsSetMonster = false;
+			m_CharaTexWait = CHARATEXWAIT_NOACTION;
 			SetDispLoading( false );
 			SetCircle( 0 );	// 認識不可能な値を入れると 0番目が表示される
 			m_CharaView.enabled = false;
