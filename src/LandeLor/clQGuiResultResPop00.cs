@@ -252,11 +252,12 @@ namespace LandeLor
 				SetItemEnable( count, true );
 				count++;
 			}
-			// Slots after the merged entries are disabled. Their old m_Rewards data stays, so the
+			// Slots after the merged entries are disabled and their counts cleared, so the
 			// same totals come back on the next collapse.
 			for( ; count < ITEM_NUM; count++ )
 			{
 				SetItemEnable( count, false );
+				m_Rewards[count].num = 0;
 			}
 		}
 	}
