@@ -194,7 +194,7 @@ namespace LandeLor
 		///パネル削除処理
 		public void RemovePanel(clQGuiShopButtonGem view)
 		{
-			RemoveFromScrollView("buyjem",view,true);
+			m_board.RemoveFromScrollView("buyjem",view,true);
 			m_panels.Remove(view);
 		}
 
@@ -203,7 +203,7 @@ namespace LandeLor
 		{
 			foreach (clQGuiShopButtonGem panel in m_panels)
 			{
-				RemoveFromScrollView("list",panel,true);
+				m_board.RemoveFromScrollView("buyjem",panel,true);
 			}
 			m_panels.Clear();
 		}
