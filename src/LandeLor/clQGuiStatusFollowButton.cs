@@ -229,10 +229,9 @@ namespace LandeLor
 
 		public void ChangeTexture(string on_bank, string on_key, string of_bank, string of_key)
 		{
-			// The lookups use the bl ids, so this does nothing unless the fl layout contains views
-			// with those ids.
-			ViewBase on_btn = this.layout.Root.FindViewByExId("sw_btn_bl_on_btn");
-			ViewBase of_btn = this.layout.Root.FindViewByExId("sw_btn_bl_off_btn");
+			// The lookups use the fl ids of the on and off button images.
+			ViewBase on_btn = this.layout.Root.FindViewByExId("sw_btn_fl_on_btn");
+			ViewBase of_btn = this.layout.Root.FindViewByExId("sw_btn_fl_off_btn");
 
 			if (on_btn is ImageView)
 			{
