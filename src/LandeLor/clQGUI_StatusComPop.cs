@@ -159,17 +159,15 @@ namespace LandeLor
 				{
 					this.EnableTouchCheck(true);
 					this.m_phase = emPhase.ON_00;
-					// If only one delegate is set, pressing the other button dereferences null
-					// here.
 					if (this.m_okDelegate != null || this.m_backDelegate != null)
 					{
 						if ((object)this.m_pushBtn == (object)this.m_btn)
 						{
-							m_okDelegate.AnimeEndFunc();
+							if (this.m_okDelegate != null) m_okDelegate.AnimeEndFunc();
 						}
 						else if ((object)this.m_pushBtn == (object)this.m_backBtn)
 						{
-							m_backDelegate.AnimeEndFunc();
+							if (this.m_backDelegate != null) m_backDelegate.AnimeEndFunc();
 						}
 					}
 				}

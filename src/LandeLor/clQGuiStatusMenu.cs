@@ -225,14 +225,14 @@ namespace LandeLor
 					{
 						if(m_PushButton == m_followButton)
 						{
-							m_followDelegate.AnimeEndFunc(m_followButton.IsLight);
+							if(m_followDelegate != null) m_followDelegate.AnimeEndFunc(m_followButton.IsLight);
 							// The flag is cleared after one use. The caller must call
 							// EnbaleFollowBtnDelegate before the button responds again.
 							m_followButton.IsEnableDelegate = false;
 						}
 						else if(m_PushButton == m_blockButton)
 						{
-							m_blockDelegate.AnimeEndFunc(m_blockButton.IsLight);
+							if(m_blockDelegate != null) m_blockDelegate.AnimeEndFunc(m_blockButton.IsLight);
 							// One use only, like follow; EnableBlockBtnDelegate re-enables it.
 							m_blockButton.IsEnableDelegate = false;
 						}
@@ -241,7 +241,7 @@ namespace LandeLor
 						{
 							// The comment button has no IsEnableDelegate flag, so it keeps working
 							// without being re-enabled.
-							m_comDelegate.AnimeEndFunc();
+							if(m_comDelegate != null) m_comDelegate.AnimeEndFunc();
 						}
 					}
 				}
