@@ -63,8 +63,8 @@ namespace LandeLor
 				}
 				break;
 			case clQGuiBase.emPhase.ON_00:
-				// Each released button switches to ANIM_TOUCH and calls the delegate with its
-				// index; later buttons are still checked in the same frame.
+				// The first released button switches to ANIM_TOUCH and calls the delegate with its
+				// index; later buttons are not checked in the same frame.
 				for (int i = 0; i < this.m_Buttons.Count; i++)
 				{
 					if (this.m_Buttons[i].GetOffEdge())
@@ -79,6 +79,7 @@ namespace LandeLor
 								i
 							});
 						}
+						break;
 					}
 				}
 				break;

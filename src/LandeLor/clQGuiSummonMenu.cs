@@ -81,9 +81,8 @@ namespace LandeLor
 				case emPhase.ON_00:
 					for (int i = 0; i < m_Buttons.Count; ++i)
 					{
-						// The loop does not stop at the first hit. If two entries release in the
-						// same frame, the last one becomes m_TouchButton and the delegate is
-						// called for each.
+						// The loop stops at the first hit; later entries are not checked in the
+						// same frame.
 						if (m_Buttons[i].GetOffEdge() == true)
 						{
 							EnableTouchCheck(false, true);
@@ -92,6 +91,7 @@ namespace LandeLor
 
 							if (m_delegate != null)
 								m_delegate.OffEdgeFunc(new System.Object[] { i });
+							break;
 						}
 					}
 					break;
