@@ -15,6 +15,7 @@ namespace LandeLor
 		/// </summary>
 		clQGuiTorophyRightButton		m_unAchieveButton;		//全ての称号として使用するボタン
 		clQGuiTorophyLeftButton			m_allButton;			//取得していない称号ボタン
+		bool							m_pressedAll;			// true when the left button was the one released
 
 		public
 		clQGuiTorophy()
@@ -74,6 +75,7 @@ namespace LandeLor
 				// until a button is back to waiting.
 				if( m_allButton.GetOffEdge() && m_allButton.IsLight == false)
 				{
+					m_pressedAll = true;
 					EnableTouchCheck( false, true );
 					m_phase = emPhase.ANIM_TOUCH;
 
@@ -91,6 +93,7 @@ namespace LandeLor
 
 				if (m_unAchieveButton.GetOffEdge() && m_unAchieveButton.IsLight == false)
 				{
+					m_pressedAll = false;
 					EnableTouchCheck( false, true );
 					m_phase = emPhase.ANIM_TOUCH;
 
@@ -108,9 +111,8 @@ namespace LandeLor
 			case emPhase.ANIM_TOUCH:
 			{
 
-				// Both buttons are checked with no tracking of which one was pressed, so a button
-				// already idle in ON_00 also satisfies this on the first frame.
-				if(m_allButton.IsWaiting() == true)
+				// Only the button that was released in ON_00 is checked for returning to waiting.
+				if(m_pressedAll && m_allButton.IsWaiting() == true)
 				{
 					EnableTouchCheck(true, true);
 					m_phase = emPhase.ON_00;
@@ -125,7 +127,7 @@ namespace LandeLor
 					}
 				}
 
-				if(m_unAchieveButton.IsWaiting() == true)
+				if(!m_pressedAll && m_unAchieveButton.IsWaiting() == true)
 				{
 					EnableTouchCheck(true, true);
 					m_phase = emPhase.ON_00;
