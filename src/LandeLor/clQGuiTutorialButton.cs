@@ -53,6 +53,7 @@ namespace LandeLor
 					if (!layout.Root.CheckAnimation()) {
 						// Touch is turned off only once the out animation has finished.
 						EnableTouchCheck(false, true);
+						m_isTouchEnabled = false;
 						Off();
 					}
 					break;
