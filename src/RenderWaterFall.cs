@@ -18,7 +18,7 @@ public class EffectFollowCamera : MonoBehaviour
 			// The z value is the distance from the camera: just past the near clip plane, so the
 			// effect is not clipped.
 			Vector3 followPosition		= new Vector3( 0.5f, 0.5f, camera.nearClipPlane + 0.01f );
-			this.gameObject.transform.position	= camera.ScreenToWorldPoint( followPosition );
+			this.gameObject.transform.position	= camera.ViewportToWorldPoint( followPosition );
 			// Turns the effect to face the camera.
 			this.gameObject.transform.LookAt( camera.transform.position );
         }
@@ -201,15 +201,18 @@ public class ShurikenEffectScale_2 : MonoBehaviour
 	[Range(0, 10)]
 	public float m_Scale = 1;
 	public float m_Speed = 1;
+	private bool m_ScaleApplied = false;
 	
 	void Update()
 	{
-		transform.localScale	*= m_Scale;
+		float scale = m_ScaleApplied ? 1f : m_Scale;
+		m_ScaleApplied = true;
+		transform.localScale	*= scale;
 		ParticleSystem[] particleSystems = gameObject.GetComponentsInChildren<ParticleSystem>();
 		for (int i =0 ; i < particleSystems.Length ; ++i)
 		{
-			particleSystems[i].startSize	*= m_Scale;
-            particleSystems[i].startSpeed	*= m_Scale;
+			particleSystems[i].startSize	*= scale;
+            particleSystems[i].startSpeed	*= scale;
 			particleSystems[i].playbackSpeed = m_Speed;
 		}
 	}

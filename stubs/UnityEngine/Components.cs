@@ -78,6 +78,12 @@ namespace UnityEngine
 			}
 			return cameraToWorldMatrix.MultiplyPoint3x4(view);
 		}
+		/// <summary>x and y 0..1 of the camera's rect; z is the distance in front of the camera.</summary>
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			Rect p = PixelRect;
+			return ScreenToWorldPoint(new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z));
+		}
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Vector3 a = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
