@@ -159,14 +159,18 @@ public class UriDataRequest
 					prev = now;
 					temp_elapsed = 0f;
 				}
-				// A timeout only records the error; the loop keeps waiting until the handle is
-				// done.
+				// A timeout records the error and ends this try.
 				if (temp_elapsed >= Request.TimeOut)
 				{
 					errstr = DataError.ToString(DataError.Id.ClientTimeOut);
+					break;
 				}
 			}
-			// A transport error overwrites a timeout message.
+			if (errstr != null)
+			{
+				continue;
+			}
+			// A transport error becomes the message.
 			if (Handle.error != null) {
 				errstr = Handle.error;
 			}
