@@ -17,6 +17,9 @@ namespace LandeLor.Game
 
 		public void Request(long questId)
 		{
+			if (m_questId != questId) {
+				Array.Clear(m_rankingData, 0, m_rankingData.Length);
+			}
 			m_questId = questId;
 			m_data = null;
 			m_req = new SagelympicsShow();
@@ -46,7 +49,7 @@ namespace LandeLor.Game
 				return m_reqStatus;
 			}
 
-			if (m_req.IsRun() == false) {
+			if (m_reqStatus == 0 && m_req.IsRun() == false) {
 				// 通信完了
 				if (m_req.GetResponseCode() == 0) {
 					// 通信に成功した
@@ -225,8 +228,8 @@ namespace LandeLor.Game
 		}
 
 		/// <summary>
-		/// The array is resized to the server's total count, keeping rows already loaded; if the
-		/// total shrinks, CopyTo throws.
+		/// The array is resized to the server's total count, keeping rows already loaded up to the
+		/// new count.
 		/// </summary>
 		private void UpdateRankingArray(SagelympicsRank.Response data)
 		{
@@ -235,7 +238,7 @@ namespace LandeLor.Game
 			}
 			if (data.RankingSum != m_rankingArray.Length) {
 				RankingNode[] tmp = new RankingNode[data.RankingSum];
-				m_rankingArray.CopyTo(tmp, 0);
+				Array.Copy(m_rankingArray, tmp, Math.Min(m_rankingArray.Length, tmp.Length));
 				m_rankingArray = tmp;
 			}
 			m_rankingNum = data.RankingSum;
@@ -262,15 +265,18 @@ namespace LandeLor.Game
 		public long RankingDataNum { get { return (m_rankingArray != null) ? (long)m_rankingArray.Length : 0; } }
 
 		/// <summary>
-		/// Before any response m_rankingArray is null and this throws. A missing row starts a
+		/// Before any response this returns null. A row without data gives null and starts a
 		/// request for that rank unless one is running.
 		/// </summary>
 		public RankingNode GetRankingData(long rank)
 		{
-			if (rank <= 0 || rank > m_rankingArray.Length) {
+			if (m_rankingArray == null || rank <= 0 || rank > m_rankingArray.Length) {
 				return null;
 			}
 			RankingNode node = m_rankingArray[rank - 1];
+			if (node != null && !node.HasData) {
+				node = null;
+			}
 			if (node == null && m_reqStatus != 0) {
 				Request(rank);
 			}
@@ -279,11 +285,11 @@ namespace LandeLor.Game
 		
 		public bool HasRankingData(long rank)
 		{
-			if (rank <= 0 || rank > m_rankingArray.Length) {
+			if (m_rankingArray == null || rank <= 0 || rank > m_rankingArray.Length) {
 				return false;
 			}
 			RankingNode node = m_rankingArray[rank - 1];
-			if (node == null) {
+			if (node == null || !node.HasData) {
 				return false;
 			}
 			return true;

@@ -52,6 +52,10 @@ namespace LandeLor.Game
 		/// </summary>
 		public void Request(long questId)
 		{
+			if (this.m_questId != questId)
+			{
+				System.Array.Clear(this.m_rankingData, 0, this.m_rankingData.Length);
+			}
 			this.m_questId = questId;
 			// Old data is cleared, so the getters return their defaults until Wait sees a
 			// successful response.
@@ -91,7 +95,7 @@ namespace LandeLor.Game
 			}
 			// Nothing changes while the request is still running, so Wait keeps returning 0 and is
 			// meant to be polled each frame.
-			if(m_req.IsRun() == false)
+			if(m_reqStatus == 0 && m_req.IsRun() == false)
 			{
 				// A response code of 0 is the only success. Any other code sets -1, which stays in
 				// place because of the check on m_reqStatus above.
