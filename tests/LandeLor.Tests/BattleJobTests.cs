@@ -12,13 +12,13 @@ using Xunit;
 namespace LandeLor.Tests
 {
 	/// <summary>
-	/// Job 4: a quest played from the map through the party select to its result, each question answered as a
+	/// A quest played from the map through the party select to its result, each question answered as a
 	/// player who knows the answer would, reading it off the screen; the program then goes back to the map.
 	/// </summary>
 	public class BattleJobTests
 	{
 		[Fact]
-		public void Job4QuestIsAnsweredWonAndItsResultSent()
+		public void QuestIsAnsweredWonAndItsResultSent()
 		{
 			var seen = new List<string>();
 			TestGame.Server.Log = s => { lock (seen) seen.Add(s); };

@@ -10,7 +10,7 @@ using Xunit;
 namespace LandeLor.Tests
 {
 	/// <summary>
-	/// Jobs 2-9 through the start program: the home map's quest list, the party and helper choice,
+	/// Through the start program: the home map's quest list, the party and helper choice,
 	/// the party tutorial, party edit, a monster's detail and forum, and evolution.
 	/// </summary>
 	public class MapPartyBattleJobTests
@@ -31,7 +31,7 @@ namespace LandeLor.Tests
 		readonly List<string> m_Seen = new List<string>();
 
 		[Fact]
-		public void Job2MapAreaShowsQuestList()
+		public void MapAreaShowsQuestList()
 		{
 			string output = Play(Map, "dump", "tap 320 750", "frames 120", "dump");
 			string list = LastDump(output);
@@ -44,7 +44,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job3PartyAndHelperSelectBeforeBattleAndBack()
+		public void PartyAndHelperSelectBeforeBattleAndBack()
 		{
 			string output = Play(Map, Helper.Concat(new[] { "dump", "tap 553 328", "frames 120", "dump", "tap back_btn", "frames 120",
 				"tap back_btn", "frames 120", "dump" }).ToArray());
@@ -61,7 +61,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job5TutorialTalkShowsClosesAndIsSaved()
+		public void TutorialTalkShowsClosesAndIsSaved()
 		{
 			string output = Play(Map, "tap 192 895", "wait PartyScene 600", "frames 200", "tap 320 790", "frames 60", "dump", "tap 320 790", "frames 60", "dump", "tap finger", "frames 200");
 			string[] dumps = Dumps(output);
@@ -72,7 +72,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job5TutorialPanelSkipEndsTheTalk()
+		public void TutorialPanelSkipEndsTheTalk()
 		{
 			string output = Play(Map, "tap 192 895", "wait PartyScene 600", "frames 200", "dump", "tap talk_skip", "frames 60", "dump", "tap finger", "frames 300", "dump");
 			string[] dumps = Dumps(output);
@@ -85,7 +85,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job6PartyEditAutoAndSave()
+		public void PartyEditAutoAndSave()
 		{
 			string output = Play(Map, Party.Concat(new[] { "tap 170 295", "frames 300", "tap 170 830", "frames 200", "dump" }).ToArray());
 			Assert.Contains("\"Edit Party\"", LastDump(output));
@@ -96,7 +96,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job7DetailFavouriteAndForumWrite()
+		public void DetailFavouriteAndForumWrite()
 		{
 			string output = Play(Map, Party.Concat(new[] { "tap 170 295", "frames 300", "hold 115 294 1.5", "frames 300", "dump",
 				"tap 530 250", "frames 120", "tap 530 320", "frames 300", "tap 320 700", "frames 30", "type Feed it early!", "frames 30",
@@ -111,7 +111,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job9EvolutionScreenOpensWithItsList()
+		public void EvolutionScreenOpensWithItsList()
 		{
 			string output = Play(Map, Party.Concat(new[] { "tap 170 465", "frames 300", "tap 320 810", "frames 60", "tap 320 810", "frames 60", "dump" }).ToArray());
 			string screen = LastDump(output);
@@ -123,7 +123,7 @@ namespace LandeLor.Tests
 
 		string Play(string[] prefix, params string[] commands)
 		{
-			string data = Path.Combine(TestGame.Data, "jobs-" + Guid.NewGuid().ToString("N"));
+			string data = Path.Combine(TestGame.Data, "map-" + Guid.NewGuid().ToString("N"));
 			lock (m_Seen) m_Seen.Clear();
 			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
 			try { return TestGame.Play(data, prefix.Concat(commands).ToArray()); }

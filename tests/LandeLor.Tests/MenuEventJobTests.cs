@@ -12,7 +12,7 @@ using Xunit;
 namespace LandeLor.Tests
 {
 	/// <summary>
-	/// Jobs 17-29 (JOBS.md) through the start program: the event entries, my menu and its screens,
+	/// Through the start program: the event entries, my menu and its screens,
 	/// the network error and the debug start. Each test starts a new install.
 	/// </summary>
 	public class MenuEventJobTests
@@ -34,7 +34,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void TournamentRaceRunsToTheMapAndPaysThePrize()
 		{
-			string output = Race("job17", q => true, "tap 60 460", "frames 300", "dump", "tap 480 765", "frames 300", "tap 540 185", "frames 100",
+			string output = Race("tournament", q => true, "tap 60 460", "frames 300", "dump", "tap 480 765", "frames 300", "tap 540 185", "frames 100",
 				"tap 470 598", "frames 30", "tap 320 760", "frames 300", "dump", "hold 74 274 3", "frames 300", "dump", "tap 60 50", "frames 200",
 				"tap 74 274", "frames 300", "tap 320 665", "wait QuestScene 600");
 			string[] d = Dumps(output);
@@ -59,7 +59,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void SagelympicsRaceRunsToTheMapAndPaysThePrize()
 		{
-			string output = Race("job18", q => true, "tap 60 350", "frames 200", "tap 320 446", "frames 300", "dump", "tap 320 735", "frames 200",
+			string output = Race("sagelympics", q => true, "tap 60 350", "frames 200", "tap 320 446", "frames 300", "dump", "tap 320 735", "frames 200",
 				"tap 553 328", "frames 200", "tap 320 665", "wait QuestScene 600");
 			string[] d = Dumps(output);
 			Assert.Contains("midasil2 190,20 420x60 \"Sagelympics\"", d[0]);
@@ -84,7 +84,7 @@ namespace LandeLor.Tests
 			string output;
 			try
 			{
-				output = TestGame.Drive(Path.Combine(TestGame.Data, "job17-retire-" + Guid.NewGuid().ToString("N")), printed => {
+				output = TestGame.Drive(Path.Combine(TestGame.Data, "tournament-retire-" + Guid.NewGuid().ToString("N")), printed => {
 					if (start.Count > 0) return start.Dequeue();
 					if (!dumped) { dumped = true; return turns++ < 200 ? "dump" : null; }
 					dumped = false;
@@ -104,7 +104,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void SubjugationEntryShowsRecordAndPlace()
 		{
-			string[] d = Dumps(Play("job19", Map, "tap 60 350", "frames 200", "tap 320 206", "frames 300", "dump"));
+			string[] d = Dumps(Play("subjugation", Map, "tap 60 350", "frames 200", "tap 320 206", "frames 300", "dump"));
 			Assert.Contains("\"Bounty hunt\"", d[0]);
 			Assert.Contains("\"Your record\"", d[0]);
 			Answered("event/subjugation_show");
@@ -113,7 +113,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void EndlessDungeonEntryShowsBestWave()
 		{
-			string[] d = Dumps(Play("job20", Map, "tap 60 350", "frames 200", "tap 320 326", "frames 300", "dump"));
+			string[] d = Dumps(Play("endless", Map, "tap 60 350", "frames 200", "tap 320 326", "frames 300", "dump"));
 			Assert.Contains("\"Endless dungeon\"", d[0]);
 			Assert.Contains("\"Best wave\"", d[0]);
 			Answered("event/inf_dngn_show");
@@ -138,7 +138,7 @@ namespace LandeLor.Tests
 			string output;
 			try
 			{
-				output = TestGame.Drive(Path.Combine(TestGame.Data, "job20-run-" + Guid.NewGuid().ToString("N")), printed => {
+				output = TestGame.Drive(Path.Combine(TestGame.Data, "endless-run-" + Guid.NewGuid().ToString("N")), printed => {
 					if (start.Count > 0) return start.Dequeue();
 					if (!dumped) { dumped = true; return turns++ < 600 ? "dump" : null; }
 					dumped = false;
@@ -180,7 +180,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void NoticesOpenAndMyMenuShowsItsEntries()
 		{
-			string[] d = Dumps(Play("job21", Map, "tap 580 460", "frames 300", "dump", "tap 320 182", "frames 200", "dump",
+			string[] d = Dumps(Play("notices", Map, "tap 580 460", "frames 300", "dump", "tap 320 182", "frames 200", "dump",
 				"tap back_btn", "frames 120", "tap back_btn", "frames 120", "tap 576 895", "wait MyMenuScene 600", "frames 200", "dump"));
 			Assert.Contains("\"Notices\"", d[0]);
 			Assert.Contains("\"Welcome\"", d[0]);
@@ -195,7 +195,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void StatusCommentEditAndForumWrite()
 		{
-			string[] d = Dumps(Play("job22", MyMenu, "tap 120 200", "frames 150", "tap 525 250", "frames 30", "tap 320 430", "frames 5",
+			string[] d = Dumps(Play("comment", MyMenu, "tap 120 200", "frames 150", "tap 525 250", "frames 30", "tap 320 430", "frames 5",
 				"type Quiz lover from the west.", "frames 10", "tap 425 560", "frames 120", "dump", "tap 60 50", "frames 120",
 				"tap 520 200", "frames 150", "tap 320 700", "frames 5", "type Hello from my own board!", "frames 10", "tap 325 793", "frames 120", "dump"));
 			Assert.Contains("root_status_pl_msg 40,220 400x80 \"Quiz lover from the west.\"", d[0]);
@@ -208,7 +208,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void FriendFoundByNameIsFollowedAndListed()
 		{
-			string[] d = Dumps(Play("job23", MyMenu, "tap 320 200", "frames 120", "tap 520 385", "frames 150", "tap 320 790", "frames 5",
+			string[] d = Dumps(Play("friend", MyMenu, "tap 320 200", "frames 120", "tap 520 385", "frames 150", "tap 320 790", "frames 5",
 				"type brine", "frames 100", "tap 380 270", "frames 100", "dump", "tap 270 595", "frames 30", "tap 60 50", "frames 60",
 				"tap 120 385", "frames 150", "dump"));
 			Assert.Contains("\"You are now following Sage Brine.\"", d[0]);
@@ -223,7 +223,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void WrongCodeRefusedSerialCodeAccepted()
 		{
-			string[] d = Dumps(Play("job24", MyMenu, "tap 320 375", "frames 120", "tap 320 540", "frames 5", "type WRONG", "frames 10",
+			string[] d = Dumps(Play("serial", MyMenu, "tap 320 375", "frames 120", "tap 320 540", "frames 5", "type WRONG", "frames 10",
 				"tap 320 633", "frames 100", "dump", "tap 270 595", "frames 20", "tap 320 540", "frames 5", "type LANDELOR001", "frames 10",
 				"tap 320 633", "frames 100", "dump"));
 			Assert.Contains("\"This code is not valid.", d[0]);
@@ -234,7 +234,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void PushToggleSendsPushOpt()
 		{
-			string[] d = Dumps(Play("job25", MyMenu, "tap 320 550", "frames 200", "dump", "tap 510 428", "frames 100"));
+			string[] d = Dumps(Play("push", MyMenu, "tap 320 550", "frames 200", "dump", "tap 510 428", "frames 100"));
 			Assert.Contains("\"Push Notices\"", d[0]);
 			Answered("auth/push_opt");
 			Assert.False(Singleton<clSaveData>.Instance.IsPushNotification());   // on in a new install, off after the tap
@@ -243,7 +243,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void HelpListOpensAPage()
 		{
-			string[] d = Dumps(Play("job26", MyMenu, "tap 520 550", "frames 200", "dump", "tap 320 182", "frames 200", "dump"));
+			string[] d = Dumps(Play("help", MyMenu, "tap 520 550", "frames 200", "dump", "tap 320 182", "frames 200", "dump"));
 			Assert.Contains("\"Monsters and parties\"", d[0]);
 			Assert.Contains("\"Quiz battles\"", d[1]);
 			Assert.Contains("\"Help\"", d[1]);
@@ -252,7 +252,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void TrophiesListed()
 		{
-			string[] d = Dumps(Play("job27", MyMenu, "tap 120 550", "frames 200", "dump"));
+			string[] d = Dumps(Play("trophies", MyMenu, "tap 120 550", "frames 200", "dump"));
 			Assert.Contains("\"Trophies\"", d[0]);
 			Assert.Contains("\"First steps\"", d[0]);
 			Assert.Contains("\"Not yet achieved\"", d[0]);
@@ -275,7 +275,7 @@ namespace LandeLor.Tests
 				string uid = s.Split(' ')[2];
 				TestGame.Server.Quiz("/quiz/auth/login", Encoding.ASCII.GetBytes("//belrator:" + uid + ":::\r\n"));
 			};
-			string output = Play("job28", Map, "tap 580 350", "frames 150", "dump", "tap pop2_ok",
+			string output = Play("session", Map, "tap 580 350", "frames 150", "dump", "tap pop2_ok",
 				"frames 150", "dump", "tap pop2_ok", "wait TitleScene 900", "frames 100");   // the message may come late on a busy machine
 			Assert.True(Dumps(output).Any(d => d.Contains("id=pop2_ok")), output + string.Join("\n", Seen()));
 			Assert.Contains("-- scene ErrScene loaded", output);
@@ -286,7 +286,7 @@ namespace LandeLor.Tests
 		[Fact]
 		public void DebugStartOpensTestPurchaseWhichStaysUnpaid()
 		{
-			string data = Path.Combine(TestGame.Data, "job29-" + Guid.NewGuid().ToString("N"));
+			string data = Path.Combine(TestGame.Data, "debug-" + Guid.NewGuid().ToString("N"));
 			lock (m_Seen) m_Seen.Clear();
 			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
 			// A new process has no store object yet; an earlier test's (the gem shop's) stays in LanbeTix.Purchase's statics.
@@ -315,17 +315,17 @@ namespace LandeLor.Tests
 
 		// ------------------------------------------------------------------ helpers
 		/// <summary>A race from the map: the commands to the battle, then the battle as BattleJobTests.Battle plays it.</summary>
-		string Race(string job, Func<string, bool?> right, params string[] commands)
+		string Race(string name, Func<string, bool?> right, params string[] commands)
 		{
 			lock (m_Seen) m_Seen.Clear();
 			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
-			try { return BattleJobTests.Battle(Path.Combine(TestGame.Data, job + "-" + Guid.NewGuid().ToString("N")), right, null, Map.Concat(commands).ToArray()); }
+			try { return BattleJobTests.Battle(Path.Combine(TestGame.Data, name + "-" + Guid.NewGuid().ToString("N")), right, null, Map.Concat(commands).ToArray()); }
 			finally { TestGame.Server.Log = null; }
 		}
 
-		string Play(string job, string[] prefix, params string[] commands)
+		string Play(string name, string[] prefix, params string[] commands)
 		{
-			string data = Path.Combine(TestGame.Data, job + "-" + Guid.NewGuid().ToString("N"));
+			string data = Path.Combine(TestGame.Data, name + "-" + Guid.NewGuid().ToString("N"));
 			lock (m_Seen) m_Seen.Clear();
 			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); m_Hook?.Invoke(s); };
 			try { return TestGame.Play(data, prefix.Concat(commands).ToArray()); }

@@ -10,7 +10,7 @@ using Xunit;
 namespace LandeLor.Tests
 {
 	/// <summary>
-	/// Jobs 10-16 through the start program: sale of monsters, the character book, the item list, summons,
+	/// Through the start program: sale of monsters, the character book, the item list, summons,
 	/// the shop (box expansion, an unpaid gem purchase), the gift box and the login bonus.
 	/// </summary>
 	public class MonsterShopJobTests
@@ -37,7 +37,7 @@ namespace LandeLor.Tests
 		readonly List<string> m_Seen = new List<string>();
 
 		[Fact]
-		public void Job10SaleShrinksBoxAndAddsCoins()
+		public void SaleShrinksBoxAndAddsCoins()
 		{
 			// the three oldest are the starting monsters; the last one is in no party
 			string output = Play(Start.Concat(Close).Concat(Summons).Concat(Party).Concat(new[] { "tap 470 465", "frames 300", "dump",
@@ -53,7 +53,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job11CharacterBookListsOwnedAndShowsDetail()
+		public void CharacterBookListsOwnedAndShowsDetail()
 		{
 			string output = Play(Start.Concat(Close).Concat(Party).Concat(new[] { "tap 170 635", "frames 300", "dump", "tap 64 214", "frames 300", "dump" }).ToArray());
 			string[] dumps = Dumps(output);
@@ -64,7 +64,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job12ItemListSaysNoItems()
+		public void ItemListSaysNoItems()
 		{
 			string output = Play(Start.Concat(Close).Concat(Party).Concat(new[] { "tap 470 635", "frames 300", "dump" }).ToArray());
 			string list = Dumps(output).Last();
@@ -74,7 +74,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job13FriendAndGemSummonDrawMonsters()
+		public void FriendAndGemSummonDrawMonsters()
 		{
 			string output = Play(Start.Concat(Close).Concat(new[] { "tap 320 895", "wait SummonScene 600", "frames 300", "tap 320 320", "frames 200",
 				"tap 165 750", "frames 60", "dump", "tap 390 595", "frames 450", "tap 560 150", "frames 150", "dump", "tap 320 755", "frames 120",
@@ -90,7 +90,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job14ShopExpandsBoxAndGemPurchaseStaysUnpaid()
+		public void ShopExpandsBoxAndGemPurchaseStaysUnpaid()
 		{
 			string output = Play(Start.Concat(Close).Concat(new[] { "tap 448 895", "wait ShopScene 600", "frames 200", "tap 320 490", "frames 60",
 				"tap 390 595", "frames 150", "dump", "tap 270 595", "frames 60", "tap 320 680", "frames 200", "dump", "tap 320 275", "frames 60",
@@ -108,7 +108,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job15GiftBoxPresentAddsCoins()
+		public void GiftBoxPresentAddsCoins()
 		{
 			string output = Play(Start.Concat(Close).Concat(new[] { "tap 580 350", "frames 300", "tap 535 228", "frames 150", "dump" }).ToArray());
 			string box = Dumps(output).Last();
@@ -120,7 +120,7 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
-		public void Job16LoginBonusShowsOnMapAfterFirstStart()
+		public void LoginBonusShowsOnMapAfterFirstStart()
 		{
 			string output = Play(Start.Concat(new[] { "dump" }).Concat(Close).Concat(new[] { "dump" }).ToArray());
 			string[] dumps = Dumps(output);

@@ -10,13 +10,13 @@ using Xunit;
 namespace LandeLor.Tests
 {
 	/// <summary>
-	/// Job 2: a quest left in its second wave (the program quit in the battle) is offered again on the next
+	/// A quest left in its second wave (the program quit in the battle) is offered again on the next
 	/// start; chosen, its battle goes on at that wave with the HP it had, and is won from there.
 	/// </summary>
 	public class ResumeJobTests
 	{
 		[Fact]
-		public void Job2QuestQuitInWaveTwoResumesThere()
+		public void QuestQuitInWaveTwoResumesThere()
 		{
 			string data = Path.Combine(TestGame.Data, "resume-" + Guid.NewGuid().ToString("N"));
 			var seen = new List<string>();

@@ -6,7 +6,7 @@ using Xunit;
 namespace LandeLor.Tests
 {
 	/// <summary>
-	/// Job 4, skills: the damage rules of the battle's scripts, tried on the live members and enemy of the
+	/// Skills: the damage rules of the battle's scripts, tried on the live members and enemy of the
 	/// first quest (played from the start) when the genre is first to be chosen.
 	/// </summary>
 	public class SkillJobTests

@@ -1,5 +1,5 @@
-// Namespaces that files of the game folders import but take nothing from (gaps.md, "Namespaces
-// imported by the sources that no missing type needs"): each is made to exist by one empty type.
+// Namespaces that files of the game folders import but take nothing from: each is made to exist
+// by one empty type.
 namespace LandeLor.Core.Draw { internal static class GameNamespaceAnchor { } }
 namespace LandeLor.Game.Adx { internal static class GameNamespaceAnchor { } }
 namespace LandeLor.Game.Button { internal static class GameNamespaceAnchor { } }
