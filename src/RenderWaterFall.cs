@@ -14,7 +14,6 @@ public class EffectFollowCamera : MonoBehaviour
 		Camera camera	= LandeLor.Game.QuestScene.Instance.MainCamera;
         if( camera )
 		{
-			Vector2 baseSize			= LanbeTix.SystemManager.BaseScreenSize;
 			// The z value is the distance from the camera: just past the near clip plane, so the
 			// effect is not clipped.
 			Vector3 followPosition		= new Vector3( 0.5f, 0.5f, camera.nearClipPlane + 0.01f );
