@@ -1288,7 +1288,7 @@ namespace LandeLor.Game
             {
                 int type = int.Parse(param[0].ToString());
                 int index = int.Parse(param[1].ToString());
-                SaleOperator secret = (SaleOperator)param[2];
+                SaleOperator op = (SaleOperator)param[2];
                 CharaSaleScene owner = (CharaSaleScene)_parent;
 
                 Debug.Log("TouchFunc Type[" + type + "] index[" + index + "]");
@@ -1298,7 +1298,7 @@ namespace LandeLor.Game
                     case (int)SaleOperator.emCustomButtonType.Remove:
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_CANCEL, false);
                         CardData _mat_data = owner.Materials[index];
-                        secret.RemoveMaterialChara( _mat_data );
+                        op.RemoveMaterialChara( _mat_data );
                         // Materials shares CardData objects with Charas, so the owning entry, when
                         // loaded, is found by reference and its check flag cleared.
                         PossessionData _poss = owner.Charas.Find(obj => obj._info == _mat_data);
@@ -1318,7 +1318,7 @@ namespace LandeLor.Game
             {
                 int type = int.Parse(param[0].ToString());
                 int index = int.Parse(param[1].ToString());
-                SaleOperator secret = (SaleOperator)param[2];
+                SaleOperator op = (SaleOperator)param[2];
                 CharaSaleScene scene = (CharaSaleScene)_parent;
 
                 Debug.Log("HoldingFunc Type[" + type + "] index[" + index + "]");
@@ -1358,7 +1358,7 @@ namespace LandeLor.Game
             {
                 int type = int.Parse(param[0].ToString());
                 int index = int.Parse(param[1].ToString());
-                SaleOperator secret = (SaleOperator)param[2];
+                SaleOperator op = (SaleOperator)param[2];
                 CharaSaleScene owner = (CharaSaleScene)_parent;
 
                 Debug.Log("ReleaseFunc Type[" + type + "] index[" + index + "]");
@@ -1376,7 +1376,7 @@ namespace LandeLor.Game
                         {
                             GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_CANCEL, false);
                             //動的モジュールにレーンを消しますと伝える
-                            secret.RemoveMaterialChara( data );
+                            op.RemoveMaterialChara( data );
 
                             owner.ViewChara[ index ]._use = false;
                             owner.Materials.Remove(data);
@@ -1398,7 +1398,7 @@ namespace LandeLor.Game
                                 else
                                 {
                                     //動的モジュールに追加可能かどうか判定してもらう
-                                    if (secret.SetMaterialChara(data))
+                                    if (op.SetMaterialChara(data))
                                     {
                                         //追加
                                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_CHECK, false);
@@ -1422,7 +1422,7 @@ namespace LandeLor.Game
             {
                 int type = int.Parse(param[0].ToString());
                 int index = int.Parse(param[1].ToString());
-                SaleOperator secret = (SaleOperator)param[2];
+                SaleOperator op = (SaleOperator)param[2];
 
                 Debug.Log("LiberationFunc Type[" + type + "] index[" + index + "]");
 

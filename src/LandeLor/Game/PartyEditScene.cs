@@ -913,28 +913,28 @@ namespace LandeLor.Game
             public static Deck[] CreateEditDeck(Deck[] Source)
             {
                 Deck[] ret = new Deck[5];
-                for (int corpus = 0; corpus < 5; corpus++)
+                for (int deck_no = 0; deck_no < 5; deck_no++)
                 {
-                    ret[corpus] = new Deck();
+                    ret[deck_no] = new Deck();
                     int max_cards = 4;
-                    ret[corpus].Cards = new DeckCard[max_cards];
+                    ret[deck_no].Cards = new DeckCard[max_cards];
                     for (int i = 0; i < max_cards; i++)
                     {
-                        DeckCard dcard = Source[corpus].Cards[i];
-                        ret[corpus].Cards[i] = new DeckCard();
+                        DeckCard dcard = Source[deck_no].Cards[i];
+                        ret[deck_no].Cards[i] = new DeckCard();
                         if (dcard.MainCard != null)
                         {
-                            ret[corpus].Cards[i].MainCard = new Card();
-                            ret[corpus].Cards[i].MainCard.Data = new CardData();
-                            ret[corpus].Cards[i].MainCard.Data.Copy(dcard.MainCard.Data);
+                            ret[deck_no].Cards[i].MainCard = new Card();
+                            ret[deck_no].Cards[i].MainCard.Data = new CardData();
+                            ret[deck_no].Cards[i].MainCard.Data.Copy(dcard.MainCard.Data);
                         }
                         for (int j = 0; j < 2; j++)
                         {
                             if (dcard.SupportCard[j] != null)
                             {
-                                ret[corpus].Cards[i].SupportCard[j] = new Card();
-                                ret[corpus].Cards[i].SupportCard[j].Data = new CardData();
-                                ret[corpus].Cards[i].SupportCard[j].Data.Copy(dcard.SupportCard[j].Data);
+                                ret[deck_no].Cards[i].SupportCard[j] = new Card();
+                                ret[deck_no].Cards[i].SupportCard[j].Data = new CardData();
+                                ret[deck_no].Cards[i].SupportCard[j].Data.Copy(dcard.SupportCard[j].Data);
                             }
                         }
                     }

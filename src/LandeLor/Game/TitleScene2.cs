@@ -818,22 +818,22 @@ namespace LandeLor.Game
 			    case emPhase.ZALTEVIK_SCHEME_CHECK:
 				if( WatchZaltevikScheme.Instance.IsReceive() == true )
 				{
-					string time = WatchZaltevikScheme.Instance.Code;
+					string code = WatchZaltevikScheme.Instance.Code;
 					string redirect_uri = WatchZaltevikScheme.Instance.RedirectUri;
 					int schemeType = WatchZaltevikScheme.Instance.Type;
 					//--------------
-					if( (schemeType == (int)WatchZaltevikScheme.SchemeType.ZALTEVIK) && (time != "-1") )
+					if( (schemeType == (int)WatchZaltevikScheme.SchemeType.ZALTEVIK) && (code != "-1") )
 					{
 						// 通常起動
 						AuthAtidReg AuthAtidReg = new AuthAtidReg();
-						AuthAtidReg.request_.Code = time;
+						AuthAtidReg.request_.Code = code;
 						AuthAtidReg.request_.RedirectUri = redirect_uri;
 						AuthAtidReg.Send();
 
 						req_ = AuthAtidReg;
 						phase_ = emPhase.ZALTEVIK_ENTRY_WAIT;
 					}
-					else if( (first_boot_ == true) && (schemeType == (int)WatchZaltevikScheme.SchemeType.ZALTEVIK_MIGRATION) && (time != "-1") )
+					else if( (first_boot_ == true) && (schemeType == (int)WatchZaltevikScheme.SchemeType.ZALTEVIK_MIGRATION) && (code != "-1") )
 					{
 						// 最初の起動、引き継ぎチェック
 						phase_ = emPhase.FCP_TITLE_ACTIVE_TOP;
@@ -1048,7 +1048,7 @@ namespace LandeLor.Game
 
 				if( WatchZaltevikScheme.Instance.IsReceive() == true )
 				{
-					string time = WatchZaltevikScheme.Instance.Code;
+					string code = WatchZaltevikScheme.Instance.Code;
 					string redirect_uri = WatchZaltevikScheme.Instance.RedirectUri;
 					int schemeType = WatchZaltevikScheme.Instance.Type;
 					// The data is cleared right after it is read, so one callback is handled only
@@ -1064,7 +1064,7 @@ namespace LandeLor.Game
 					}
 					else
 					{
-						if( time == "-1" )
+						if( code == "-1" )
 						{
 							WatchZaltevikScheme.Instance.SetSceneNo( (int)WatchZaltevikScheme.SceneNo.DEFAULT );
 
@@ -1077,7 +1077,7 @@ namespace LandeLor.Game
 
 							// リクエスト
 							m_auth_migration = new  AuthMigration();
-							m_auth_migration.request_.Code = time;
+							m_auth_migration.request_.Code = code;
 							m_auth_migration.request_.RedirectUri = redirect_uri;
 							m_auth_migration.Send();
 

@@ -223,20 +223,20 @@ namespace LandeLor.Game
 			for( int i = 0; i < m_proto_helper_top.response_.MyHelperInfoList.Count; i++ )
 			{
 				MyHelperInfo _list = m_proto_helper_top.response_.MyHelperInfoList[i];
-				PossessionData potential;
+				PossessionData pos;
 				CardData chara_data;
 				if( GameManager.Instance.IsCheapDevice() )
 				{
-					potential = new PossessionData();
-					potential._info = new CardData();
-					chara_data = potential._info;
+					pos = new PossessionData();
+					pos._info = new CardData();
+					chara_data = pos._info;
 				}
 				else
 				{
 					// On normal devices DataPool[data_index] is reused, so data_index must stay
 					// below DataPool.Count.
-					potential = DataPool[data_index];
-					chara_data = potential._info ;
+					pos = DataPool[data_index];
+					chara_data = pos._info ;
 				}
 				chara_data.SetDefaultData( (int)_list.MonsterId, 1 );
 				chara_data.ID = (int)_list.MonsterId;
@@ -245,15 +245,15 @@ namespace LandeLor.Game
 				chara_data.HP = (int)_list.Hp;
 				chara_data.STR = (int)_list.Atk;
 				chara_data.Favorite = (int) _list.Favorite;
-				potential._info = chara_data;
+				pos._info = chara_data;
 				// Any nonzero party number marks the monster as in a party and in use.
 				if( _list.InPatyNo != 0 )
 				{
-					potential._use = true;
-					potential._inParty = true;
+					pos._use = true;
+					pos._inParty = true;
 				}
-				this.Charas.Add( potential );
-				this.ViewChara.Add( potential );
+				this.Charas.Add( pos );
+				this.ViewChara.Add( pos );
 				data_index++;
 			}
 			// The request is dropped after it is read, so the IsRun and result calls fail until
@@ -314,21 +314,21 @@ namespace LandeLor.Game
 			for( int i = 0; i < m_proto_helper_more.response_.MyHelperInfoList.Count; i++ )
 			{
 				MyHelperInfo _list = m_proto_helper_more.response_.MyHelperInfoList[i];
-				PossessionData potential;
+				PossessionData pos;
 				CardData chara_data;
 
 				if( GameManager.Instance.IsCheapDevice() )
 				{
-					potential = new PossessionData();
-					potential._info = new CardData();
-					chara_data = potential._info;
+					pos = new PossessionData();
+					pos._info = new CardData();
+					chara_data = pos._info;
 				}
 				else
 				{
 					// data_index carries on from the earlier pages, so pooled entries are never
 					// handed out twice.
-					potential = DataPool[data_index];
-					chara_data = potential._info ;
+					pos = DataPool[data_index];
+					chara_data = pos._info ;
 				}
 				chara_data.SetDefaultData( (int)_list.MonsterId, 1 );
 				chara_data.ID = (int)_list.MonsterId;
@@ -337,15 +337,15 @@ namespace LandeLor.Game
 				chara_data.HP = (int)_list.Hp;
 				chara_data.STR = (int)_list.Atk;
 				chara_data.Favorite = (int) _list.Favorite;
-				potential._info = chara_data;
+				pos._info = chara_data;
 				if( _list.InPatyNo != 0 )
 				{
-					potential._use = true;
-					potential._inParty = true;
+					pos._use = true;
+					pos._inParty = true;
 				}
-				this.Charas.Add( potential );
-				this.ViewChara.Add( potential );
-				this.MoreChara.Add( potential );
+				this.Charas.Add( pos );
+				this.ViewChara.Add( pos );
+				this.MoreChara.Add( pos );
 				data_index++;
 			}
 			m_proto_helper_more = null;
