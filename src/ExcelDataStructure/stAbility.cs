@@ -29,7 +29,7 @@ namespace ExcelDataStructure
             //データ数.
             hdr.data_num = Utility.GetValueInt32(data, ref rdptr);
             // A wrong format id gives null, so callers must check for it.
-            if (hdr.format_id != (int)-980706577) { return null; }
+            if (hdr.format_id != (int)enAbility.stAbility_FORMAT) { return null; }
             // The row count comes straight from the data; the buffer must hold data_num times 16
             // bytes after the header.
             stAbility[] excel_data = new stAbility[hdr.data_num];

@@ -27,7 +27,7 @@ namespace ExcelDataStructure
             hdr.data_num = Utility.GetValueInt32(data, ref rdptr);
             // The id is checked after both header words are read, so the data must hold at least 8
             // bytes.
-            if (hdr.format_id != (int)-1438884439) { return null; }
+            if (hdr.format_id != (int)enCharaDispOffset.stCharaDispOffset_FORMAT) { return null; }
             stCharaDispOffset[] excel_data = new stCharaDispOffset[hdr.data_num];
             // Rows are read in a fixed order; the field order must match the table file.
             for (int i = 0; i < hdr.data_num; ++i)

@@ -28,7 +28,7 @@ namespace ExcelDataStructure
             //データ数.
             hdr.data_num = Utility.GetValueInt32(data, ref rdptr);
             // Each table has its own format id, so loading the wrong file returns null.
-            if (hdr.format_id != (int)-213860059) { return null; }
+            if (hdr.format_id != (int)enChargeMagicEnTable.stChargeMagicEnTable_FORMAT) { return null; }
             stChargeMagicEnTable[] excel_data = new stChargeMagicEnTable[hdr.data_num];
             for (int i = 0; i < hdr.data_num; ++i)
             {

@@ -31,7 +31,7 @@ namespace ExcelDataStructure
             //データ数.
             hdr.data_num = Utility.GetValueInt32(data, ref rdptr);
             // The format id separates this table from stChargeMagicEnTable, whose fields differ.
-            if (hdr.format_id != (int)-1425749061) { return null; }
+            if (hdr.format_id != (int)enChargeMagicPcTable.stChargeMagicPcTable_FORMAT) { return null; }
             stChargeMagicPcTable[] excel_data = new stChargeMagicPcTable[hdr.data_num];
             for (int i = 0; i < hdr.data_num; ++i)
             {

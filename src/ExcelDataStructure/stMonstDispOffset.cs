@@ -48,7 +48,7 @@ namespace ExcelDataStructure
 			hedaer.data_num = Utility.GetValueInt32 (data, ref index);
 			// Any other format id returns null rather than a partial array, so callers must check
 			// for null.
-			if (hedaer.format_id != -855124780) {
+			if (hedaer.format_id != (int)enMonstDispOffset.stMonstDispOffset_FORMAT) {
 				return null;
 			}
 			

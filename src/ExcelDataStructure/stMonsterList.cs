@@ -72,7 +72,7 @@ namespace ExcelDataStructure
 			ExcelDataHeader hedaer;
 			hedaer.format_id = Utility.GetValueInt32 (data, ref index);
 			hedaer.data_num = Utility.GetValueInt32 (data, ref index);
-			if (hedaer.format_id != 845149805) {
+			if (hedaer.format_id != (int)enMonsterList.stMonsterList_FORMAT) {
 				return null;
 			}
 			

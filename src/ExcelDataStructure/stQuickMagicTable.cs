@@ -28,7 +28,7 @@ namespace ExcelDataStructure
 			ExcelDataHeader hedaer;
 			hedaer.format_id = Utility.GetValueInt32 (data, ref index);
 			hedaer.data_num = Utility.GetValueInt32 (data, ref index);
-			if (hedaer.format_id != -213860059) {
+			if (hedaer.format_id != (int)enQuickMagicTable.stQuickMagicTable_FORMAT) {
 				return null;
 			}
 			

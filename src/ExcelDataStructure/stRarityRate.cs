@@ -23,7 +23,7 @@ namespace ExcelDataStructure
 			ExcelDataHeader hedaer;
 			hedaer.format_id = Utility.GetValueInt32 (data, ref index);
 			hedaer.data_num = Utility.GetValueInt32 (data, ref index);
-			if (hedaer.format_id != -1364106715) {
+			if (hedaer.format_id != (int)enRarityRate.stRarityRate_FORMAT) {
 				return null;
 			}
 			
