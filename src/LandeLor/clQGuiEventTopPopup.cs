@@ -143,7 +143,7 @@ namespace LandeLor
 		{
 			// The level is the last two decimal digits of the quest id, for example 104003 gives 3
 			// and the sprite "ev_clatxt_03".
-			int level = (int)(questID % 100);
+			int level = questID % 100;
 			SetLevel( level);
 		}
 		public void SetLevel(int level)

@@ -139,7 +139,7 @@ namespace LandeLor
 			case emPhase.ANIM_04:
 				// The phase stays here until that panel is released, then the index goes back to
 				// -1.
-				if (m_panels [(int)m_push_btn_no].IsTouch () == false)
+				if (m_panels [m_push_btn_no].IsTouch () == false)
 				{
 					m_push_btn_no = -1;
 					m_phase = emPhase.ON_00;	// 待機復帰

@@ -834,7 +834,7 @@ namespace LandeLor
 					{
 						m_kokuti_01.HideImage();
 						//スプライトを更新
-						BunnerChange( (clQGuiMapEventInfoBtn)m_kokuti_00 );
+						BunnerChange( m_kokuti_00 );
 
 						m_kokuti_00.EnableTouchCheck( true );
 						layout.Root.StartAllAnimLoop( "lo_" );
@@ -847,7 +847,7 @@ namespace LandeLor
 				if( !layout.Root.CheckAnimation() ) {
 					m_kokuti_00.HideImage();
 					//スプライトを更新
-					BunnerChange( (clQGuiMapEventInfoBtn)m_kokuti_01 );
+					BunnerChange( m_kokuti_01 );
 					m_kokuti_01.EnableTouchCheck( true );
 					layout.Root.StartAllAnimLoop( "lo_01" );
 					m_phase = emPhase.ON_00;

@@ -48,11 +48,11 @@ namespace LandeLor
 			// テキスト拡張
 			if(txtView is TextView)
 			{
-				(txtView as TextView).IsVariableViewSize = true;	
+				txtView.IsVariableViewSize = true;	
 			}
 			if(txtShaView is TextView)
 			{
-				(txtShaView as TextView).IsVariableViewSize = true;	
+				txtShaView.IsVariableViewSize = true;	
 			}
 
 			// Only the main view's text is set here; the shadow's text isn't set.

@@ -166,7 +166,7 @@ namespace LanbeTix.Gfx
 			}
 			obj.transform.SetParent(canv.transform, false);
 			// rt stays null until this runs, and Update skips the mask sync until then.
-			rt = (RectTransform)obj.GetComponent<Image>().GetComponent<RectTransform>();
+			rt = obj.GetComponent<Image>().GetComponent<RectTransform>();
 		}
 		public override void RemoveGameObject()
 		{

@@ -784,7 +784,7 @@ namespace LandeLor.Game
 					CardData card = this.ViewChara[i]._info;
 					clQGuiCharaStatPanel panel = this.Buttons[i];
 					panel.SetFavorite(card.Favorite == 1);
-					panel.SetRarity((int)card.Rarity);
+					panel.SetRarity(card.Rarity);
 					panel.SetType(card.Attribute);
 					panel.SetCheckBox(false);
 					panel.SetTexture(card.ID);
@@ -954,7 +954,7 @@ namespace LandeLor.Game
 					CardData card = this.ViewChara[i]._info;
 					clQGuiCharaStatPanel panel = this.Buttons[i];
 					panel.SetFavorite(card.Favorite == 1);
-					panel.SetRarity((int)card.Rarity);
+					panel.SetRarity(card.Rarity);
 					panel.SetType(card.Attribute);
 					panel.SetCheckBox(false);
 					panel.SetTexture(card.ID);
@@ -1048,7 +1048,7 @@ namespace LandeLor.Game
 					CardData card = this.ViewChara[i]._info;
 					clQGuiCharaStatPanel panel = this.Buttons[i];
 					panel.SetFavorite(card.Favorite == 1);
-					panel.SetRarity((int)card.Rarity);
+					panel.SetRarity(card.Rarity);
 					panel.SetType(card.Attribute);
 					panel.SetCheckBox(false);
 					panel.SetTexture(card.ID);
@@ -1301,7 +1301,7 @@ namespace LandeLor.Game
 			case clSortMonster.SortType.eSort_Rarity_H:
 			case clSortMonster.SortType.eSort_Rarity_L:
 			case clSortMonster.SortType.eSort_New:
-				button.SetRarity((int)info.Rarity);
+				button.SetRarity(info.Rarity);
 				break;
 			case clSortMonster.SortType.eSort_Hp:
 				button.SetHp(info.HP);

@@ -59,7 +59,7 @@ namespace LandeLor.Game
 			// Sets bit (no - 1), so sequence numbers run 1 to 32; a number outside that range
 			// shifts past the 32-bit mask and does not mark the intended bit. Setting the same
 			// number twice leaves a single bit, so duplicates collapse into one pending step.
-			this.m_pre_sequence |= (uint)( 1u << ( no - 1 ) );
+			this.m_pre_sequence |= 1u << ( no - 1 );
 		}
 
 		public bool IsPrologue()
@@ -83,7 +83,7 @@ namespace LandeLor.Game
 			// renumbering one changes when it happens relative to the others.
 			for( int cnt = 1; cnt <= 32; cnt++ )
 			{
-				uint mask = (uint)( 1u << ( cnt - 1 ) );
+				uint mask = 1u << ( cnt - 1 );
 
 				if( ( m_pre_sequence & mask ) != 0u )
 				{
@@ -947,7 +947,7 @@ namespace LandeLor.Game
 						m_reqStatus = 1;
 
 						BelratorGlobal.Instance.IsMap1Clear = false;
-						for( int i = 0; i < (int)m_req.response_.MapInfoList.Count; ++i )
+						for( int i = 0; i < m_req.response_.MapInfoList.Count; ++i )
 						{
 							// IsMap1Clear is taken from the entry with MapId 2, and is false
 							// unless that entry has MapState 2.

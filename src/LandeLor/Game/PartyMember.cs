@@ -339,7 +339,7 @@ namespace LandeLor.Game
                 member.Initialize(data);
 
                 // UI Set
-                int cid = (int)(data.ID % 10000);
+                int cid = data.ID % 10000;
                 // m_size needs at least two characters, because the second one is read without a
                 // length check.
                 char parsChr = (char)LanbeTix.Singleton<BelratorGlobal>.Instance.MonsterTable[cid].m_size[0];

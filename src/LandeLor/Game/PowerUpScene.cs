@@ -778,7 +778,7 @@ namespace LandeLor.Game
 			{
 				// Rarity indexes the rarity table from 1, so a card of rarity 1 reads entry 0 and
 				// a rarity of 0 would fall outside the table.
-				total_coins		+= coin[(int)info.Rarity - 1].m_rare_coin;
+				total_coins		+= coin[info.Rarity - 1].m_rare_coin;
 			}
 			// Each active campaign multiplies the running total in turn, so two live campaigns
 			// stack. Rates are in ten-thousandths, so a CoinRate of 5000 halves the cost and 10000

@@ -30,7 +30,7 @@ namespace LandeLor.Game
 						// at least that many entries.
 						++mMapId;
 						if (mMapId <= 3 && m_req_map != null
-							&& m_req_map.response_.MapInfoList[(int)mMapId-1].MapState == (long)LandeLor.GameCommon.ClientMapState.ClientMapState_Running) {
+							&& m_req_map.response_.MapInfoList[mMapId-1].MapState == (long)LandeLor.GameCommon.ClientMapState.ClientMapState_Running) {
 							m_async_func = this.AsyncMapFunc(mMapId);
 						} else {
 							m_async_func = null;

@@ -848,20 +848,20 @@ namespace LandeLor.Game
         {
             // Rarity is clamped to the last slot, so any value of 4 or more uses the L effect; a
             // negative rarity is not clamped and would fail the array index.
-            int rarity = (m_c_rarity < (int)charge_eff_id.Length) ?
-                                m_c_rarity : (int)charge_eff_id.Length - 1;
+            int rarity = (m_c_rarity < charge_eff_id.Length) ?
+                                m_c_rarity : charge_eff_id.Length - 1;
             return m_effectPrefab[(int)charge_eff_id[rarity]];
         }
         private GameObject GetBlastEffect()
         {
-            int rarity = (m_rarity < (int)blast_eff_id.Length) ?
-                                m_rarity : (int)blast_eff_id.Length - 1;
+            int rarity = (m_rarity < blast_eff_id.Length) ?
+                                m_rarity : blast_eff_id.Length - 1;
             return m_effectPrefab[(int)blast_eff_id[rarity]];
         }
         private GameObject GetFlashEffect()
         {
-            int rarity = (m_rarity < (int)flash_eff_id.Length) ?
-                                m_rarity : (int)flash_eff_id.Length - 1;
+            int rarity = (m_rarity < flash_eff_id.Length) ?
+                                m_rarity : flash_eff_id.Length - 1;
             return m_effectPrefab[(int)flash_eff_id[rarity]];
         }
 
@@ -869,9 +869,9 @@ namespace LandeLor.Game
         {
             // Charge rarity, set with SetChargeRarity, is separate from m_rarity, so the charge
             // can hint at a different tier than the blast and flash that follow.
-            int rarity = (m_c_rarity < (int)charge_eff_time.Length) ?
-                                m_c_rarity : (int)charge_eff_time.Length - 1;
-            return charge_eff_time[(int)rarity];
+            int rarity = (m_c_rarity < charge_eff_time.Length) ?
+                                m_c_rarity : charge_eff_time.Length - 1;
+            return charge_eff_time[rarity];
         }
 
         public void SetChargeRarity(int rarity)

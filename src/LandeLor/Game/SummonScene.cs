@@ -110,7 +110,7 @@ namespace LandeLor.Game
 			LuaFunction fn = m_lua.GetFunction( "UpdateEnter" );
 			
 			// The Lua function must exist and return a bool first value, otherwise this throws.
-			bool bEnd = (bool)( (object[]) fn.Call( (float)UnityEngine.Time.deltaTime ) )[0];
+			bool bEnd = (bool)fn.Call( UnityEngine.Time.deltaTime )[0];
 			
 			GameManager.Instance.QguiManager.Updete();
 			
@@ -125,7 +125,7 @@ namespace LandeLor.Game
 		{
 			LuaFunction fn = m_lua.GetFunction( "UpdateFadeIn" );
 			
-			bool bEnd = (bool)( (object[]) fn.Call( (float)UnityEngine.Time.deltaTime ) )[0];
+			bool bEnd = (bool)fn.Call( UnityEngine.Time.deltaTime )[0];
 			
 			GameManager.Instance.QguiManager.Updete();
 			
@@ -197,7 +197,7 @@ namespace LandeLor.Game
 		{
 			LuaFunction fn = m_lua.GetFunction( "UpdateLeave" );
 			
-			bool bEnd = (bool)( (object[]) fn.Call( (float)UnityEngine.Time.deltaTime ) )[0];
+			bool bEnd = (bool)fn.Call( UnityEngine.Time.deltaTime )[0];
 			
 			GameManager.Instance.QguiManager.Updete();
 			

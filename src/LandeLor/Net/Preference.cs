@@ -25,7 +25,7 @@ namespace LandeLor.Net
       // The AuthId is stored under the key "UniqueId", and Import reads it back from that key.
       PlayerPrefs.SetString("UniqueId",AuthId);
       PlayerPrefs.SetString("InviteCode",InviteCode);
-      PlayerPrefs.SetInt("EndFirstBoot",(int)EndFirstBoot);
+      PlayerPrefs.SetInt("EndFirstBoot",EndFirstBoot);
       PlayerPrefs.Save();
     }
     //XMLから読み込んだあと呼ぶ
