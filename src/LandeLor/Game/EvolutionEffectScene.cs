@@ -102,8 +102,6 @@ namespace LandeLor.Game
 		/// </summary>
 		public override void DoUpdate()
 		{
-			bool isEnd = true;
-
 			//待機
 			switch (this.SceneState)
 			{

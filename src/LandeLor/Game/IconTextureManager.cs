@@ -97,7 +97,6 @@ namespace LandeLor.Game
 		//--キャラクター用
 		public void GetIconTexList(int id, clQGuiCharacter chara)
 		{
-			LanbeTix.Gfx.TexUVList uv_list = null;
 			if (!m_isLoadEnd)
 			{
 				chara.SetDispLoading(true);

@@ -80,8 +80,6 @@ namespace LandeLor.Game
 		 */
 		public override void DoUpdate()
 		{
-			bool is_end = true;
-
 			switch ( SceneState ) {
 			case STATE.eState_Awake:
 				// A null coroutine means awake has not run yet, so it runs here. Once the

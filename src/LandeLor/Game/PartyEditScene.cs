@@ -58,11 +58,9 @@ namespace LandeLor.Game
         /// </summary>
         private IEnumerator AsyncAutoSet()
         {
-            bool is_ready = false;
             // The page is read once at the start, so the result goes to the page that was shown
             // when the button was pressed.
             int page = this.m_PartyEditGui.GetNowPage();
-            is_ready = true;
             GameManager.Instance.LoadingInfo = true;
             foreach (DeckCard card in this.m_deck[page].Cards)
             {
@@ -222,7 +220,6 @@ namespace LandeLor.Game
         public int CalcAbilityCost(int card)
         {
             int page = this.m_PartyEditGui.GetNowPage();
-            int cost = 0;
             return this.m_deck[page].Cards[card].GetAbilityCost();
         }
 
@@ -338,8 +335,6 @@ namespace LandeLor.Game
             GameManager.Instance.LoadingInfo = true;
             // The frame rate is raised for the load and put back to the default at the end.
             this.Fps = 300;
-            bool is_ready = false;
-            is_ready = true;
             Net.PartyFormList protocol = new Net.PartyFormList();
             protocol.Send();
             while (protocol.IsRun())

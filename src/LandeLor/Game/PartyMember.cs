@@ -914,7 +914,6 @@ namespace LandeLor.Game
             if ( target == null )
             {
                 int num = 0;
-                float ratio = 1.0f;
 
                 if (m_allAttackType == 1)
                 {

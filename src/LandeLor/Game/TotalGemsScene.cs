@@ -65,8 +65,6 @@ namespace LandeLor.Game
 
         public override void DoUpdate()
         {
-            System.Boolean tmp = true;
-
             switch (SceneState)
             {
                 case LocalSceneBase.STATE.eState_Awake:

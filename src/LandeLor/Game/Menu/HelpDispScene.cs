@@ -83,7 +83,6 @@ namespace LandeLor.Game.Menu
 
         public override void DoUpdate()
         {
-            bool tmp = true;
             switch (SceneState)
             {
                 case LocalSceneBase.STATE.eState_Awake:
