@@ -1913,8 +1913,8 @@ namespace LandeLor.Game
 			// Both lists are sized to RULE_HOLDER_MAX and filled to that count. The other methods
 			// index them up to that count without bounds checks. Cheap devices skip this, so the
 			// lists stay null there.
-			m_possession_list = new System.Collections.Generic.List<PossessionData>((int)LanbeTix.Singleton<BelratorGlobal>.Instance.Define.RULE_HOLDER_MAX);
-			m_chara_list = new System.Collections.Generic.List<clQGuiCharacter>((int)LanbeTix.Singleton<BelratorGlobal>.Instance.Define.RULE_HOLDER_MAX);
+			m_possession_list = new System.Collections.Generic.List<PossessionData>(LanbeTix.Singleton<BelratorGlobal>.Instance.Define.RULE_HOLDER_MAX);
+			m_chara_list = new System.Collections.Generic.List<clQGuiCharacter>(LanbeTix.Singleton<BelratorGlobal>.Instance.Define.RULE_HOLDER_MAX);
 
 			for( int i = 0; i < LanbeTix.Singleton<BelratorGlobal>.Instance.Define.RULE_HOLDER_MAX; i++ )
 			{

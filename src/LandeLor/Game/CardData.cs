@@ -545,7 +545,7 @@ namespace LandeLor.Game
 			ExcelDataStructure.stMonsterList monsterData = LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData(monster_id);
 			m_id = monsterData.m_no;
 			m_lv = level;
-			m_hp = (int)LanbeTix.Singleton<BelratorGlobal>.Instance.CalcMonsterHp(monster_id,level);
+			m_hp = LanbeTix.Singleton<BelratorGlobal>.Instance.CalcMonsterHp(monster_id,level);
 			m_str = LanbeTix.Singleton<BelratorGlobal>.Instance.CalcMonsterAtk(monster_id,level);
 			m_rarity = monsterData.m_rarity;
 			m_maxlv = (int)monsterData.m_max_Lv;

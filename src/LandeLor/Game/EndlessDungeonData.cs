@@ -63,7 +63,7 @@ namespace LandeLor.Game
 				if( m_req.GetResponseCode() == 0 )
 				{
 					m_reqStatus	= 1;
-					m_data = (LandeLor.Net.EventEndlessDungeonShow.Response)m_req.response_;
+					m_data = m_req.response_;
 					// Stores the local time of arrival; CurrentRemainTime counts down from it.
 					m_getTime	= LanbeTix.Utility.GetCurrentUnixTime();
 				}
