@@ -275,25 +275,25 @@ namespace LandeLor.Game
 				temp_flag = (uint)(1 << (int)id);
 				// Reads and writes through the BelratorGlobal SaveData instance, not this object's
 				// fields.
-				return_param = (uint)(LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param02 & temp_flag);
+				return_param = LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param02 & temp_flag;
 			}
 			else if( (id > 31) && (id < 64) )
 			{
 				id -= 32;
 				temp_flag = (uint)(1 << (int)id);
-				return_param = (uint)(LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param03 & temp_flag);
+				return_param = LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param03 & temp_flag;
 			}
 			else if( (id > 63) && (id < 96) )
 			{
 				id -= 64;
 				temp_flag = (uint)(1 << (int)id);
-				return_param = (uint)(LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param04 & temp_flag);
+				return_param = LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param04 & temp_flag;
 			}
 			else if( (id > 95) && (id < 100) )
 			{
 				id -= 96;
 				temp_flag = (uint)(1 << (int)id);
-				return_param = (uint)(LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param05 & temp_flag);
+				return_param = LanbeTix.Singleton<BelratorGlobal>.Instance.SaveData.Param05 & temp_flag;
 			}
 			
 			if( return_param == 0 )
@@ -406,11 +406,11 @@ namespace LandeLor.Game
 		//************************************************************
 		private void OnParam00( uint param )
 		{
-			m_param_00 = (uint)(m_param_00 | param);
+			m_param_00 = m_param_00 | param;
 		}
 		private void OffParam00( uint param )
 		{
-			m_param_00 = (uint)(m_param_00 & ~param);
+			m_param_00 = m_param_00 & ~param;
 		}
 		private bool CheckParam00( uint param )
 		{
@@ -429,7 +429,7 @@ namespace LandeLor.Game
 			if( flag )
 			{
 				// Bit 0 is also the bit that CanTakeOver reads from the keychain record.
-				m_param_00 = (uint)(m_param_00 | (uint)(1 << 0));
+				m_param_00 = m_param_00 | (uint)(1 << 0);
 			}
 			else
 			{
@@ -452,7 +452,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 << 1));
+				m_param_00 = m_param_00 | (uint)(1 << 1);
 			}
 			else
 			{
@@ -475,7 +475,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 << 2));
+				m_param_00 = m_param_00 | (uint)(1 << 2);
 			}
 			else
 			{
@@ -498,7 +498,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 << 3));
+				m_param_00 = m_param_00 | (uint)(1 << 3);
 			}
 			else
 			{
@@ -522,7 +522,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 <<4));
+				m_param_00 = m_param_00 | (uint)(1 <<4);
 			}
 			else
 			{
@@ -545,7 +545,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 << 5));
+				m_param_00 = m_param_00 | (uint)(1 << 5);
 			}
 			else
 			{
@@ -570,7 +570,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 << 16));
+				m_param_00 = m_param_00 | (uint)(1 << 16);
 			}
 			else
 			{
@@ -594,7 +594,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 <<17));
+				m_param_00 = m_param_00 | (uint)(1 <<17);
 			}
 			else
 			{
@@ -618,7 +618,7 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = (uint)(m_param_00 | (uint)(1 <<18));
+				m_param_00 = m_param_00 | (uint)(1 <<18);
 			}
 			else
 			{
@@ -1333,7 +1333,7 @@ namespace LandeLor.Game
 					
 					int idx = 4;
 					var temp_param00 = System.BitConverter.ToUInt32(data, idx);
-					uint param = (uint)temp_param00;
+					uint param = temp_param00;
 					
 					//初回起動終了済みかチェック
 					if( (param & (1 << 0)) != 0 ){
@@ -1373,7 +1373,7 @@ namespace LandeLor.Game
 					
 					int idx = 4;
 					var temp_param00 = System.BitConverter.ToUInt32(data, idx);
-					uint param = (uint)temp_param00;
+					uint param = temp_param00;
 					
 					// 1.103よりも前の指定か
 					if( (param & (1 << 18)) != 0 ){
