@@ -429,17 +429,17 @@ namespace LandeLor.Game
 			if( flag )
 			{
 				// Bit 0 is also the bit that CanTakeOver reads from the keychain record.
-				m_param_00 = m_param_00 | (uint)(1 << 0);
+				m_param_00 = m_param_00 | FIRST_BOOT_END_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 << 0));
+				m_param_00 = m_param_00 & ~FIRST_BOOT_END_BIT;
 			}
 		}
 		public bool IsEndFirstBoot()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 << 0)) != 0)
+			if((m_param_00 & FIRST_BOOT_END_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -452,17 +452,17 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 << 1);
+				m_param_00 = m_param_00 | INVITE_CODE_INPUT_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 << 1));
+				m_param_00 = m_param_00 & ~INVITE_CODE_INPUT_BIT;
 			}
 		}
 		public bool IsInviteCodeInput()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 << 1)) != 0)
+			if((m_param_00 & INVITE_CODE_INPUT_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -475,17 +475,17 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 << 2);
+				m_param_00 = m_param_00 | ZALTEVIK_ID_REGIST_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 << 2));
+				m_param_00 = m_param_00 & ~ZALTEVIK_ID_REGIST_BIT;
 			}
 		}
 		public bool IsZaltevikIdRegist()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 << 2)) != 0)
+			if((m_param_00 & ZALTEVIK_ID_REGIST_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -498,17 +498,17 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 << 3);
+				m_param_00 = m_param_00 | ATTR_DISP_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 << 3));
+				m_param_00 = m_param_00 & ~ATTR_DISP_BIT;
 			}
 		}
 		public bool IsAttrDisp()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 << 3)) != 0)
+			if((m_param_00 & ATTR_DISP_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -522,17 +522,17 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 <<4);
+				m_param_00 = m_param_00 | PUSH_NOTIFICATION_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 <<4));
+				m_param_00 = m_param_00 & ~PUSH_NOTIFICATION_BIT;
 			}
 		}
 		public bool IsPushNotification()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 <<4)) != 0)
+			if((m_param_00 & PUSH_NOTIFICATION_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -545,18 +545,18 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 << 5);
+				m_param_00 = m_param_00 | TOUR_PLAY_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 << 5));
+				m_param_00 = m_param_00 & ~TOUR_PLAY_BIT;
 			}
 		}
 		
 		public bool IsTourPlay()
 		{
 			bool sign = false;
-			if((m_param_00 & ( 1 <<5 )) != 0)
+			if((m_param_00 & TOUR_PLAY_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -570,17 +570,17 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 << 16);
+				m_param_00 = m_param_00 | APPER_ISLAND_DRAMA_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 << 16));
+				m_param_00 = m_param_00 & ~APPER_ISLAND_DRAMA_BIT;
 			}
 		}
 		public bool IsApperIslandDrama()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 <<16)) != 0)
+			if((m_param_00 & APPER_ISLAND_DRAMA_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -594,17 +594,17 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 <<17);
+				m_param_00 = m_param_00 | LOGIN_WHEN_103_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 <<17));
+				m_param_00 = m_param_00 & ~LOGIN_WHEN_103_BIT;
 			}
 		}
 		public bool IsLoginWhen103()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 <<17)) != 0)
+			if((m_param_00 & LOGIN_WHEN_103_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -618,17 +618,17 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				m_param_00 = m_param_00 | (uint)(1 <<18);
+				m_param_00 = m_param_00 | LOGIN_WHEN_NOT_103_BIT;
 			}
 			else
 			{
-				m_param_00 = (uint)(m_param_00 & ~(1 <<18));
+				m_param_00 = m_param_00 & ~LOGIN_WHEN_NOT_103_BIT;
 			}
 		}
 		public bool IsLoginWhenNot103()
 		{
 			bool sign = false;
-			if((m_param_00 & (1 <<18)) != 0)
+			if((m_param_00 & LOGIN_WHEN_NOT_103_BIT) != 0)
 			{
 				sign = true;
 			}
@@ -642,16 +642,16 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 6) );
+				OnParam00( PROLOGUE_END_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 6) );
+				OffParam00( PROLOGUE_END_BIT );
 			}
 		}
 		public bool IsPrologueEnd()
 		{
-			return CheckParam00( (uint)(1 << 6) );
+			return CheckParam00( PROLOGUE_END_BIT );
 		}
 
 
@@ -661,16 +661,16 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 7) );
+				OnParam00( REVIEW_END_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 7) );
+				OffParam00( REVIEW_END_BIT );
 			}
 		}
 		public bool IsReviewEnd()
 		{
-			return CheckParam00( (uint)(1 << 7) );
+			return CheckParam00( REVIEW_END_BIT );
 		}
 
 
@@ -680,16 +680,16 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 8) );
+				OnParam00( SUB_TUTO_END_1200_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 8) );
+				OffParam00( SUB_TUTO_END_1200_BIT );
 			}
 		}
 		public bool IsSubTutoEnd1200()
 		{
-			return CheckParam00( (uint)(1 << 8) );
+			return CheckParam00( SUB_TUTO_END_1200_BIT );
 		}
 
 		// 2016/01/12 add Sub Tutorial 2 END
@@ -697,16 +697,16 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 9) );
+				OnParam00( SUB_TUTO_END_1201_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 9) );
+				OffParam00( SUB_TUTO_END_1201_BIT );
 			}
 		}
 		public bool IsSubTutoEnd1201()
 		{
-			return CheckParam00( (uint)(1 << 9) );
+			return CheckParam00( SUB_TUTO_END_1201_BIT );
 		}
 
 
@@ -715,64 +715,64 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 10) );
+				OnParam00( SUB_TUTO_END_1600_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 10) );
+				OffParam00( SUB_TUTO_END_1600_BIT );
 			}
 		}
 		public bool IsSubTutoEnd1600()
 		{
-			return CheckParam00( (uint)(1 << 10) );
+			return CheckParam00( SUB_TUTO_END_1600_BIT );
 		}
 		// 2016/01/12 add Sub Tutorial 4 END
 		public void SetSubTutoEnd1601( bool flag )
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 11) );
+				OnParam00( SUB_TUTO_END_1601_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 11) );
+				OffParam00( SUB_TUTO_END_1601_BIT );
 			}
 		}
 		public bool IsSubTutoEnd1601()
 		{
-			return CheckParam00( (uint)(1 << 11) );
+			return CheckParam00( SUB_TUTO_END_1601_BIT );
 		}
 		// 2016/01/12 add Sub Tutorial 5 END
 		public void SetSubTutoEnd1700( bool flag )
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 12) );
+				OnParam00( SUB_TUTO_END_1700_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 12) );
+				OffParam00( SUB_TUTO_END_1700_BIT );
 			}
 		}
 		public bool IsSubTutoEnd1700()
 		{
-			return CheckParam00( (uint)(1 << 12) );
+			return CheckParam00( SUB_TUTO_END_1700_BIT );
 		}
 		// 2016/01/12 add Sub Tutorial 6 END
 		public void SetSubTutoEnd1701( bool flag )
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 13) );
+				OnParam00( SUB_TUTO_END_1701_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 13) );
+				OffParam00( SUB_TUTO_END_1701_BIT );
 			}
 		}
 		public bool IsSubTutoEnd1701()
 		{
-			return CheckParam00( (uint)(1 << 13) );
+			return CheckParam00( SUB_TUTO_END_1701_BIT );
 		}
 
 
@@ -781,16 +781,16 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 14) );
+				OnParam00( ADJUST_TAKE_OVER_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 14) );
+				OffParam00( ADJUST_TAKE_OVER_BIT );
 			}
 		}
 		public bool IsAdjustTakeOver()
 		{
-			return CheckParam00( (uint)(1 << 14) );
+			return CheckParam00( ADJUST_TAKE_OVER_BIT );
 		}
 
 
@@ -799,16 +799,16 @@ namespace LandeLor.Game
 		{
 			if( flag )
 			{
-				OnParam00( (uint)(1 << 15) );
+				OnParam00( GAME_CENTER_LOGIN_BIT );
 			}
 			else
 			{
-				OffParam00( (uint)(1 << 15) );
+				OffParam00( GAME_CENTER_LOGIN_BIT );
 			}
 		}
 		public bool IsOptGameCenterLogin()
 		{
-			return CheckParam00( (uint)(1 << 15) );
+			return CheckParam00( GAME_CENTER_LOGIN_BIT );
 		}
 
 
@@ -1336,7 +1336,7 @@ namespace LandeLor.Game
 					uint param = temp_param00;
 					
 					//初回起動終了済みかチェック
-					if( (param & (1 << 0)) != 0 ){
+					if( (param & FIRST_BOOT_END_BIT) != 0 ){
 						can	= true;
 					}
 				} catch { return false; }
@@ -1376,12 +1376,12 @@ namespace LandeLor.Game
 					uint param = temp_param00;
 					
 					// 1.103よりも前の指定か
-					if( (param & (1 << 18)) != 0 ){
+					if( (param & LOGIN_WHEN_NOT_103_BIT) != 0 ){
 						can	= true;
 					}
 					
 					// 1.103以降の指定か
-					if( (param & (1 << 17)) != 0 ){
+					if( (param & LOGIN_WHEN_103_BIT) != 0 ){
 						can	= false;
 					}
 				} catch { return false; }
