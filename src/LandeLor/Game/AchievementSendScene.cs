@@ -68,8 +68,7 @@ namespace LandeLor.Game
 			while( GetGameManager().IsGameCenterActive() && id != -1 )
 			{
 				string bank = "Achieve";
-				string label = string.Empty;
-				label = "Achieve_And_";
+				string label = "Achieve_And_";
 				label += id.ToString();
 				// A missing message entry is sent as an empty string rather than null.
 				string sendid = LanbeTix.Singleton<Message>.Instance.GetMessage( bank,label );

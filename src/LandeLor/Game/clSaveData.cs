@@ -1332,8 +1332,7 @@ namespace LandeLor.Game
 					}
 					
 					int idx = 4;
-					var temp_param00 = System.BitConverter.ToUInt32(data, idx);
-					uint param = temp_param00;
+					uint param = System.BitConverter.ToUInt32(data, idx);
 					
 					//初回起動終了済みかチェック
 					if( (param & FIRST_BOOT_END_BIT) != 0 ){
@@ -1372,8 +1371,7 @@ namespace LandeLor.Game
 					}
 					
 					int idx = 4;
-					var temp_param00 = System.BitConverter.ToUInt32(data, idx);
-					uint param = temp_param00;
+					uint param = System.BitConverter.ToUInt32(data, idx);
 					
 					// 1.103よりも前の指定か
 					if( (param & LOGIN_WHEN_NOT_103_BIT) != 0 ){
