@@ -548,13 +548,13 @@ namespace LandeLor.Game
 			if (res.GhostInfoList.Count > 0) {
 				// The first ghost entry is the player's own record. Only the remaining entries
 				// become rivals, and the player's own data is not decoded.
-				LandeLor.Net.QuestStart.Response.GhostInfo mygi = res.GhostInfoList [0];
+				LandeLor.Net.QuestStart.Response.GhostInfo myGhost = res.GhostInfoList [0];
 				this.m_myData = new GhostData ();
-				this.m_myData.Name = mygi.Name;
-				this.m_myData.LV = (int)mygi.Level;
-				this.m_myData.CharaID = mygi.CharaId;
-				this.m_myData.CharaLV = mygi.CharaLevel;
-				this.m_myData.ProfileText = mygi.ProfileText;
+				this.m_myData.Name = myGhost.Name;
+				this.m_myData.LV = (int)myGhost.Level;
+				this.m_myData.CharaID = myGhost.CharaId;
+				this.m_myData.CharaLV = myGhost.CharaLevel;
+				this.m_myData.ProfileText = myGhost.ProfileText;
 				// With exactly one entry this yields an empty rival array, not null. With no
 				// entries, null is stored and MyData is left unchanged.
 				this.m_ghostData = new GhostData[res.GhostInfoList.Count - 1];
