@@ -842,14 +842,12 @@ namespace LandeLor.Game
 			Array.Copy (buf, offset, dstbytes, 0, nbytes);
 			offset += nbytes;
 			this.m_questName = System.Text.Encoding.UTF8.GetString (dstbytes);
-			dstbytes = null;
 			int nbytesArea = System.BitConverter.ToInt32(buf, offset);
 			offset += 4;
 			byte[] dstbytesArea = new byte[nbytesArea];
 			Array.Copy (buf, offset, dstbytesArea, 0, nbytesArea);
 			offset += nbytesArea;
 			this.m_areaName = System.Text.Encoding.UTF8.GetString (dstbytesArea);
-			dstbytesArea = null;
 			this.m_questType = System.BitConverter.ToInt64 (buf, offset);
 			offset += 8;
 			this.m_questId = System.BitConverter.ToInt64 (buf, offset);
@@ -875,7 +873,6 @@ namespace LandeLor.Game
 			Array.Copy (buf, offset, dstbytes, 0, nbytes);
 			offset += nbytes;
 			this.m_helperUserName = System.Text.Encoding.UTF8.GetString (dstbytes);
-			dstbytes = null;
 
 			this.m_stageNo = System.BitConverter.ToInt32 (buf, offset);
 			offset += 4;
