@@ -46,8 +46,7 @@ namespace LandeLor.Game
 		private static AttackEffect CreateBullet(BelratorGlobal.emElement attribute, BelratorGlobal.emAttackType attackType)
 		{
 			// 弾エフェクト作成
-			GameObject go = null;
-			go = new GameObject("AttackEffect[" + attribute.ToString() + "](" + attackType.ToString() + ")");
+			GameObject go = new GameObject("AttackEffect[" + attribute.ToString() + "](" + attackType.ToString() + ")");
 			if(go != null)
 			{
 				go.SetActive(false);
