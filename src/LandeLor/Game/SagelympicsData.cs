@@ -76,8 +76,8 @@ namespace LandeLor.Game
 			get {
 				long ret = 0;
 				if (m_data != null) {
-					long tmp = Utility.GetCurrentUnixTime ();
-					ret = m_getTime + m_data.RemainTime - tmp;
+					long now = Utility.GetCurrentUnixTime ();
+					ret = m_getTime + m_data.RemainTime - now;
 				}
 				return ret;
 			}
