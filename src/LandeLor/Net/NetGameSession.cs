@@ -539,9 +539,8 @@ namespace LandeLor.Net
             state_ = emState.ERR_WATCH;
             break;
           case emNoticeResult.APPUPDATE:
-            string url = string.Empty;
             // The store link comes from the message table under "DownLoad_URL_AND".
-            url = Singleton<MessageManager>.Instance.GetMessage("InApp","DownLoad_URL_AND");
+            string url = Singleton<MessageManager>.Instance.GetMessage("InApp","DownLoad_URL_AND");
             Application.OpenURL(url);
             Application.Quit();
             state_ = emState.ERR_WATCH;
