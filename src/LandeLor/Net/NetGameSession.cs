@@ -384,7 +384,7 @@ namespace LandeLor.Net
     /// IsReady; an existing window goes straight to SET.
     /// </summary>
     private bool PopWinInit(int no){
-      bool rlv = false;
+      bool created = false;
       if(no == 0 && PopWinBtn1_ == null){
         PopWinBtn1_ = new clQGuiInAppPopWin01(PostRenderManager.emGuiLayer.SYSTEM);
         PopWinBtn1_.ManagerCanDestroy = false;
@@ -393,7 +393,7 @@ namespace LandeLor.Net
         // Both windows are kept after creation (ManagerCanDestroy false) and reused for later
         // errors.
         PopWinBtn1_.SetOffsetPos(270,480);
-        rlv = true;
+        created = true;
       }
       if(no == 1 && PopWinBtn2_ == null){
         PopWinBtn2_ = new clQGuiInAppPopWin02(PostRenderManager.emGuiLayer.SYSTEM);
@@ -401,9 +401,9 @@ namespace LandeLor.Net
         PopWinBtn2_.UseInAppResource = true;
         PopWinBtn2_.Load();
         PopWinBtn2_.SetOffsetPos(270,480);
-        rlv = true;
+        created = true;
       }
-      return rlv;
+      return created;
     }
 
     // Use this for initialization
