@@ -363,16 +363,16 @@ namespace LandeLor.Game
 		public string InformationUrl
 		{
 			get {
-					string baseUrl = string.Empty;
+					string url = string.Empty;
 					if(Code103)
 					{
-						baseUrl = AppEnvAlt.ResBaseUrl_Staging_jp + "/info/" + m_login_info_page_no.ToString() + ".html";
+						url = AppEnvAlt.ResBaseUrl_Staging_jp + "/info/" + m_login_info_page_no.ToString() + ".html";
 					}
 					else
 					{
-						baseUrl = AppEnvAlt.InformationBaseUrl+ m_login_info_page_no.ToString() + ".html";
+						url = AppEnvAlt.InformationBaseUrl+ m_login_info_page_no.ToString() + ".html";
 					}
-					return baseUrl;
+					return url;
 				}
 		}
 
