@@ -20,7 +20,7 @@ namespace LandeLor.Tests
 			"frames 300", "tap btn_agree", "frames 120", "tap btn_tap", "frames 300", "tap 320 555", "frames 200", "tap namebase", "frames 5",
 			"type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150", "tap 100 200", "frames 60", "tap pop_ok", "frames 60" };
 		/// <summary>The party tutorial from the map: its talks, the finger taps, and the party screen again.</summary>
-		static readonly string[] Party = {
+		internal static readonly string[] Party = {
 			"tap 192 895", "wait PartyScene 600", "frames 200", "tap 320 790", "frames 60", "tap 320 790", "frames 60", "tap finger", "frames 200",
 			"tap 320 810", "frames 60", "tap 320 810", "frames 60", "tap finger", "frames 200", "tap 320 810", "frames 60", "tap finger", "frames 200",
 			"tap 320 810", "frames 60", "tap finger", "wait MapScene 600", "frames 300", "tap 192 895", "wait PartyScene 600", "frames 200",

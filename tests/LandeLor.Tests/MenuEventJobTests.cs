@@ -283,6 +283,33 @@ namespace LandeLor.Tests
 			Assert.Contains(Seen(), s => s.StartsWith("/quiz/present_box/show user ") && s.EndsWith(" -> -10"));
 		}
 
+		/// <summary>The same from the power-up screen, a local scene of the party screen, whose own leave would close popups already deleted.</summary>
+		[Fact]
+		public void PowerUpAfterSessionReplacedShowsErrorAndGoesToTitle()
+		{
+			var commands = new Queue<string>(Map.Concat(MapPartyBattleJobTests.Party).Concat(new[] { "replace", "tap 470 295", "frames 150",
+				"dump", "tap pop2_ok", "wait TitleScene 900" }));
+			lock (m_Seen) m_Seen.Clear();
+			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
+			string output;
+			try
+			{
+				output = TestGame.Drive(Path.Combine(TestGame.Data, "session-" + Guid.NewGuid().ToString("N")), printed => {
+					if (commands.Count == 0) return null;
+					string command = commands.Dequeue();
+					if (command != "replace") return command;
+					string uid = Seen().Last(s => s.Contains(" user ")).Split(' ')[2];
+					TestGame.Server.Quiz("/quiz/auth/login", Encoding.ASCII.GetBytes("//belrator:" + uid + ":::\r\n"));
+					return "frames 1";
+				});
+			}
+			finally { TestGame.Server.Log = null; }
+			Assert.Contains(Seen(), s => s.StartsWith("/quiz/monster/enhance_top user ") && s.EndsWith(" -> -10"));
+			Assert.True(Dumps(output).Any(d => d.Contains("id=pop2_ok")), output);
+			Assert.Contains("-- scene ErrScene loaded", output);
+			Assert.Equal("TitleScene", Application.loadedLevelName);
+		}
+
 		[Fact]
 		public void DebugStartOpensTestPurchaseWhichStaysUnpaid()
 		{

@@ -211,10 +211,15 @@ namespace LandeLor.Core
 			m_next_scene = name;
 		}
 
-		/// <summary>Like NextScene, but replaces a level asked for before.</summary>
+		/// <summary>
+		/// Like NextScene, but replaces a level asked for before and loads it at once, without the
+		/// fade out and DoUpdateLeave: the error scene, whose caller has deleted the GUIs already.
+		/// </summary>
 		protected void ForceNextScene(string name)
 		{
 			m_next_scene = name;
+			m_step = SCENE_STEP.END;
+			Application.LoadLevel(m_next_scene);
 		}
 
 		private void BeginLeave()
