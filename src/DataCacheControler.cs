@@ -490,7 +490,7 @@ public class DataCacheControler
 			}
 			Stat external = External[name];
 
-			bool balaam = false;
+			bool stale = false;
 			FileInfo info = new FileInfo(path);
 			int prev_len = 0;
 			if (info.Exists)
@@ -499,38 +499,38 @@ public class DataCacheControler
 				Stat stat = DataObfuscation.Stat(path);
 				// Any mismatch between the file trailer and the server entry marks the file as
 				// stale.
-				balaam = balaam || (stat == null);
-				balaam = balaam || !(external.Sum == stat.Sum);
-				balaam = balaam || !(external.Length == stat.Length);
-				balaam = balaam || !(external.ExtractLength == stat.ExtractLength);
-				balaam = balaam || !(external.Hash == stat.Hash);
+				stale = stale || (stat == null);
+				stale = stale || !(external.Sum == stat.Sum);
+				stale = stale || !(external.Length == stat.Length);
+				stale = stale || !(external.ExtractLength == stat.ExtractLength);
+				stale = stale || !(external.Hash == stat.Hash);
 			}
 			else
 			{
-				balaam = true;
+				stale = true;
 			}
 
 			// A file with no index entry is also treated as stale, even when its trailer matches.
 			if (Internal.ContainsKey(name))
 			{
 				Stat stat = Internal[name];
-				balaam = balaam || !(external.Length == stat.Length);
-				balaam = balaam || !(external.ExtractLength == stat.ExtractLength);
-				balaam = balaam || !(external.Sum == stat.Sum);
-				balaam = balaam || !(external.Hash == stat.Hash);
+				stale = stale || !(external.Length == stat.Length);
+				stale = stale || !(external.ExtractLength == stat.ExtractLength);
+				stale = stale || !(external.Sum == stat.Sum);
+				stale = stale || !(external.Hash == stat.Hash);
 			}
 			else
 			{
-				balaam = true;
+				stale = true;
 			}
-			if (balaam)
+			if (stale)
 			{
 				Internal.Remove(name);
 				// Stale files are resized to the server length so their space is reserved; they
 				// stay out of Internal, so they are downloaded again.
 				if (external.Length > prev_len)
 				{
-					BalaamInternal(name, external.Length);
+					ReserveInternal(name, external.Length);
 					continue;
 				}
 			}
@@ -538,7 +538,7 @@ public class DataCacheControler
 		yield break;
 	}
 
-	private void BalaamInternal(string name, uint len)
+	private void ReserveInternal(string name, uint len)
 	{
 		string path = InternalPath (name);
 		using (FileStream fs = File.Open (path, FileMode.Append, FileAccess.Write)) {
