@@ -150,11 +150,11 @@ public class FileRequestManager : MonoBehaviour {
             return;
         }
 
-        bool flag = true;
+        bool clear = true;
         if (IsFailed(listIndex) && !clearRequestAfterError) {
-            flag = false;
+            clear = false;
         }
-        if (flag) {
+        if (clear) {
             mRequestList[listIndex].Clear();
         }
     }

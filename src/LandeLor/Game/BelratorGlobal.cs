@@ -220,12 +220,12 @@ namespace LandeLor.Game
 
 		/// <summary>
 		/// Returns the map change to run, or -1. The "all areas clear" test passes for an empty
-		/// list as well, because flag starts true.
+		/// list as well, because allClear starts true.
 		/// </summary>
 		public int GetNeadToDoMapChange(int mapId, int subId, List<LandeLor.Net.QuestMap.Response.MapAreaInfo> mapAreaInfoList)
 		{
 
-			bool flag = true;
+			bool allClear = true;
 
 			switch (mapId)
 			{
@@ -233,11 +233,11 @@ namespace LandeLor.Game
 					for(int i = 0; i < mapAreaInfoList.Count; i++)
 					{
 						if (mapAreaInfoList[i].AreaState != BelratorGlobal.AREA_STATE_CLEAR)
-							flag = false;
+							allClear = false;
 					}
 
 					// Going underground has priority over the float island when both are possible.
-					if((flag)&&(!LanbeTix.Singleton<clSaveData>.Instance.IsMapInEnd(BelratorGlobal.MAP_ID_UNDER_GROUND)))
+					if((allClear)&&(!LanbeTix.Singleton<clSaveData>.Instance.IsMapInEnd(BelratorGlobal.MAP_ID_UNDER_GROUND)))
 					{
 						return BelratorGlobal.MAP_CHANGE_KINGDOM_TO_UNDER;
 					}
@@ -250,13 +250,13 @@ namespace LandeLor.Game
 					for(int i = 0; i < mapAreaInfoList.Count; i++)
 					{
 						if (mapAreaInfoList[i].AreaState != BelratorGlobal.AREA_STATE_CLEAR)
-							flag = false;
+							allClear = false;
 					}
 
 					// Sets the island drama flag and saves it before returning.
 					// GetNeadToDoMapAnimId then offers MAP_ANIM_ID_01_01 on the kingdom map, and
 					// the flag is kept if the app stops here.
-					if((flag)&&(!LanbeTix.Singleton<clSaveData>.Instance.IsMapAnimEnd(BelratorGlobal.MAP_ANIM_ID_01_01)))
+					if((allClear)&&(!LanbeTix.Singleton<clSaveData>.Instance.IsMapAnimEnd(BelratorGlobal.MAP_ANIM_ID_01_01)))
 					{
 						LanbeTix.Singleton<clSaveData>.Instance.SetApperIslandDrama(true);
 						LanbeTix.Singleton<clSaveData>.Instance.Export();
