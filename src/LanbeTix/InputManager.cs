@@ -529,8 +529,7 @@ namespace LanbeTix
 			}
 			// Callers must keep index below TouchCount, because ArrayList throws when the index is
 			// out of range.
-			TouchInfo tmp = (TouchInfo)mTouchArray[index];
-			return tmp;
+			return (TouchInfo)mTouchArray[index];
 		}
 
 		/// <summary>
@@ -603,7 +602,6 @@ namespace LanbeTix
 			Camera cam = PostRenderManager.Instance.TopViewRenderer.camera;
 			if (cam != null)
 			{
-				Vector2 screen = SystemManager.BaseScreenSize;
 				// The point is placed just past the near clip plane so the effect draws in front
 				// of everything this camera shows.
 				Vector3 point = new Vector3( scrPos.x, scrPos.y , cam.nearClipPlane + 0.01f);
