@@ -24,7 +24,7 @@ namespace Coro {
 		public class Controler {
 			//起動時に確保する容量。
 			//足りなければ自動で増える。
-			public Controler(int reserve=10) {
+			public Controler(int reserve=Reserve) {
 				Alls = new Dictionary<int, Block>(reserve);
 				RunQueues = new List<Block>(reserve);
 			}

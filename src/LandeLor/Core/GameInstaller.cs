@@ -217,7 +217,7 @@ namespace LandeLor.Core
 				// Rows with fewer than 6 columns are skipped.
 				if(COL_COUNT <= cols.Count && IsStorageRelativeName((string)cols[COL_CLIENT_NAME])) {
 
-					string prefKey = GetPrefKey((string)cols[0]);
+					string prefKey = GetPrefKey((string)cols[COL_CLIENT_NAME]);
 					// The stored value is the list time of the last successful install. A missing
 					// or unreadable value counts as 0, so the file downloads whenever the list
 					// time is greater. An unreadable list time also counts as 0 and never
