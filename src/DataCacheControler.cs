@@ -264,16 +264,16 @@ public class DataCacheControler
 	{
 		using (FileStream fs = File.Open(path, FileMode.Append, FileAccess.Write))
 		{
-			var sb = string.Empty;
+			var line = string.Empty;
 			// Line layout: hash and sum as left-padded hex of width 8, then the two lengths as
 			// decimal of width 10, tab separated, then the name; CreateAssetDataDict reads it back
 			// by splitting on tabs or spaces.
-			sb += string.Format("{0,-8:x}\t", data.Hash);
-			sb += string.Format("{0,-8:x}\t", data.Sum);
-			sb += string.Format("{0,-10}\t", data.Length.ToString());
-			sb += string.Format("{0,-10}\t", data.ExtractLength.ToString());
-			sb = sb + data.Name + "\n";
-			byte[] bytes = Encoding.ASCII.GetBytes(sb);
+			line += string.Format("{0,-8:x}\t", data.Hash);
+			line += string.Format("{0,-8:x}\t", data.Sum);
+			line += string.Format("{0,-10}\t", data.Length.ToString());
+			line += string.Format("{0,-10}\t", data.ExtractLength.ToString());
+			line = line + data.Name + "\n";
+			byte[] bytes = Encoding.ASCII.GetBytes(line);
 			fs.Write(bytes, 0, bytes.Length);
 			fs.Close();
 		}
@@ -289,13 +289,13 @@ public class DataCacheControler
 		{
 			foreach (DataCacheControler.Stat data in sorted)
 			{
-				var sb = string.Empty;
-				sb += string.Format("{0,-8:x}\t", data.Hash);
-				sb += string.Format("{0,-8:x}\t", data.Sum);
-				sb += string.Format("{0,-10}\t", data.Length.ToString());
-				sb += string.Format("{0,-10}\t", data.ExtractLength.ToString());
-				sb = sb + data.Name + "\n";
-				byte[] bytes = Encoding.ASCII.GetBytes(sb);
+				var line = string.Empty;
+				line += string.Format("{0,-8:x}\t", data.Hash);
+				line += string.Format("{0,-8:x}\t", data.Sum);
+				line += string.Format("{0,-10}\t", data.Length.ToString());
+				line += string.Format("{0,-10}\t", data.ExtractLength.ToString());
+				line = line + data.Name + "\n";
+				byte[] bytes = Encoding.ASCII.GetBytes(line);
 				fs.Write(bytes, 0, bytes.Length);
 			}
 			fs.Close();
