@@ -132,8 +132,8 @@ namespace LanbeTix
 			// swipeVelocity pixels, so a slow drag that stops does not count.
 			if (state != TouchState.ENDED) return TouchSwipeDirection.None;
 			
-			float low_pass = delta.magnitude;
-			if (InputManager.swipeVelocity > low_pass) return TouchSwipeDirection.None;
+			float speed = delta.magnitude;
+			if (InputManager.swipeVelocity > speed) return TouchSwipeDirection.None;
 			
 			TouchSwipeDirection ret = TouchSwipeDirection.None;
 			Vector3 dist = position - startPosition;
