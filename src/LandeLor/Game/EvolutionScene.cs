@@ -62,19 +62,19 @@ namespace LandeLor.Game
 					{
 						if (evolutionScene.Base == null)
 						{
-							evolutionScene.BeginErrorPopup(0);
+							evolutionScene.BeginErrorPopup(ErrorPopupCode.NO_BASE_CHARA);
 						}
 						else if (evolutionScene.Base.AheadEvolveID == 0)
 						{
-							evolutionScene.BeginErrorPopup(4);
+							evolutionScene.BeginErrorPopup(ErrorPopupCode.EVOLUTION_MAX);
 						}
 						else if (evolutionScene.Base.Lv < evolutionScene.Base.MaxLv)
 						{
-							evolutionScene.BeginErrorPopup(2);
+							evolutionScene.BeginErrorPopup(ErrorPopupCode.NOT_ENOUGH_LEVEL);
 						}
 						else if (!evolutionScene.IsAbleEvolution())
 						{
-							evolutionScene.BeginErrorPopup(1);
+							evolutionScene.BeginErrorPopup(ErrorPopupCode.NOT_ENOUGH_ITEM);
 						}
 						else if (Singleton<BelratorGlobal>.Instance.PlayerInfo.Coin < evolutionScene.CalcUseCoins())
 						{
@@ -214,7 +214,7 @@ namespace LandeLor.Game
 						// the base.
 						if (evolutionScene.ViewChara[index]._info.AheadEvolveID == 0)
 						{
-							evolutionScene.BeginErrorPopup(3);
+							evolutionScene.BeginErrorPopup(ErrorPopupCode.NOT_AHEADEVO_LEVEL);
 							return;
 						}
 						if (evolutionOperator.SetBaseChara(info))
