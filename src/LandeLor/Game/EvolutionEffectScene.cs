@@ -504,7 +504,7 @@ namespace LandeLor.Game
 					// shows a finish. This needs the EVOL_END prefab, which
 					// LoadWaitEvolutionEffect has already required.
 					m_evolution_effect = EffectManager.Instance.CreateEffect(m_effectPrefab[(int)(EffectID.EVOL_END)], Vector3.zero, Quaternion.identity, 1.0f);
-					m_evolution_effect.SetLayer(20);
+					m_evolution_effect.SetLayer((int)GameDefine.eLayer.Model);
 				}
 
 				// タッチをスキップする
@@ -528,7 +528,7 @@ namespace LandeLor.Game
 				{
 					m_chara_model = obj.AddComponent<ModelBase>();
 					m_chara_model.Model = obj;
-					m_chara_model.SetLayer(21);
+					m_chara_model.SetLayer((int)GameDefine.eLayer.Top);
 					m_chara_model.SetActive(false);
 				}
 				// 本を作る
@@ -537,13 +537,13 @@ namespace LandeLor.Game
 				{
 					m_model_book = obj.AddComponent<ModelBase>();
 					m_model_book.Model = obj;
-					m_model_book.SetLayer(20);
+					m_model_book.SetLayer((int)GameDefine.eLayer.Model);
 					m_model_book.SetActive(true);
 					m_model_book.PlayMotion("book00_01", false);
 				}
 				// エフェクトの生成
 				m_model_spotlight = EffectManager.Instance.CreateEffect(m_effectPrefab[(int)(EffectID.GATYA_SPOTLIGHT)], Vector3.zero, Quaternion.identity, 1.0f);
-				m_model_spotlight.SetLayer(20);
+				m_model_spotlight.SetLayer((int)GameDefine.eLayer.Model);
 
 				// カメラの動き
 				m_cameraRef.animation.Play("camera10");
@@ -559,7 +559,7 @@ namespace LandeLor.Game
 				if (m_model_book.animation.isPlaying == false)
 				{
 					m_evolution_effect = EffectManager.Instance.CreateEffect(m_effectPrefab[(int)(EffectID.EVOLUTION)], Vector3.zero, Quaternion.identity, 1.0f);
-					m_evolution_effect.SetLayer(20);
+					m_evolution_effect.SetLayer((int)GameDefine.eLayer.Model);
 					// 進化前のモデルを置く
 					string	motionName = m_base.Prefab.name + "_00";
 					// The position is computed from the current camera transform, so it must run
@@ -593,7 +593,7 @@ namespace LandeLor.Game
 						string	motionName = m_result.Prefab.name + "_00";
 						m_chara_model = obj.AddComponent<ModelBase>();
 						m_chara_model.Model = obj;
-						m_chara_model.SetLayer(21);
+						m_chara_model.SetLayer((int)GameDefine.eLayer.Top);
 						m_chara_model.PlayMotion(motionName, true);
 					}
 					this.m_subStep++;
@@ -717,11 +717,11 @@ namespace LandeLor.Game
 			{
 				// Layer 21 is culled only by the top camera, which Sleep disables, so this hides
 				// the effects while paused. Resume moves them back to layer 20.
-				m_evolution_effect.SetLayer(21);
+				m_evolution_effect.SetLayer((int)GameDefine.eLayer.Top);
 			}
 			if (m_model_spotlight != null)
 			{
-				m_model_spotlight.SetLayer(21);
+				m_model_spotlight.SetLayer((int)GameDefine.eLayer.Top);
 			}
 		}
 
@@ -739,11 +739,11 @@ namespace LandeLor.Game
 
 			if (m_evolution_effect != null)
 			{
-				m_evolution_effect.SetLayer(20);
+				m_evolution_effect.SetLayer((int)GameDefine.eLayer.Model);
 			}
 			if (m_model_spotlight != null)
 			{
-				m_model_spotlight.SetLayer(20);
+				m_model_spotlight.SetLayer((int)GameDefine.eLayer.Model);
 			}
 		}
 
