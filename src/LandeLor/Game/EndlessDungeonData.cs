@@ -60,7 +60,7 @@ namespace LandeLor.Game
 			
 			if( m_reqStatus == 0 && m_req.IsRun() == false )
 			{
-				if( m_req.GetResponseCode() == 0 )
+				if( m_req.GetResponseCode() == ResponseCode.Ok )
 				{
 					m_reqStatus	= 1;
 					m_data = m_req.response_;

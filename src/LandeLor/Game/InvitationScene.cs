@@ -134,7 +134,7 @@ namespace LandeLor.Game
 			while ( this.m_req.IsRun() ) { yield return null; }
 
 			// レスポンスコードが正常だったら
-			if( this.m_req.GetResponseCode() == 0 )
+			if( this.m_req.GetResponseCode() == ResponseCode.Ok )
 			{
 			    int input_button = -1;
 				string text = string.Empty;

@@ -281,7 +281,7 @@ namespace LandeLor.Game
 		{
 			if ( m_ItemNetwork.IsRun() == false )
 			{
-				if ( m_ItemNetwork.GetResponseCode() == 0 )
+				if ( m_ItemNetwork.GetResponseCode() == ResponseCode.Ok )
 				{
 					m_ItemInfo = m_ItemNetwork.response_.ItemInfoList;
 

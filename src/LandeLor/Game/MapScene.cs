@@ -942,7 +942,7 @@ namespace LandeLor.Game
 
 				if( !m_req.IsRun() )
 				{
-					if( m_req.GetResponseCode() == 0 )
+					if( m_req.GetResponseCode() == ResponseCode.Ok )
 					{
 						m_reqStatus = 1;
 
@@ -1317,7 +1317,7 @@ namespace LandeLor.Game
 
 				if( !m_req.IsRun() )
 				{
-					if( m_req.GetResponseCode() == 0 )
+					if( m_req.GetResponseCode() == ResponseCode.Ok )
 					{
 						m_infoList = m_req.response_.QuestInfoLst;
 						m_status = 1;
@@ -1371,7 +1371,7 @@ namespace LandeLor.Game
 
 				if( !m_req.IsRun() )
 				{
-					if( m_req.GetResponseCode() == 0 )
+					if( m_req.GetResponseCode() == ResponseCode.Ok )
 					{
 						m_remainTime = m_req.response_.KeyRemainTime;
 						m_req = null;
