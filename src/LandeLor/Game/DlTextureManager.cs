@@ -157,8 +157,7 @@ namespace LandeLor.Game
 		/// <param name="tex">Tex.</param>
 		public TexUVList GetTexList(string tex)
 		{
-			TexUVList uv_list = null;
-			uv_list = uvMan.GetTexUVList(tex);
+			TexUVList uv_list = uvMan.GetTexUVList(tex);
 
 			return uv_list;
 		}
@@ -182,8 +181,6 @@ namespace LandeLor.Game
 		public stTexUVInfo GetUVInfo(string tex, string key)
 		{
 			stTexUVInfo uv_info;
-			uv_info.UVData = null;
-			uv_info.UVList = null;
 
 			uv_info.UVList = uvMan.GetTexUVList(tex);
 			uv_info.UVData = uvMan.GetUVData(key);

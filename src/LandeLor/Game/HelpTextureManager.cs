@@ -157,8 +157,6 @@ namespace LandeLor.Game
 		public stTexUVInfo GetUVInfo(string key)
 		{
 			stTexUVInfo uv_info;
-			uv_info.UVData = null;
-			uv_info.UVList = null;
 
 			uv_info.UVList = uvMan.GetTexUVList(key);
 			uv_info.UVData = uvMan.GetUVData(key);

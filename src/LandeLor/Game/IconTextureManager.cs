@@ -110,12 +110,11 @@ namespace LandeLor.Game
 
 		public LanbeTix.Gfx.TexUVList GetStandIconTexList(int id)
 		{
-			LanbeTix.Gfx.TexUVList uv_list = null;
  			// Same four-digit rule, e.g. id 10007 gives "MTex0007"; ids that share those digits
  			// share one texture.
  			var texName = "MTex" + (id % 10000).ToString("D4");
 
-			uv_list = m_StandUv.GetTexUVList(texName);
+			LanbeTix.Gfx.TexUVList uv_list = m_StandUv.GetTexUVList(texName);
 			// m_LoadList keeps a texture that is still loading from being requested twice; a null
 			// result means the caller must ask again later.
 			if (uv_list == null && m_LoadList.IndexOf(texName) < 0 )
@@ -131,10 +130,9 @@ namespace LandeLor.Game
 
 		public void GetStandIconTexList(int id, clQGuiCharacter chara)
 		{
-			LanbeTix.Gfx.TexUVList uv_list = null;
 			var texName = "MTex" + (id % 10000).ToString("D4");
 
-			uv_list = m_StandUv.GetTexUVList(texName);
+			LanbeTix.Gfx.TexUVList uv_list = m_StandUv.GetTexUVList(texName);
 			if(uv_list == null)
 			{
 					string assetname = texName + ".xab";
