@@ -230,7 +230,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public bool IsFriendResponceCode()
 		{
-			bool ret = false;
+			bool ret;
 			// A negative response code counts as failure; zero and above count as success.
 			if (m_proto_friendFollow.GetResponseCode() < 0) {
 				ret = false;

@@ -137,7 +137,7 @@ namespace LandeLor.Game
 			if( this.m_req.GetResponseCode() == ResponseCode.Ok )
 			{
 			    int input_button = -1;
-				string text = string.Empty;
+				string text;
 				if( this.m_bIsWaitRes == 0 ) { text = Singleton<MessageManager>.Instance.GetMessage( "T_my_menu", "uf_invcode_03" ); }
 				else						 { text = Singleton<MessageManager>.Instance.GetMessage( "T_my_menu", "uf_invcode_04" ); }
 

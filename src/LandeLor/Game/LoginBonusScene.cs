@@ -196,7 +196,7 @@ namespace LandeLor.Game
 					if (false == m_qgui_login_bonus.IsAnim())
 					{
 						// ポップアップを出す
-						string str = string.Empty;
+						string str;
 
 						// Index 6 is the seventh day, the last of the week, so there is no
 						// tomorrow to show and a lap message is used. The numbers shown are day 7,
@@ -207,7 +207,7 @@ namespace LandeLor.Game
 							str = LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage("Title", "LOGIN_BONUS_0002");
 							str = TextReplace3Nums(str, LanbeTix.Singleton<BelratorGlobal>.Instance.m_dailyLoginBonusIndex + 1, m_today_bonus.item_num, LanbeTix.Singleton<BelratorGlobal>.Instance.m_laps + 2);
 
-							string item_str = string.Empty;
+							string item_str;
 							// Type 1 items are monsters whose names come from the monster table;
 							// other types use an "item_{type}_{id}" message key, for example
 							// "item_2_15".
@@ -231,7 +231,7 @@ namespace LandeLor.Game
 							// and "day 5" tomorrow.
 							str = TextReplace4Nums(str, LanbeTix.Singleton<BelratorGlobal>.Instance.m_dailyLoginBonusIndex + 1, m_today_bonus.item_num, LanbeTix.Singleton<BelratorGlobal>.Instance.m_dailyLoginBonusIndex + 2, m_tommorow_bonus.item_num);
 
-							string today_item_str = string.Empty;
+							string today_item_str;
 							if (m_today_bonus.item_type == 1)
 							{
 								ExcelDataStructure.stMonsterList mdata = LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData(m_today_bonus.item_id);
@@ -243,7 +243,7 @@ namespace LandeLor.Game
 								today_item_str = LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage("Item_name", "item_" + m_today_bonus.item_type.ToString() + "_" + m_today_bonus.item_id.ToString());
 							}
 
-							string tmr_item_str = string.Empty;
+							string tmr_item_str;
 							if (m_tommorow_bonus.item_type == 1)
 							{
 								ExcelDataStructure.stMonsterList mdata = LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData(m_tommorow_bonus.item_id);

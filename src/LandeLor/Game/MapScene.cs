@@ -848,8 +848,7 @@ namespace LandeLor.Game
 
 		public void OpenReviewUrl()
 		{
-			string url = string.Empty;
-			url = LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage( "System", "REVIEW_URL_AND" );
+			string url = LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage( "System", "REVIEW_URL_AND" );
 			Application.OpenURL( url );
 		}
 
