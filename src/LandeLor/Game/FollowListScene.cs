@@ -187,8 +187,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public int GetFollowUserInfoCnt()
 		{
-			int listCnt = m_proto_followList.response_.FollowUserInfoLst.Count;
-			return listCnt;
+			return m_proto_followList.response_.FollowUserInfoLst.Count;
 		}
 		
 		/// <summary>
@@ -241,8 +240,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public long GetFriendMenuFollowNum()
 		{
-			long followNum = m_proto_friendMenu.response_.FollowNum;
-			return followNum;
+			return m_proto_friendMenu.response_.FollowNum;
 		}
 		
 		/// <summary>
@@ -250,8 +248,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public long GetFriendMenuFollowMaxNum()
 		{
-			long followMaxNum = m_proto_friendMenu.response_.FollowMax;
-			return followMaxNum;
+			return m_proto_friendMenu.response_.FollowMax;
 		}
 
 		//==================================================

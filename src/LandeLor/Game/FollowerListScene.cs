@@ -194,8 +194,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public int GetFollowerUserInfoCnt()
 		{
-			int listCnt = m_proto_followerList.response_.FollowerUserInfoLst.Count;
-			return listCnt;
+			return m_proto_followerList.response_.FollowerUserInfoLst.Count;
 		}
 		
 		/// <summary>
@@ -282,8 +281,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public long GetFriendMenuFollowerNum()
 		{
-			long followerNum = m_proto_friendMenu.response_.FollowerNum;
-			return followerNum;
+			return m_proto_friendMenu.response_.FollowerNum;
 		}
 		
 		/// <summary>
@@ -291,8 +289,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public long GetFriendMenuFollowerMaxNum()
 		{
-			long followerMaxNum = m_proto_friendMenu.response_.FollowerMax;
-			return followerMaxNum;
+			return m_proto_friendMenu.response_.FollowerMax;
 		}
 
 		//==================================================

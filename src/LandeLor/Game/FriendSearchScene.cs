@@ -341,9 +341,7 @@ namespace LandeLor.Game
 
         public long GetInviteCodeResponseCode()
         {
-            System.Int64 tmp;
-            tmp = m_proto_friendFindInviteCode.GetResponseCodeValue();
-            return tmp;
+            return m_proto_friendFindInviteCode.GetResponseCodeValue();
         }
 
         public ProtComFineUserInfo GetInviteCodeProtoComFineUserInfo(int idx)

@@ -152,8 +152,7 @@ namespace LandeLor.Game
 		}
 		public bool IsGiftBoxGetOK()
 		{
-			bool flag = m_proto_box_get.GetResponseCode() == ResponseCode.Ok;
-			return flag;
+			return m_proto_box_get.GetResponseCode() == ResponseCode.Ok;
 		}
 		/// <summary>
 		/// Result is the server's own result value, separate from the transport response code
@@ -161,8 +160,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public int GetGiftBoxGetResult()
 		{
-			int num = (int)m_proto_box_get.response_.Result;
-			return num;
+			return (int)m_proto_box_get.response_.Result;
 		}
 		public int GetGiftBoxGetPresentNum()
 		{
