@@ -482,8 +482,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public MapScene GetParent()
 		{
-			MapScene e = Parent.Owner as MapScene;
-			return e;
+			return Parent.Owner as MapScene;
 		}
 		
 		/// <summary>

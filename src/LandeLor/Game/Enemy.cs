@@ -1146,9 +1146,7 @@ namespace LandeLor.Game
 		}
 		public EffectModel CreateEffect(GameObject prefab,float scale = 1.0f,bool autoDestruct = true)
 		{
-			EffectModel e;
-			e	 = EffectManager.Instance.CreateEffect(prefab,GetEffectPosition(),Quaternion.identity,scale,autoDestruct);
-			return e;
+			return EffectManager.Instance.CreateEffect(prefab,GetEffectPosition(),Quaternion.identity,scale,autoDestruct);
 		}
 		#endregion
 		// モーション

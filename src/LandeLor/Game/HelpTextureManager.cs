@@ -145,8 +145,7 @@ namespace LandeLor.Game
 
 		private string getUVListFilename(string type)
 		{
-			string name = "dl_help" + type + "_pack_uvlist";
-			return name;
+			return "dl_help" + type + "_pack_uvlist";
 		}
 
 		/// <summary>
