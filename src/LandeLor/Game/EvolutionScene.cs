@@ -682,8 +682,7 @@ namespace LandeLor.Game
 					PossessionData current = enumerator.Current;
 					if (this.m_gui.CheckAbleEvolution(current._info))
 					{
-						bool result = true;
-						return result;
+						return true;
 					}
 				}
 			}
@@ -1243,8 +1242,7 @@ namespace LandeLor.Game
 					PossessionData current = enumerator.Current;
 					if (current._info.Lv == current._info.MaxLv)
 					{
-						bool result = true;
-						return result;
+						return true;
 					}
 				}
 			}

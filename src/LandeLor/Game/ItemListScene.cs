@@ -303,11 +303,7 @@ namespace LandeLor.Game
 
 		private int getItemTypeNum()
 		{
-			int num = 0;
-
-			num = m_ItemInfo.Count;
-
-			return num;
+			return m_ItemInfo.Count;
 		}
 		
 		private string getItemName( int index )

@@ -778,9 +778,7 @@ namespace LandeLor.Game
 
 		public int GetQuestResumeServerFlag()
 		{
-			int flag = 0;
-			flag = BelratorGlobal.Instance.ResumeFlag;
-			return flag;
+			return BelratorGlobal.Instance.ResumeFlag;
 		}
 
 		public void SetQuestResumeServerFlag( int flag )
