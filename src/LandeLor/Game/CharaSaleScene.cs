@@ -1045,8 +1045,6 @@ namespace LandeLor.Game
         //キャラクター売却確認画面
         private IEnumerator AsyncSalePopup()
         {
-            clPlayerInfo player = Singleton<BelratorGlobal>.Instance.PlayerInfo;
-
             string common = GetMessage("T_Party", "chrsele_cmn_saleact");
             // The warning is added when any picked character has rarity 3 or more. The message
             // receives the same threshold, 3.

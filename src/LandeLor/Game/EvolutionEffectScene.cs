@@ -425,8 +425,6 @@ namespace LandeLor.Game
 			// ロードできてたらプレハブを登録する
 			if (req.HasError() == false)
 			{
-				int	set = 0;
-
 				for (int count = 0; count < req.Response.Objects.Count; count++)
 				{
 					GameObject		obj = req.Response.Objects[count] as GameObject;
@@ -444,7 +442,6 @@ namespace LandeLor.Game
 								break;
 							}
 						}
-						set++;
 					}
 				}
 			}

@@ -341,7 +341,6 @@ namespace LandeLor.Game
 			public InvitationCodeButtonDelegate( LandeLor.Core.MainSceneBase parent ) : base( parent ) {}
 			public override bool AnimeEndFunc( params object[] param )
 			{
-				LocalSceneBase parent = (LocalSceneBase)this.ParentScene;
 				return false;
 			}
 		}
