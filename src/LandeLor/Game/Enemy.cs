@@ -977,12 +977,12 @@ namespace LandeLor.Game
 						return bs;
 					}
 				}
-				BuffStatus step;
-				step			 = new BuffStatus(id,this);
-				if (step != null) {
-					step.SetupLua(QuestScene.Instance.StatusBuffLua);
-					m_statusList.Add(step);
-					return step;
+				BuffStatus status;
+				status			 = new BuffStatus(id,this);
+				if (status != null) {
+					status.SetupLua(QuestScene.Instance.StatusBuffLua);
+					m_statusList.Add(status);
+					return status;
 				}
 			}
 			return null;
