@@ -103,8 +103,8 @@ namespace LandeLor.Game
 		{
 			if(!m_isModel)
 			{
-				Shader mat = Shader.Find("Custom/vertexcolor_blend_noZtest_noZwrite");
-				m_material = new Material(mat);
+				Shader shader = Shader.Find("Custom/vertexcolor_blend_noZtest_noZwrite");
+				m_material = new Material(shader);
 				InitIconMesh();
 			}
 		}
