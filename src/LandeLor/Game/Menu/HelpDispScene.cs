@@ -233,9 +233,9 @@ namespace LandeLor.Game.Menu
         // ボーダー
         public void border()
         {
-            clQGuiHelpDispPartsBorder prate = new clQGuiHelpDispPartsBorder();
-            prate.Load();
-            m_HelpDispParts.Add(prate);
+            clQGuiHelpDispPartsBorder part = new clQGuiHelpDispPartsBorder();
+            part.Load();
+            m_HelpDispParts.Add(part);
         }
 
         // 単独画像(L)
