@@ -295,10 +295,10 @@ namespace LandeLor.Game
 			// QuestInfo returns null.
 			if (ms != null)
 			{
-				LuaInterface.Lua l = ms.GetLua();
-				if (l != null)
+				LuaInterface.Lua lua = ms.GetLua();
+				if (lua != null)
 				{
-					object o = l["gQuestInfo"];
+					object o = lua["gQuestInfo"];
 					// This is a direct cast, so if the Lua global holds some other type it throws
 					// an InvalidCastException. A nil value gives null.
 					m_questInfo = (Net.QuestShow.Response.QuestInfo)o;
