@@ -249,14 +249,14 @@ namespace LandeLor.Game
         /// </summary>
         public bool IsFriendFollowResponceCode()
         {
-            System.Boolean tmp = true;
+            System.Boolean success = true;
 
             if (m_proto_friendFollow.GetResponseCode() < 0)
             {
-                tmp = false;
+                success = false;
             }
 
-            return tmp;
+            return success;
         }
 
         public void ProtoFriendUnfollowSend(long userId)
@@ -271,14 +271,14 @@ namespace LandeLor.Game
 
         public bool IsFriendUnfollowResponceCode()
         {
-            System.Boolean tmp = true;
+            System.Boolean success = true;
 
             if (m_proto_friendUnfollow.GetResponseCode() < 0)
             {
-                tmp = false;
+                success = false;
             }
 
-            return tmp;
+            return success;
         }
 
         public void ProtoFriendFindRecommendSend()
