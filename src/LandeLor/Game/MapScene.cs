@@ -625,12 +625,12 @@ namespace LandeLor.Game
 
 		public QuestList RequestQuestList( long mapId, long areaId )
 		{
-			QuestList p = new QuestList();
-			if( p != null )
+			QuestList req = new QuestList();
+			if( req != null )
 			{
-				p.Request( mapId, areaId );
+				req.Request( mapId, areaId );
 			}
-			return p;
+			return req;
 		}
 
 		public QuestData RequestQuestData( long questId, long questType, long eventType, long partyNo,
