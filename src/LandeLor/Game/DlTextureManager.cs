@@ -157,9 +157,7 @@ namespace LandeLor.Game
 		/// <param name="tex">Tex.</param>
 		public TexUVList GetTexList(string tex)
 		{
-			TexUVList uv_list = uvMan.GetTexUVList(tex);
-
-			return uv_list;
+			return uvMan.GetTexUVList(tex);
 		}
 
 		/// <summary>
@@ -211,8 +209,7 @@ namespace LandeLor.Game
 		/// <param name="item_id">Item identifier.</param>
 		public stTexUVInfo GetItemUVInfo(int item_type, int item_id)
 		{
-			stTexUVInfo uv_info = GetUVInfo(GetItemTextureKey(item_type, item_id));
-			return uv_info;
+			return GetUVInfo(GetItemTextureKey(item_type, item_id));
 		}
 
 		public string GetItemTextureKey(int item_type, int item_id)

@@ -44,15 +44,13 @@ namespace LandeLor.Game
 			/// </summary>
 			public override bool OffEdgeFunc(params object[] param)
 			{
-				BelratorGlobal instance = Singleton<BelratorGlobal>.Instance;
-				instance.SetMainMenuEnableTouchCheck(false);
+				Singleton<BelratorGlobal>.Instance.SetMainMenuEnableTouchCheck(false);
 				return false;
 			}
 
 			public override bool AnimeEndFunc(params object[] param)
 			{
-				BelratorGlobal instance = Singleton<BelratorGlobal>.Instance;
-				instance.SetMainMenuEnableTouchCheck(true);
+				Singleton<BelratorGlobal>.Instance.SetMainMenuEnableTouchCheck(true);
 				if (param.Length >= 1)
 				{
 					EvolutionScene evolutionScene = (EvolutionScene)base.ParentScene;

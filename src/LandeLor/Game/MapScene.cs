@@ -1259,13 +1259,11 @@ namespace LandeLor.Game
 			}
 
 			public int NeedToDoMapAnim(){//animにするか演出なしにするかを判定
-				BelratorGlobal global = BelratorGlobal.Instance;
-				return global.GetNeadToDoMapAnimId((int)m_mapId,m_map_sub_id,m_mapAreaInfoList);
+				return BelratorGlobal.Instance.GetNeadToDoMapAnimId((int)m_mapId,m_map_sub_id,m_mapAreaInfoList);
 			}
 
 			public int NeedToDoMapChange(){//animにするか演出なしにするかを判定
-				BelratorGlobal global = BelratorGlobal.Instance;
-				return global.GetNeadToDoMapChange((int)m_mapId,m_map_sub_id,m_mapAreaInfoList);
+				return BelratorGlobal.Instance.GetNeadToDoMapChange((int)m_mapId,m_map_sub_id,m_mapAreaInfoList);
 			}
 
 		}
