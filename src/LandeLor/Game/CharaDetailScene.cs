@@ -525,9 +525,9 @@ namespace LandeLor.Game
 				}
 				else if (m_info.AddAbility[0].MonsterID > 0)
 				{
-					CardData	tmp = new CardData();
-					tmp.SetDefaultData(m_info.AddAbility[0].MonsterID, 1);
-					abi_cost += tmp.Cost;
+					CardData	slot_card = new CardData();
+					slot_card.SetDefaultData(m_info.AddAbility[0].MonsterID, 1);
+					abi_cost += slot_card.Cost;
 					m_gui.SetAbilityMonster(3, m_info.AddAbility[0].MonsterID);
 				}
 				else
@@ -548,9 +548,9 @@ namespace LandeLor.Game
 				}
 				else if (m_info.AddAbility[1].MonsterID > 0)
 				{
-					CardData	tmp = new CardData();
-					tmp.SetDefaultData(m_info.AddAbility[1].MonsterID, 1);
-					abi_cost += tmp.Cost;
+					CardData	slot_card = new CardData();
+					slot_card.SetDefaultData(m_info.AddAbility[1].MonsterID, 1);
+					abi_cost += slot_card.Cost;
 					m_gui.SetAbilityMonster(4, m_info.AddAbility[1].MonsterID);
 				}
 				else
