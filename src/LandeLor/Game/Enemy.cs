@@ -610,8 +610,8 @@ namespace LandeLor.Game
 				// index, so the effect's DamageArray must be at least the party size.
 				int j;
 				for (j = 0; j < QuestScene.Instance.GetNumPartyMembers(); j++) {
-					PartyMember s = QuestScene.Instance.GetPartyMember(j);
-					damage				   = s.Damage(this,false);
+					PartyMember member = QuestScene.Instance.GetPartyMember(j);
+					damage				   = member.Damage(this,false);
 					m_attackEffect[0].DamageArray[j]	 = damage;
 				}
 			} else {
