@@ -123,7 +123,7 @@ namespace LandeLor.Game
 				{
 					switch (m_itemType)
 					{
-					case 1:
+					case (int)GameSceneBase.eCharaKind.Monster:
 					{
 						TexUVList ashiato = IconTextureManager.Instance.GetIconTexList(m_itemId);
 						if (ashiato != null)
