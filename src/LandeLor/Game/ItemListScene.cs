@@ -308,31 +308,23 @@ namespace LandeLor.Game
 		
 		private string getItemName( int index )
 		{
-			string item_name;
 			int type = (int)m_ItemInfo[index].ItemType;
 			int id   = (int)m_ItemInfo[index].ItemId;
 			
-			item_name = LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage( "Item_name", string.Format( "item_{0}_{1}", type, id ) );
-
-			return item_name;
+			return LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage( "Item_name", string.Format( "item_{0}_{1}", type, id ) );
 		}
 		
 		private string getItemNumStr( int index )
 		{
-			string item_num = m_ItemInfo[index].ItemNum.ToString();
-
-			return item_num;
+			return m_ItemInfo[index].ItemNum.ToString();
 		}
 		
 		private stTexUVInfo getItemTexInfo( int index )
 		{
-			stTexUVInfo info;
 			int type = (int)m_ItemInfo[index].ItemType;
 			int id   = (int)m_ItemInfo[index].ItemId;
 			
-			info = LanbeTix.Singleton<DlTextureManager>.Instance.GetItemUVInfo( type , id );
-
-			return info;
+			return LanbeTix.Singleton<DlTextureManager>.Instance.GetItemUVInfo( type , id );
 		}
 	    private class CaptionButtonDelegate : InputDelegate
 	    {
