@@ -538,7 +538,7 @@ namespace LandeLor.Game
 				// イン
 				if (m_infoUIEnable && QuestScene.Instance.MainCamera.enabled) {
 					Camera	camera		   = QuestScene.Instance.MainCamera;
-					Vector3 wpos           = m_model.transform.position;
+					Vector3 wpos;
 					if (m_infoNode != null) {
 						wpos				 = m_infoNode.position;
 					} else {
