@@ -60,7 +60,6 @@ public class OptionScene : LocalSceneBase
 
 		public override bool AnimeEndFunc( params object[] param )
 		{
-			LocalSceneBase scene = ((LocalSceneBase)ParentScene);
 			return false;
 		}
 	}
@@ -119,7 +118,6 @@ public class OptionScene : LocalSceneBase
 
 		public override bool AnimeEndFunc( params object[] param )
 		{
-			LocalSceneBase scene = (OptionScene)ParentScene;
 			bool result = Singleton<clSaveData>.Instance.IsAttrDisp();
 			if( false == result ) { Singleton<clSaveData>.Instance.SetAttrDisp( true ); }
 			else { Singleton<clSaveData>.Instance.SetAttrDisp( false ); }
@@ -158,7 +156,6 @@ public class OptionScene : LocalSceneBase
 		public override bool AnimeEndFunc( params object[] param )
 		{
 			UnityEngine.Application.OpenURL( AppEnvAlt.ZaltevikID_Home );
-			OptionScene scene = (OptionScene)ParentScene;
 
 			return false;
 		}
@@ -171,7 +168,6 @@ public class OptionScene : LocalSceneBase
 		public override bool AnimeEndFunc( params object[] param )
 		{
 			LanbeTix.SingletonMonoBehaviour<WatchZaltevikScheme>.Instance.OpenURL( 1 );
-			OptionScene scene = (OptionScene)ParentScene;
 
 			return false;
 		}
@@ -638,7 +634,7 @@ public class OptionScene : LocalSceneBase
 
 	private String GetVolumeString( int volume )
 	{
-		String text = string.Empty;
+		String text;
 
 		// Volume runs from 0 to 4: 0 shows OFF, 4 shows MAX, and 1 to 3 show the number.
 		if( volume == 4 ) {
