@@ -138,9 +138,6 @@ namespace LandeLor.Game
 					CardData card_data = m_deck[ m_NowPage ].Cards[index].MainCard.Data;
 
 					int    chara_id   = card_data.ID;
-					// When NextExp is 0, the rate is fixed at 100 so that no division by zero
-					// happens.
-					float  exp_rate   = ( card_data.NextExp == 0 )? 100: card_data.Exp / card_data.NextExp * 100;
 
 					m_gui.CharaStat[index].SetEnableChara( true );
 					m_gui.CharaStat[index].SetRarity( card_data.Rarity );

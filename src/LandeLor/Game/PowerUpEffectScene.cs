@@ -230,9 +230,6 @@ namespace LandeLor.Game
 							if(m_NeedExp == 0) {
 								m_gui.Status.SetGauge(100f, 100f, 10);
 							} else {
-								var tMin = m_NowExp / m_NeedExp * 100f;
-								var tMax = m_NextExp / m_NeedExp * 100f;
-
 								m_gui.Status.SetGauge(
 									m_NowExp / m_NeedExp * 100f ,
 									m_NextExp / m_NeedExp * 100f ,
