@@ -1885,7 +1885,7 @@ namespace LandeLor.Game
                 return text;
             }
 
-            string result = string.Empty;
+            string result;
             result = text.Remove(maxlen);
             result += SNSTEXT_TEXTFOOT_STR;
 

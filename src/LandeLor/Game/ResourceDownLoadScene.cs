@@ -178,7 +178,7 @@ namespace LandeLor.Game
 				List<string>	temp_list = new List<string> ();
 
 				int count = 0;
-				string name = string.Empty;
+				string name;
 				uint total = 0;
 
 				while (need_to_dl_names.Count > count)
