@@ -16,7 +16,6 @@ namespace LandeLor.Game
     {
         /// <summary>
         /// Fixed deck layout: five pages of four main slots. Each main slot has two support slots.
-        /// DeckInfoAnalyze uses the literals 5 and 4, so it must stay in step with these.
         /// </summary>
         private const int DECK_NUM = 5;
         private const int PARTY_CHARA_NUM = 4;
@@ -625,7 +624,7 @@ namespace LandeLor.Game
                 }
                 int page = this.m_PartyEditGui.GetNowPage();
                 // The four main slots of the current page.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < PARTY_CHARA_NUM; i++)
                 {
                     if (this.m_PartyEditGui.IsPushCharaInfo(i) && (this.m_deck[page].Cards[i].MainCard != null))
                     {
@@ -907,11 +906,11 @@ namespace LandeLor.Game
         {
             public static Deck[] CreateEditDeck(Deck[] Source)
             {
-                Deck[] ret = new Deck[5];
-                for (int deck_no = 0; deck_no < 5; deck_no++)
+                Deck[] ret = new Deck[DECK_NUM];
+                for (int deck_no = 0; deck_no < DECK_NUM; deck_no++)
                 {
                     ret[deck_no] = new Deck();
-                    int max_cards = 4;
+                    int max_cards = PARTY_CHARA_NUM;
                     ret[deck_no].Cards = new DeckCard[max_cards];
                     for (int i = 0; i < max_cards; i++)
                     {
