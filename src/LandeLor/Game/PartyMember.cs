@@ -917,22 +917,22 @@ namespace LandeLor.Game
 
                 if (m_allAttackType == 1)
                 {
-                    int damegeNum = 0;
+                    int aliveNum = 0;
                     for (int i = 0; i < QuestScene.Instance.GetNumEnemys(); ++i)
                     {
                         if (QuestScene.Instance.GetEnemy(i).IsAlive)
                         {
-                            ++damegeNum;
+                            ++aliveNum;
                         }
                     }
 
-                    if (damegeNum > 0)
+                    if (aliveNum > 0)
                     {
                         // Divides the persistent attack ratio among the living enemies; for
                         // example, 1.0 shared by 3 living enemies becomes about 0.333 each.
                         // TurnStart sets it back to 1, so calling this again in the same turn
                         // divides it again.
-                        m_attackRatioBase = m_attackRatioBase / (float)damegeNum;
+                        m_attackRatioBase = m_attackRatioBase / (float)aliveNum;
                     }
                 }
 
