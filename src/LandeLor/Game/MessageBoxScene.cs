@@ -327,8 +327,7 @@ namespace LandeLor.Game
 
 		private int getMessageNum()
 		{
-			int retval = this.m_proto.response_.InformationDataList.Count;
-			return retval;
+			return this.m_proto.response_.InformationDataList.Count;
 		}
 		
 		private void GotoMessageDispScene( int index )

@@ -1710,8 +1710,7 @@ namespace LandeLor.Game
 		/// </summary>
 		/// <returns></returns>
 		public bool CheckTouchTrigger() {
-			bool ret = m_touchInput != null && m_bTouchTrigger;
-			return ret;
+			return m_touchInput != null && m_bTouchTrigger;
 		}
 
 		#endregion
@@ -1819,8 +1818,7 @@ namespace LandeLor.Game
         #region SNS
         public string GetSNSPostQuizText()
         {
-            string text = m_snsQuizText;
-            return text;
+            return m_snsQuizText;
         }
 
         public void SetSNSQuizText(string text)

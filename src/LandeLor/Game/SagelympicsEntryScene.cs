@@ -363,8 +363,7 @@ namespace LandeLor.Game
 		public MapScene GetParent()
 		{
 			// Null when the owner of the parent list is not a MapScene.
-			MapScene ret = Parent.Owner as LandeLor.Game.MapScene;
-			return ret;
+			return Parent.Owner as LandeLor.Game.MapScene;
 		}
 	}
 }
