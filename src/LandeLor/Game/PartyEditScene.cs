@@ -629,68 +629,68 @@ namespace LandeLor.Game
                     if (this.m_PartyEditGui.IsPushCharaInfo(i) && (this.m_deck[page].Cards[i].MainCard != null))
                     {
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                        CardData info2 = new CardData();
+                        CardData detailCard = new CardData();
                         // The detail view gets a copy, with the support cards' ability IDs put
                         // into the two AddAbility entries. Changes there do not reach the deck.
                         CharaDetailScene scene = new CharaDetailScene(this.Parent, true, true);
                         scene.SetShowAbilityPanel(true, page + 1);
-                        info2.Copy(this.m_deck[page].Cards[i].MainCard.Data);
+                        detailCard.Copy(this.m_deck[page].Cards[i].MainCard.Data);
                         if (this.m_deck[page].Cards[i].SupportCard[0] != null)
                         {
                             int suport_id = this.m_deck[page].Cards[i].SupportCard[0].Data.ID;
-                            info2.AddAbility[0].AbilityID = (int) LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData(suport_id).m_slot1_ability_id;
-                            info2.AddAbility[0].MonsterID = suport_id;
+                            detailCard.AddAbility[0].AbilityID = (int) LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData(suport_id).m_slot1_ability_id;
+                            detailCard.AddAbility[0].MonsterID = suport_id;
                         }
                         if (this.m_deck[page].Cards[i].SupportCard[1] != null)
                         {
                             int suport_id = this.m_deck[page].Cards[i].SupportCard[1].Data.ID;
-                            info2.AddAbility[1].AbilityID = (int) LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData(suport_id).m_slot1_ability_id;
-                            info2.AddAbility[1].MonsterID = suport_id;
+                            detailCard.AddAbility[1].AbilityID = (int) LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData(suport_id).m_slot1_ability_id;
+                            detailCard.AddAbility[1].MonsterID = suport_id;
                         }
-                        LanbeTix.Singleton<BelratorGlobal>.Instance.InfomationCard = info2;
+                        LanbeTix.Singleton<BelratorGlobal>.Instance.InfomationCard = detailCard;
                         this.m_type = enEditType.eEdit_None;
                         this.Parent.PushScene(scene);
                     }
                     if (this.m_PartyEditGui.IsPushCharaChange(i))
                     {
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                        PartyEditCharaSelectScene scene3 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eDeck);
+                        PartyEditCharaSelectScene selectScene = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eDeck);
                         this.m_type = enEditType.eEdit_Chara;
                         // The child scene receives the working deck object itself. Its changes
                         // appear here when Resume runs.
-                        scene3.EditDeck = this.m_deck[page];
-                        scene3.EditCard = this.m_deck[page].Cards[i].MainCard;
+                        selectScene.EditDeck = this.m_deck[page];
+                        selectScene.EditCard = this.m_deck[page].Cards[i].MainCard;
                         // The cost of the card being replaced is passed, so the child can leave it
                         // out of the total.
-                        scene3.EditCost = (this.m_deck[page].Cards[i].MainCard == null) ? 0 : this.m_deck[page].Cards[i].MainCard.Data.Cost;
-                        scene3.DeckIndex = page;
-                        scene3.CardIndex = i;
-                        scene3.IsRemove = this.IsSetRemoveButton(i, 0);
-                        scene3.NowSetCost = this.CalcMainCost();
-                        scene3.MaxCost = base.GetGlobal().PlayerInfo.CostMax;
-                        this.Parent.PushScene(scene3);
+                        selectScene.EditCost = (this.m_deck[page].Cards[i].MainCard == null) ? 0 : this.m_deck[page].Cards[i].MainCard.Data.Cost;
+                        selectScene.DeckIndex = page;
+                        selectScene.CardIndex = i;
+                        selectScene.IsRemove = this.IsSetRemoveButton(i, 0);
+                        selectScene.NowSetCost = this.CalcMainCost();
+                        selectScene.MaxCost = base.GetGlobal().PlayerInfo.CostMax;
+                        this.Parent.PushScene(selectScene);
                     }
                     if (this.m_PartyEditGui.IsPushAbilityInfo(i, 0) && (this.m_deck[page].Cards[i].SupportCard[0] != null))
                     {
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                        CardData info3 = new CardData();
-                        CharaDetailScene scene4 = new CharaDetailScene(this.Parent, true, true);
-                        scene4.SetShowAbilityPanel(false, page + 1);
-                        info3.Copy(this.m_deck[page].Cards[i].SupportCard[0].Data);
-                        LanbeTix.Singleton<BelratorGlobal>.Instance.InfomationCard = info3;
+                        CardData detailCard = new CardData();
+                        CharaDetailScene detailScene = new CharaDetailScene(this.Parent, true, true);
+                        detailScene.SetShowAbilityPanel(false, page + 1);
+                        detailCard.Copy(this.m_deck[page].Cards[i].SupportCard[0].Data);
+                        LanbeTix.Singleton<BelratorGlobal>.Instance.InfomationCard = detailCard;
                         this.m_type = enEditType.eEdit_None;
-                        this.Parent.PushScene(scene4);
+                        this.Parent.PushScene(detailScene);
                     }
                     if (this.m_PartyEditGui.IsPushAbilityInfo(i, 1) && (this.m_deck[page].Cards[i].SupportCard[1] != null))
                     {
                         GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                        CardData info4 = new CardData();
-                        CharaDetailScene scene5 = new CharaDetailScene(this.Parent, true, true);
-                        scene5.SetShowAbilityPanel(false, page + 1);
-                        info4.Copy(this.m_deck[page].Cards[i].SupportCard[1].Data);
-                        LanbeTix.Singleton<BelratorGlobal>.Instance.InfomationCard = info4;
+                        CardData detailCard = new CardData();
+                        CharaDetailScene detailScene = new CharaDetailScene(this.Parent, true, true);
+                        detailScene.SetShowAbilityPanel(false, page + 1);
+                        detailCard.Copy(this.m_deck[page].Cards[i].SupportCard[1].Data);
+                        LanbeTix.Singleton<BelratorGlobal>.Instance.InfomationCard = detailCard;
                         this.m_type = enEditType.eEdit_None;
-                        this.Parent.PushScene(scene5);
+                        this.Parent.PushScene(detailScene);
                     }
                     if (this.m_PartyEditGui.IsPushAbilityChange(i, 0) && (this.m_deck[page].Cards[i].MainCard != null))
                     {
@@ -709,20 +709,20 @@ namespace LandeLor.Game
                         else
                         {
                             GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                            PartyEditCharaSelectScene scene6 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eAbility);
+                            PartyEditCharaSelectScene selectScene = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eAbility);
                             this.m_type = enEditType.eEdit_Ability;
-                            scene6.EditDeck = this.m_deck[page];
-                            scene6.EditCard = this.m_deck[page].Cards[i].MainCard;
-                            scene6.DeckIndex = page;
-                            scene6.CardIndex = i;
-                            scene6.AbilityIndex = 0;
-                            scene6.AbilityCost = (this.m_deck[page].Cards[i].SupportCard[0] != null) ? this.m_deck[page].Cards[i].SupportCard[0].Data.Cost : 0;
-                            scene6.IsRemove = this.IsSetRemoveButton(i, 0);
-                            scene6.NowSetCost = this.CalcAbilityCost(i);
+                            selectScene.EditDeck = this.m_deck[page];
+                            selectScene.EditCard = this.m_deck[page].Cards[i].MainCard;
+                            selectScene.DeckIndex = page;
+                            selectScene.CardIndex = i;
+                            selectScene.AbilityIndex = 0;
+                            selectScene.AbilityCost = (this.m_deck[page].Cards[i].SupportCard[0] != null) ? this.m_deck[page].Cards[i].SupportCard[0].Data.Cost : 0;
+                            selectScene.IsRemove = this.IsSetRemoveButton(i, 0);
+                            selectScene.NowSetCost = this.CalcAbilityCost(i);
                             // Support cost is limited by the main card's Capacity, not by the deck
                             // cost cap.
-                            scene6.MaxCost = this.m_deck[page].Cards[i].MainCard.Data.Capacity;
-                            this.Parent.PushScene(scene6);
+                            selectScene.MaxCost = this.m_deck[page].Cards[i].MainCard.Data.Capacity;
+                            this.Parent.PushScene(selectScene);
                         }
                     }
                     if (this.m_PartyEditGui.IsPushAbilityChange(i, 1) && (this.m_deck[page].Cards[i].MainCard != null))
@@ -738,18 +738,18 @@ namespace LandeLor.Game
                         else
                         {
                             GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_ENTER, false);
-                            PartyEditCharaSelectScene scene7 = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eAbility);
+                            PartyEditCharaSelectScene selectScene = new PartyEditCharaSelectScene(this.Parent, LandeLor.clQGuiCharaList.ListType.eAbility);
                             this.m_type = enEditType.eEdit_Ability;
-                            scene7.EditDeck = this.m_deck[page];
-                            scene7.EditCard = this.m_deck[page].Cards[i].MainCard;
-                            scene7.DeckIndex = page;
-                            scene7.CardIndex = i;
-                            scene7.AbilityIndex = 1;
-                            scene7.AbilityCost = (this.m_deck[page].Cards[i].SupportCard[1] != null) ? this.m_deck[page].Cards[i].SupportCard[1].Data.Cost : 0;
-                            scene7.IsRemove = this.IsSetRemoveButton(i, 1);
-                            scene7.NowSetCost = this.CalcAbilityCost(i);
-                            scene7.MaxCost = this.m_deck[page].Cards[i].MainCard.Data.Capacity;
-                            this.Parent.PushScene(scene7);
+                            selectScene.EditDeck = this.m_deck[page];
+                            selectScene.EditCard = this.m_deck[page].Cards[i].MainCard;
+                            selectScene.DeckIndex = page;
+                            selectScene.CardIndex = i;
+                            selectScene.AbilityIndex = 1;
+                            selectScene.AbilityCost = (this.m_deck[page].Cards[i].SupportCard[1] != null) ? this.m_deck[page].Cards[i].SupportCard[1].Data.Cost : 0;
+                            selectScene.IsRemove = this.IsSetRemoveButton(i, 1);
+                            selectScene.NowSetCost = this.CalcAbilityCost(i);
+                            selectScene.MaxCost = this.m_deck[page].Cards[i].MainCard.Data.Capacity;
+                            this.Parent.PushScene(selectScene);
                             this.m_type = enEditType.eEdit_Ability;
                         }
                     }
