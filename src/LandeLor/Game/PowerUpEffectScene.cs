@@ -316,8 +316,7 @@ namespace LandeLor.Game
 
 			if(m_NeedExp > 0f) {
 				m_gui.Status.SetGauge(m_NextExp / m_NeedExp * 100f ,(m_NextExp) / m_NeedExp * 100f, 0);
-				var tExp = m_NextExp;
-				m_gui.Status.SetNowStatus(m_Base.HP ,m_Base.STR ,Mathf.CeilToInt(m_NeedExp - tExp));
+				m_gui.Status.SetNowStatus(m_Base.HP ,m_Base.STR ,Mathf.CeilToInt(m_NeedExp - m_NextExp));
 			} else {
 				m_gui.Status.SetGauge(100f, 100f, 0);
 				m_gui.Status.SetNowStatus(m_Base.HP ,m_Base.STR ,0);
@@ -396,8 +395,7 @@ namespace LandeLor.Game
 			m_gui.Status.SetLevel( m_Base.Lv ,m_Base.Lv );
 
 			if(m_NeedExp > 0f) {
-				var tExp = m_NowExp;
-				m_gui.Status.SetNowStatus(m_Base.HP ,m_Base.STR ,Mathf.CeilToInt(m_NeedExp - tExp));
+				m_gui.Status.SetNowStatus(m_Base.HP ,m_Base.STR ,Mathf.CeilToInt(m_NeedExp - m_NowExp));
 			} else {
 				m_gui.Status.SetNowStatus(m_Base.HP ,m_Base.STR ,0);
 			}
