@@ -1627,8 +1627,8 @@ namespace LandeLor.Game
 		/// <returns></returns>
         public int GetCurrentQuizType() {
 			object lv = m_lua["gQuizType"];
-			var index = System.Convert.ToInt32(lv);
-			return index;
+			var quizType = System.Convert.ToInt32(lv);
+			return quizType;
         }
 
 		/// <summary>
@@ -1637,8 +1637,8 @@ namespace LandeLor.Game
 		/// <returns></returns>
         public int GetCurrentQuizCorrectNo() {
 			object lv = m_lua["gCorrectAnswer"];
-			var index = System.Convert.ToInt32(lv);
-			return index;
+			var correctNo = System.Convert.ToInt32(lv);
+			return correctNo;
         }
 
 		/// <summary>
