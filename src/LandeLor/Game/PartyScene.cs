@@ -163,7 +163,7 @@ namespace LandeLor.Game
 					m_step = enSceneStep.eStep_Main; break;
 				case enSceneStep.eStep_Main:
 				  // メインメニューボタンチェック
-					for(int i = 0; i < 6; i ++)
+					for(int i = 0; i < (int)enPartyMenuContent.eContent_Num; i ++)
 					{
 						enPartyMenuContent content = (enPartyMenuContent)i;
 						
