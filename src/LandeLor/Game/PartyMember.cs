@@ -120,8 +120,8 @@ namespace LandeLor.Game
         /// Indexed by (int)emElement, so every element value must be below 5. Reset and
         /// UpdateStatus fill all five entries with 1.
         /// </summary>
-        private float[]		m_attributeAttackRatio = new float[5];		// 属性攻撃力の修正パラメータ （一時的）
-        private float[]		m_attributeDamageRatio = new float[5];     // 属性防御力の修正パラメータ（一時的）
+        private float[]		m_attributeAttackRatio = new float[(int)BelratorGlobal.emElement.NUM_ELEMENT];		// 属性攻撃力の修正パラメータ （一時的）
+        private float[]		m_attributeDamageRatio = new float[(int)BelratorGlobal.emElement.NUM_ELEMENT];     // 属性防御力の修正パラメータ（一時的）
 
         // Flag
         private bool	m_abilityStatusReq = true;
@@ -550,7 +550,7 @@ namespace LandeLor.Game
             m_damageRatio = 1.0f;
             m_hpSuctionRatio = 0.0f;
             m_brunt = false;
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < (int)BelratorGlobal.emElement.NUM_ELEMENT; ++i)
             {
                 m_attributeAttackRatio[i] = 1.0f;
                 m_attributeDamageRatio[i] = 1.0f;
@@ -1586,7 +1586,7 @@ namespace LandeLor.Game
             m_hpSuctionRatio = 0.0f;
             m_brunt = false;
             m_bSeal = false;
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < (int)BelratorGlobal.emElement.NUM_ELEMENT; ++i)
             {
                 m_attributeAttackRatio[i] = 1.0f;
                 m_attributeDamageRatio[i] = 1.0f;
