@@ -701,7 +701,7 @@ namespace LandeLor.Game
 		public void DoSort( clSortMonster.SortType sort , clRefineMonster.RefineType type)
 		{
 			m_select_type.Clear();
-			if((int)type == 0)
+			if(type == clRefineMonster.RefineType.eRefine_All)
 			{
 				m_select_type.Add(1);
 				m_select_type.Add(2);
