@@ -693,8 +693,8 @@ namespace LandeLor.Game
                 throw new UnityException("Follow Request is Failed !!");
             }
 
-			string key = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_flw_cmn_reg");
-			string mes = TextReplace.Instance.OtherUsername(key, m_userName);
+			string template = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_flw_cmn_reg");
+			string mes = TextReplace.Instance.OtherUsername(template, m_userName);
             GetPopupWindow1().SetText(mes);
             GetPopupWindow1().In();
 
@@ -749,8 +749,8 @@ namespace LandeLor.Game
                 throw new UnityException("UnFollow Request is Failed !!");
             }
 
-            string key = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_flw_cmn_rel");
-			string mes = TextReplace.Instance.OtherUsername(key, m_userName);
+            string template = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_flw_cmn_rel");
+			string mes = TextReplace.Instance.OtherUsername(template, m_userName);
             GetPopupWindow1().SetText(mes);
             GetPopupWindow1().In();
 
@@ -804,8 +804,8 @@ namespace LandeLor.Game
                 throw new UnityException("Block Request is Failed");
             }
 
-            string key = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_blc_cmn_reg");
-			string mes = TextReplace.Instance.OtherUsername(key, m_userName);
+            string template = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_blc_cmn_reg");
+			string mes = TextReplace.Instance.OtherUsername(template, m_userName);
             GetPopupWindow1().SetText(mes);
             GetPopupWindow1().In();
 
@@ -859,8 +859,8 @@ namespace LandeLor.Game
                 throw new UnityException("Unblock Request is Failed");
             }
 
-            string key = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_blc_cmn_rel");
-			string mes = TextReplace.Instance.OtherUsername(key, m_userName);
+            string template = LanbeTix.MessageManager.Instance.GetMessage("T_my_menu", "mm_friend_blc_cmn_rel");
+			string mes = TextReplace.Instance.OtherUsername(template, m_userName);
             GetPopupWindow1().SetText(mes);
             GetPopupWindow1().In();
 
