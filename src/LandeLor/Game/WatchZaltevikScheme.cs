@@ -134,8 +134,8 @@ namespace LandeLor.Game
             if (id < 1) { return; }
             if (id > 3) { return; }
 
-            string domain = this.MakeURI(id);
-            Application.OpenURL(domain);
+            string uri = this.MakeURI(id);
+            Application.OpenURL(uri);
         }
 
         /// <summary>
