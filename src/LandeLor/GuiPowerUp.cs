@@ -261,8 +261,7 @@ namespace LandeLor
 
 		public bool IsMaterialChara( LandeLor.Game.CardData info )
 		{
-			LandeLor.Game.CardData ret = null;
-			ret = m_materialInfo.Find( (LandeLor.Game.CardData obj) => { return obj == info; } );
+			LandeLor.Game.CardData ret = m_materialInfo.Find( (LandeLor.Game.CardData obj) => { return obj == info; } );
 			return (ret != null);
 		}
 

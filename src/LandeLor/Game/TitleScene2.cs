@@ -511,8 +511,7 @@ namespace LandeLor.Game
 				// and continues with the old version.
 				if( m_qgui_in_popwin02.GetTouchButton() == 0 )
 				{
-					string url = string.Empty;
-					url = Singleton<MessageManager>.Instance.GetMessage( "InApp", "DownLoad_URL_AND" );
+					string url = Singleton<MessageManager>.Instance.GetMessage( "InApp", "DownLoad_URL_AND" );
 					UnityEngine.Application.OpenURL( url );
 
 					UnityEngine.Application.Quit();
