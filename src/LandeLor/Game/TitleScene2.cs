@@ -496,10 +496,10 @@ namespace LandeLor.Game
 
 
 				// The version is stored times 100. For example, 125 is shown as "1.25".
-				float buff = (float)(m_new_ver) / 100;
+				float new_ver = (float)(m_new_ver) / 100;
 				string msg;
 				msg = Singleton<MessageManager>.Instance.GetMessage( "InApp", "Confirm_App_Version_Up" );
-				msg = Singleton<TextReplace>.Instance.Str( msg, buff.ToString("0.00") );
+				msg = Singleton<TextReplace>.Instance.Str( msg, new_ver.ToString("0.00") );
 				m_qgui_in_popwin02.SetText( msg );
 
 				m_qgui_in_popwin02.In();
