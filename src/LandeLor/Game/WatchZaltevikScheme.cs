@@ -118,9 +118,9 @@ namespace LandeLor.Game
             ret += "&redirect_uri=triviasaga%2daid%2d";
             switch (id)
             {
-                case 1: { ret += "entry"; } break;
-                case 2: { ret += "takeover"; } break;
-                case 3: { ret += "campaign"; } break;
+                case AS_TYPE_ENTRY: { ret += "entry"; } break;
+                case AS_TYPE_TAKEOVER: { ret += "takeover"; } break;
+                case AS_TYPE_CAMPAIGN: { ret += "campaign"; } break;
             }
             // The state sent here must come back equal to CHECK_STATE, or Update discards the
             // returned code.
@@ -151,9 +151,9 @@ namespace LandeLor.Game
 
             switch (id)
             {
-                case 1: { ret += "triviasaga%2daid%2dentry%3a%2f%2f"; } break;
-                case 2: { ret += "triviasaga%2daid%2dtakeover%3a%2f%2f"; } break;
-                case 3: { ret += "triviasaga%2daid%2dcampaign%3a%2f%2f"; } break;
+                case AS_TYPE_ENTRY: { ret += "triviasaga%2daid%2dentry%3a%2f%2f"; } break;
+                case AS_TYPE_TAKEOVER: { ret += "triviasaga%2daid%2dtakeover%3a%2f%2f"; } break;
+                case AS_TYPE_CAMPAIGN: { ret += "triviasaga%2daid%2dcampaign%3a%2f%2f"; } break;
             }
 
             return ret;
