@@ -222,7 +222,7 @@ namespace LandeLor.Game
 			m_qgui_frame.SetListNum( m_monster_max.ToString() );
 			for( int i = 0; i < m_proto_helper_top.response_.MyHelperInfoList.Count; i++ )
 			{
-				MyHelperInfo _list = m_proto_helper_top.response_.MyHelperInfoList[i];
+				MyHelperInfo helper = m_proto_helper_top.response_.MyHelperInfoList[i];
 				PossessionData pos;
 				CardData chara_data;
 				if( GameManager.Instance.IsCheapDevice() )
@@ -238,16 +238,16 @@ namespace LandeLor.Game
 					pos = DataPool[data_index];
 					chara_data = pos._info ;
 				}
-				chara_data.SetDefaultData( (int)_list.MonsterId, 1 );
-				chara_data.ID = (int)_list.MonsterId;
-				chara_data.UniqueID = (int)_list.UniqueId;
-				chara_data.Lv = (int)_list.MonsterLevel;
-				chara_data.HP = (int)_list.Hp;
-				chara_data.STR = (int)_list.Atk;
-				chara_data.Favorite = (int) _list.Favorite;
+				chara_data.SetDefaultData( (int)helper.MonsterId, 1 );
+				chara_data.ID = (int)helper.MonsterId;
+				chara_data.UniqueID = (int)helper.UniqueId;
+				chara_data.Lv = (int)helper.MonsterLevel;
+				chara_data.HP = (int)helper.Hp;
+				chara_data.STR = (int)helper.Atk;
+				chara_data.Favorite = (int) helper.Favorite;
 				pos._info = chara_data;
 				// Any nonzero party number marks the monster as in a party and in use.
-				if( _list.InPatyNo != 0 )
+				if( helper.InPatyNo != 0 )
 				{
 					pos._use = true;
 					pos._inParty = true;
@@ -313,7 +313,7 @@ namespace LandeLor.Game
 			MoreChara.Clear();
 			for( int i = 0; i < m_proto_helper_more.response_.MyHelperInfoList.Count; i++ )
 			{
-				MyHelperInfo _list = m_proto_helper_more.response_.MyHelperInfoList[i];
+				MyHelperInfo helper = m_proto_helper_more.response_.MyHelperInfoList[i];
 				PossessionData pos;
 				CardData chara_data;
 
@@ -330,15 +330,15 @@ namespace LandeLor.Game
 					pos = DataPool[data_index];
 					chara_data = pos._info ;
 				}
-				chara_data.SetDefaultData( (int)_list.MonsterId, 1 );
-				chara_data.ID = (int)_list.MonsterId;
-				chara_data.UniqueID = (int)_list.UniqueId;
-				chara_data.Lv = (int)_list.MonsterLevel;
-				chara_data.HP = (int)_list.Hp;
-				chara_data.STR = (int)_list.Atk;
-				chara_data.Favorite = (int) _list.Favorite;
+				chara_data.SetDefaultData( (int)helper.MonsterId, 1 );
+				chara_data.ID = (int)helper.MonsterId;
+				chara_data.UniqueID = (int)helper.UniqueId;
+				chara_data.Lv = (int)helper.MonsterLevel;
+				chara_data.HP = (int)helper.Hp;
+				chara_data.STR = (int)helper.Atk;
+				chara_data.Favorite = (int) helper.Favorite;
 				pos._info = chara_data;
-				if( _list.InPatyNo != 0 )
+				if( helper.InPatyNo != 0 )
 				{
 					pos._use = true;
 					pos._inParty = true;
