@@ -267,7 +267,6 @@ namespace LandeLor.Game
 		private IEnumerator AsyncIconPopDelegate(int index)
 		{
 			string infoStr = string.Empty;
-			string str = string.Empty;
 			if(m_panel[index].ItemType == 1) {
 				ExcelDataStructure.stMonsterList monstData;
 				monstData = LanbeTix.Singleton<BelratorGlobal>.Instance.GetExcelMonsterData((int)m_panel[index].ItemId);
@@ -277,7 +276,7 @@ namespace LandeLor.Game
 			else {
 				infoStr = LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage("Item_name", "item_" + m_panel[index].ItemType.ToString() +"_"+ m_panel[index].ItemId.ToString());
 			}
-			str = infoStr +"\n×"+ m_panel[index].ItemNum.ToString("D02");
+			string str = infoStr +"\n×"+ m_panel[index].ItemNum.ToString("D02");
 
 			int input_button = -1;
 			GetPopupWindow1().SetText(str);
