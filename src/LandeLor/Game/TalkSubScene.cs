@@ -992,13 +992,13 @@ namespace LandeLor.Game
 
             LanbeTix.Singleton<BelratorGlobal>.Instance.TalkCamera.SetActive(false);
 
-            foreach (var bb in model_dic)
+            foreach (var model in model_dic)
             {
                 // Models 10001 and 10002 can be shared instances held by BelratorGlobal, so those
                 // shared instances are not released here.
-                if (!ReferenceEquals(bb.Value, LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10001) && !ReferenceEquals(bb.Value, LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10002))
+                if (!ReferenceEquals(model.Value, LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10001) && !ReferenceEquals(model.Value, LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10002))
                 {
-                    bb.Value.Release();
+                    model.Value.Release();
                 }
             }
             model_dic.Clear();
@@ -1016,7 +1016,7 @@ namespace LandeLor.Game
         /// <param name="monster_id"></param>
         public void AddModel(int monster_id)
         {
-            clCharaModel bb = null;
+            clCharaModel model = null;
             if (monster_id == 10001 || monster_id == 10002)
             {
                 // Cheap devices load their own copy instead of using the preloaded shared model.
@@ -1029,17 +1029,17 @@ namespace LandeLor.Game
                     }
 
                     // ローポリ端末の場合は都度ローディングにする
-                    bb = new clCharaModel(monster_id, (monster_id > MASTER_NPC_NO_START) ? DEF.SAINOU_TYPE.NPC : DEF.SAINOU_TYPE.MONSTER);
-                    bb.LoadModel(m_assetBundleRequests);
+                    model = new clCharaModel(monster_id, (monster_id > MASTER_NPC_NO_START) ? DEF.SAINOU_TYPE.NPC : DEF.SAINOU_TYPE.MONSTER);
+                    model.LoadModel(m_assetBundleRequests);
                 }
                 // 会話用キャラは直で指定
                 else if (monster_id == 10001)
                 {
-                    bb = LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10001;
+                    model = LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10001;
                 }
                 else if (monster_id == 10002)
                 {
-                    bb = LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10002;
+                    model = LanbeTix.Singleton<BelratorGlobal>.Instance.Model_10002;
                 }
             }
             else
@@ -1049,12 +1049,12 @@ namespace LandeLor.Game
                     m_assetBundleRequests = new AssetBundleRequests(150);
                 }
 
-                bb = new clCharaModel(monster_id, (monster_id > MASTER_NPC_NO_START) ? DEF.SAINOU_TYPE.NPC : DEF.SAINOU_TYPE.MONSTER);
-                bb.LoadModel(m_assetBundleRequests);
+                model = new clCharaModel(monster_id, (monster_id > MASTER_NPC_NO_START) ? DEF.SAINOU_TYPE.NPC : DEF.SAINOU_TYPE.MONSTER);
+                model.LoadModel(m_assetBundleRequests);
             }
 
             // Adding the same id twice throws ArgumentException.
-            model_dic.Add(monster_id, bb);
+            model_dic.Add(monster_id, model);
         }
 
         /// <summary>
