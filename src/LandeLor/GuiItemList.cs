@@ -46,12 +46,12 @@ namespace LandeLor
 			// is left alone.
 			ViewBase v = layout.Root.FindViewById( "itemb" );
 			if( v is LanbeTix.Gfx.ScrollView ) {
-				LanbeTix.Gfx.ScrollView ov = (LanbeTix.Gfx.ScrollView)v;
-				ov.ScrollBarH.BarImageName = "scr_bar_elm_00";
-				ov.ScrollBarV.BarImageName = "scr_bar_elm_00";
-				ov.ScrollBarH.ImageName = "scr_bar_00";
-				ov.ScrollBarV.ImageName = "scr_bar_00";
-				ov.SettingTexture( uvMan );
+				LanbeTix.Gfx.ScrollView scroll = (LanbeTix.Gfx.ScrollView)v;
+				scroll.ScrollBarH.BarImageName = "scr_bar_elm_00";
+				scroll.ScrollBarV.BarImageName = "scr_bar_elm_00";
+				scroll.ScrollBarH.ImageName = "scr_bar_00";
+				scroll.ScrollBarV.ImageName = "scr_bar_00";
+				scroll.SettingTexture( uvMan );
 			}
 			// Both mask views keep updating while off screen; a missing "mask1" or "mask2" throws
 			// here.
