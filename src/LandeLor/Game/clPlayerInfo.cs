@@ -252,16 +252,16 @@ namespace LandeLor.Game
 					}
 					else
 					{
-						TimeSpan timeSpan2 = RuleMpRecvTime;
-						if(Math.Abs(timeSpan.Ticks) < timeSpan2.Ticks)
+						TimeSpan interval = RuleMpRecvTime;
+						if(Math.Abs(timeSpan.Ticks) < interval.Ticks)
 						{
 							MpNow = m_mp_now + 1;
 						}
 						else
 						{
 							// Ticks is negative here, so subtracting the quotient adds MP.
-							MpNow = m_mp_now + 1 - (int)(timeSpan.Ticks / timeSpan2.Ticks);
-							timeSpan = new TimeSpan(timeSpan.Ticks % timeSpan2.Ticks);
+							MpNow = m_mp_now + 1 - (int)(timeSpan.Ticks / interval.Ticks);
+							timeSpan = new TimeSpan(timeSpan.Ticks % interval.Ticks);
 						}
 
 						if(IsMpFull())
@@ -273,8 +273,8 @@ namespace LandeLor.Game
 						{
 							// The negative leftover is added to the base interval so the next
 							// refill starts early by the overrun.
-							timeSpan2 = timeSpan2.Add(timeSpan);
-							m_mp_timer.Start(timeSpan2);
+							interval = interval.Add(timeSpan);
+							m_mp_timer.Start(interval);
 						}
 					}
 				}
