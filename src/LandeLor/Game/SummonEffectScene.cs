@@ -179,12 +179,12 @@ namespace LandeLor.Game
 		/// </summary>
 		public int GetMaxRarity()
 		{
-			int num = 0;
+			int max_rarity = 0;
 			foreach ( CardData data in Info.m_result )
 			{
-				num = Mathf.Max( num, data.Rarity );
+				max_rarity = Mathf.Max( max_rarity, data.Rarity );
 			}
-			return num;
+			return max_rarity;
 		}
 			
 		public int GetResultCount()
