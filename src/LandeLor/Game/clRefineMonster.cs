@@ -25,7 +25,7 @@ namespace LandeLor.Game
 		//------------------------------------------------
 		public static List<PossessionData> Refine( List<PossessionData> info, RefineType type )
 		{
-			List< PossessionData > temp = new List< PossessionData >();
+			List< PossessionData > result = new List< PossessionData >();
 
 			switch(type){
 
@@ -33,7 +33,7 @@ namespace LandeLor.Game
 				foreach(PossessionData data in info)
 				{
 					if( data._info.ID >= 0 ){
-						temp.Add( data );
+						result.Add( data );
 					}
 				}
 				break;
@@ -42,7 +42,7 @@ namespace LandeLor.Game
 				{
 					if( data._info.Attribute == BelratorGlobal.emElement.FIRE && data._info.ID >= 0)
 					{
-						temp.Add( data );
+						result.Add( data );
 					}
 				}
 				break;
@@ -51,7 +51,7 @@ namespace LandeLor.Game
 				{
 					if( data._info.Attribute == BelratorGlobal.emElement.WATER && data._info.ID >= 0)
 					{
-						temp.Add( data );
+						result.Add( data );
 					}
 				}
 				break;
@@ -61,7 +61,7 @@ namespace LandeLor.Game
 					// eRefine_Wood matches the element TREE, and eRefine_Void matches NONE.
 					if( data._info.Attribute == BelratorGlobal.emElement.TREE && data._info.ID >= 0)
 					{
-						temp.Add( data );
+						result.Add( data );
 					}
 				}
 				break;
@@ -70,14 +70,14 @@ namespace LandeLor.Game
 				{
 					if( data._info.Attribute == BelratorGlobal.emElement.NONE && data._info.ID >= 0)
 					{
-						temp.Add( data );
+						result.Add( data );
 					}
 				}
 				break;
 			}
 
 			// An unlisted type, such as eRefine_Max, returns an empty list.
-			return temp;
+			return result;
 		}
 	}
 
