@@ -778,7 +778,6 @@ namespace LandeLor.Game
                 // "Effect_ef_gatya.xab" becomes "ef_gatya/".
                 string path = str_split[0].Substring("Effect_".Length) + "/";
 
-                int load_cnt = 0;
                 for (int i = 0; i < req.Response.Objects.Count; i++)
                 {
                     GameObject item_prefab = req.Response.Objects[i] as GameObject;
@@ -803,8 +802,6 @@ namespace LandeLor.Game
                                 break;
                             }
                         }
-
-                        load_cnt++;
                     }
                 }
             }
