@@ -679,8 +679,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public MapScene GetParent()
 		{
-			MapScene e = Parent.Owner as MapScene;
-			return e;
+			return Parent.Owner as MapScene;
 		}
 		
 		/// <summary>
@@ -832,8 +831,7 @@ namespace LandeLor.Game
 		/// </summary>
 		public MapScene GetParent()
 		{
-			MapScene e = Parent.Owner as MapScene;
-			return e;
+			return Parent.Owner as MapScene;
 		}
 
 		/// <summary>
