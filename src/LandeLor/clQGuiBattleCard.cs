@@ -113,7 +113,7 @@ namespace LandeLor
 
         protected override void DoUpdate()
         {
-            TouchInfo GetT0 = InputManager.Instance.GetTouchInfo(0);
+            TouchInfo touch = InputManager.Instance.GetTouchInfo(0);
             // Trigger is cleared every frame so it stays true for only the single frame in which a
             // held touch is released.
             this.m_bTrigger = false;
@@ -133,9 +133,9 @@ namespace LandeLor
                 case emPhase.ON_01:
                     if (this.layout.Root.IsTouchCheck)
                     {
-                        if (GetT0 != null)
+                        if (touch != null)
                         {
-                            if (this.layout.TouchUpdate(GetT0) != string.Empty)
+                            if (this.layout.TouchUpdate(touch) != string.Empty)
                             {
                                 this.m_bTouch = true;
                             }
@@ -468,13 +468,13 @@ namespace LandeLor
             LanbeTix.Gfx.ImageView view = (this.layout.FindViewById("C0001") as LanbeTix.Gfx.ImageView);
             if (view != null)
             {
-                LanbeTix.Gfx.TexUVList maxIcon = Singleton<LandeLor.Game.BelratorGlobal>.Instance.GetIconTextureManager().GetIconTexList(charaId);
+                LanbeTix.Gfx.TexUVList iconTexList = Singleton<LandeLor.Game.BelratorGlobal>.Instance.GetIconTextureManager().GetIconTexList(charaId);
                 LanbeTix.Gfx.TexUVData uVData = Singleton<LandeLor.Game.BelratorGlobal>.Instance.GetIconTextureManager().GetIconTexData(charaId);
                 // The texture is set only when the icon list exists; an unknown charaId leaves the
                 // previous image in place.
-                if (maxIcon != null)
+                if (iconTexList != null)
                 {
-                    view.SetTexture(maxIcon, uVData);
+                    view.SetTexture(iconTexList, uVData);
                 }
             }
         }
