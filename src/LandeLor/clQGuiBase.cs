@@ -549,16 +549,16 @@ namespace LandeLor {
 			LanbeTix.Gfx.ViewBase view_base_shadow = layout.Root.FindViewByExId(exid + "_shadow");
 			// The shadow copy has red and black color tags turned to white, so colored spans stay
 			// white in the shadow.
-			string tmpStr = playerName;
+			string shadowText = playerName;
 			for (int i = 0; i < DEFAULT_REPLACE_COLOR_LIST.Length; i++)
 			{
-				tmpStr = tmpStr.Replace(DEFAULT_REPLACE_COLOR_LIST[i][0], DEFAULT_REPLACE_COLOR_LIST[i][1]);
+				shadowText = shadowText.Replace(DEFAULT_REPLACE_COLOR_LIST[i][0], DEFAULT_REPLACE_COLOR_LIST[i][1]);
 			}
 			if (view_base_shadow != null && view_base_shadow is LanbeTix.Gfx.TextView)
 			{
 				LanbeTix.Gfx.TextView textViews = (LanbeTix.Gfx.TextView)view_base_shadow;
 				textViews.IsNameBestFit = isNameBestFit;
-				textViews.Text = tmpStr;
+				textViews.Text = shadowText;
 			}
 		}
 
@@ -994,10 +994,10 @@ namespace LandeLor {
 			string[] array = new string[this.bundle_file_info_list.Count];
 			// Every bundle name gets the current language suffix and the ".xab" extension, so
 			// "menu" loads "menu_" + language + ".xab".
-			string value = "_" + LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.SettingLanguage + ".xab";
+			string suffix = "_" + LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.SettingLanguage + ".xab";
 			for (int i = 0; i < this.bundle_file_info_list.Count; i++)
 			{
-				array[i] = this.bundle_file_info_list[i].bundle + value;
+				array[i] = this.bundle_file_info_list[i].bundle + suffix;
 			}
 			this.bundle_list = this.reqs.Request(array, null, true);
 			LanbeTix.SingletonMonoBehaviour<AssetBundleProgress>.Instance.Add(this.bundle_list);
@@ -1370,8 +1370,8 @@ namespace LandeLor {
 			this.layout.Root.enabled = true;
 			// The name combines the current idle index and the target: from ON_02 to target 5 the
 			// state name is "go_02_05".
-			int num = (int)(this.m_phase - emPhase.ON_00);
-			string state_name = "go_" + num.ToString("D02") + "_" + this.m_go_target.ToString("D02");
+			int idleIndex = (int)(this.m_phase - emPhase.ON_00);
+			string state_name = "go_" + idleIndex.ToString("D02") + "_" + this.m_go_target.ToString("D02");
 			this.layout.Root.StartAllAnimGoStop(state_name);
 
 			LayoutDraw = true;
