@@ -120,7 +120,6 @@ namespace LandeLor
         /// </summary>
         public void DoUpdate()
         {
-            var touchInfo = LanbeTix.InputManager.Instance.GetTouchInfo(0);
             LoadIconUpdate();
             switch (m_step)
             {
