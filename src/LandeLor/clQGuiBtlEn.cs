@@ -577,7 +577,6 @@ namespace LandeLor
 			ViewBase t_txtBase2 = layout.Root.FindViewById("count_00");// "count_00表示用ノード
 
 			ViewBase t_txtBase3 = layout.Root.FindViewById("count_1");// "count_1表示用ノード
-			ViewBase t_txtBase4 = layout.Root.FindViewById("sub");// "sub表示用ノード
 
 			// Example: no = 42 gives "battle_mov_count_02" for the ones digit and
 			// "battle_mov_count_04" for the tens digit.
