@@ -114,7 +114,7 @@ namespace LandeLor
 
 			ScrollView list = (ScrollView)layout.Root.FindViewById( "list" );
 			// WrapContent is set again when the in-animation ends for Param and Helper lists.
-			list.WrapContent = 2;
+			list.WrapContent = ScrollView.WRAP_ANIME_MODE.FORWARD;
 
 			ImageView base_pic = (ImageView)layout.Root.FindViewByExId( "root_ch_list_navi" );
 			TextView text = (TextView)layout.Root.FindViewByExId( "root_ch_list_navi_txt" );
@@ -184,7 +184,7 @@ namespace LandeLor
 						if( m_type == ListType.eParam || m_type == ListType.eHelper )
 						{
 							ScrollView list = (ScrollView)layout.Root.FindViewById( "list" );
-							list.WrapContent = 2;
+							list.WrapContent = ScrollView.WRAP_ANIME_MODE.FORWARD;
 						}
 
 						EnableTouchCheck( true );
