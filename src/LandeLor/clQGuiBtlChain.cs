@@ -43,8 +43,6 @@ namespace LandeLor
 		/// </summary>
 		protected override void DoUpdate()
 		{
-			// info is read but not otherwise used here.
-			TouchInfo info = InputManager.Instance.GetTouchInfo(0);
 
 			
 			switch(m_phase)

@@ -70,7 +70,6 @@ namespace LandeLor
 		/// </summary>
 		protected override void DoUpdate()
 		{
-			TouchInfo touchInfo = InputManager.Instance.GetTouchInfo(0); // タッチ情報
 
 
 			switch (m_phase) {

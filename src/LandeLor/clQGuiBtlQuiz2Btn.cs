@@ -27,7 +27,6 @@ namespace LandeLor
 
 		protected override void DoUpdate()
 		{
-			LanbeTix.TouchInfo _ = LanbeTix.InputManager.Instance.GetTouchInfo(0);
 			UpdateTouchStat();
 			switch (m_phase)
 			{

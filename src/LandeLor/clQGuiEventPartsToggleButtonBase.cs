@@ -97,7 +97,6 @@ namespace LandeLor
 
         protected override void DoUpdate()
         {
-            LanbeTix.TouchInfo i = LanbeTix.InputManager.Instance.GetTouchInfo(0);
             base.UpdateTouchStat();
             // ON_00 and ON_02 are the resting selected and unselected looks; ON_01, ON_03, ON_11
             // and ON_13 track a touch in progress.
