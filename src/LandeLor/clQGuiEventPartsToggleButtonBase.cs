@@ -209,9 +209,9 @@ namespace LandeLor
 
         public override bool IsAnim()
         {
-            // Phase values strictly between 30 and 0x38 count as animating, besides the pressed
+            // Phase values strictly between ANIM_TOP and ANIM_END count as animating, besides the pressed
             // phases below.
-            if (((int)this.m_phase > 30) && ((int)this.m_phase < 0x38))
+            if (((int)this.m_phase > (int)emPhase.ANIM_TOP) && ((int)this.m_phase < (int)emPhase.ANIM_END))
             {
                 return true;
             }
