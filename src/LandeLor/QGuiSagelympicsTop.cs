@@ -24,13 +24,13 @@ namespace LandeLor
     protected override void Awake()
     {
       //! トップ画面のzを設定
-      clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+      clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-      tempZ.bundle = "Layout_event";
-      tempZ.layout = "event_root_evtop_layout";
-      tempZ.anim_list.Add( "event_root_evtop_anim" );
-      tempZ.pack_list.Add( "event_pack" );
-      AddBundleFileInfo( tempZ );
+      info.bundle = "Layout_event";
+      info.layout = "event_root_evtop_layout";
+      info.anim_list.Add( "event_root_evtop_anim" );
+      info.pack_list.Add( "event_pack" );
+      AddBundleFileInfo( info );
 
       //! トップ画面のポップアップを作成
       m_Info = new clQGuiSagelympicsTopPopup();

@@ -20,63 +20,63 @@ namespace LandeLor
     {
       //! 共通アトラスのzを設定
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_common";
-        tempZ.pack_list.Add( "common_00_pack" );
+        info.bundle = "Layout_common";
+        info.pack_list.Add( "common_00_pack" );
 
-        bundle_file_info_list.Add( tempZ );
+        bundle_file_info_list.Add( info );
       }
       //! 共通バトルアトラスのzを設定
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_common_battle";
-        tempZ.pack_list.Add( "common_battle_pack" );
+        info.bundle = "Layout_common_battle";
+        info.pack_list.Add( "common_battle_pack" );
 
         // This entry goes through AddBundleFileInfo while its neighbours are added to
         // bundle_file_info_list directly.
-        AddBundleFileInfo( tempZ );
+        AddBundleFileInfo( info );
       }
       //! ウインドウのzを設定
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_tour";
-        tempZ.layout = "tour_root_tour_sanka_rank_layout";
-        tempZ.anim_list.Add( "tour_root_tour_sanka_rank_anim" );
-        tempZ.pack_list.Add( LanbeTix.Singleton<TextReplace>.Instance.AddRegionName( "tournament_pack" ) );
+        info.bundle = "Layout_tour";
+        info.layout = "tour_root_tour_sanka_rank_layout";
+        info.anim_list.Add( "tour_root_tour_sanka_rank_anim" );
+        info.pack_list.Add( LanbeTix.Singleton<TextReplace>.Instance.AddRegionName( "tournament_pack" ) );
 
-        bundle_file_info_list.Add( tempZ );
+        bundle_file_info_list.Add( info );
       }
       //! バナーアトラスのzを設定
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_event";
+        info.bundle = "Layout_event";
 
-        bundle_file_info_list.Add( tempZ );
+        bundle_file_info_list.Add( info );
       }
       //! 結果アトラスのzを設定
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_result";
-        tempZ.pack_list.Add( "result_pack" );
+        info.bundle = "Layout_result";
+        info.pack_list.Add( "result_pack" );
 
-        bundle_file_info_list.Add( tempZ );
+        bundle_file_info_list.Add( info );
       }
       //! もどるボタンのzを設定
       m_Decide = new clQGuiButton( PostRenderManager.emGuiLayer.DEFAULT );
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_tour";
-        tempZ.layout = "tour_sw_btn_pop_01_anim_layout";
-        tempZ.anim_list.Add( "tour_sw_btn_pop_01_anim_anim" );
-        tempZ.pack_list.Add( LanbeTix.Singleton<TextReplace>.Instance.AddRegionName( "tournament_pack" ) );
+        info.bundle = "Layout_tour";
+        info.layout = "tour_sw_btn_pop_01_anim_layout";
+        info.anim_list.Add( "tour_sw_btn_pop_01_anim_anim" );
+        info.pack_list.Add( LanbeTix.Singleton<TextReplace>.Instance.AddRegionName( "tournament_pack" ) );
 
-        m_Decide.AddBundleFileInfo( tempZ );
+        m_Decide.AddBundleFileInfo( info );
       }
       m_Decide.ButtonSE = clQGuiButton.BUTTON_SE.eEnter;
 
@@ -231,29 +231,29 @@ namespace LandeLor
       m_BaseLayoutName = "sw_tour_player_a";
 
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_tour";
-        tempZ.layout = "tour_sw_tour_player_a_layout";
-        tempZ.pack_list.Add( LanbeTix.Singleton<TextReplace>.Instance.AddRegionName( "tournament_pack" ) );
+        info.bundle = "Layout_tour";
+        info.layout = "tour_sw_tour_player_a_layout";
+        info.pack_list.Add( LanbeTix.Singleton<TextReplace>.Instance.AddRegionName( "tournament_pack" ) );
                  
-        AddBundleFileInfo( tempZ );
+        AddBundleFileInfo( info );
       }
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_result";
-        tempZ.pack_list.Add( "result_pack" );
+        info.bundle = "Layout_result";
+        info.pack_list.Add( "result_pack" );
 
-        AddBundleFileInfo( tempZ );
+        AddBundleFileInfo( info );
       }
       {
-        clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+        clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-        tempZ.bundle = "Layout_common";
-        tempZ.pack_list.Add( "common_00_pack" );
+        info.bundle = "Layout_common";
+        info.pack_list.Add( "common_00_pack" );
 
-        AddBundleFileInfo( tempZ );
+        AddBundleFileInfo( info );
       }
     }
 
