@@ -92,7 +92,6 @@ namespace LandeLor
 
 		protected override void DoUpdate()
 		{
-			LanbeTix.TouchInfo t_info = LanbeTix.InputManager.Instance.GetTouchInfo(0);
 
 			// The touch state must be refreshed before the phase switch, since every phase reads
 			// m_stat.
@@ -300,7 +299,6 @@ namespace LandeLor
 					{
 						if (layout.Root.IsTouchCheck == true && t_info.used == false)	//触っているタッチがあったら
 						{
-							LanbeTix.Gfx.ViewBase vb = layout.Root.FindViewById(touch_id);
 
 							if (t_info.state == LanbeTix.TouchState.BEGAN && t_info.used == false)
 							{
