@@ -168,7 +168,7 @@ namespace LandeLor
 					// The loop animation name uses a two digit target, e.g. target 2 plays
 					// "lo_02".
 					layout.Root.StartAllAnimLoop("lo_"+m_go_target.ToString("D02"));
-					m_phase = (emPhase)(emPhase.ON_TAP+m_go_target);
+					m_phase = (emPhase.ON_TAP+m_go_target);
 				}
 				break;
 			case emPhase.ANIM_EN:
