@@ -108,7 +108,7 @@ namespace LandeLor
 				if (ti != null) {
 					this.layout.Root.TouchUpdate(ti);
 					ViewBase view = this.layout.Root.FindViewByExId("sw_comment_comarea");
-					ViewBase target = this.layout.Root.TouchUpdate(ti);
+					this.layout.Root.TouchUpdate(ti);
 					
 					if(view != null) {
 						// m_textDelegate is called with no null check, so SetDelegate must be
