@@ -37,12 +37,12 @@ namespace LandeLor
 
 		public void SetPercent(float percent_,int frame = 0 ) 
 		{
-			var parcent_ = percent_;
+			var clampedPercent = percent_;
 			// Input is clamped so the cast to an int frame stays within 0..100; 150 becomes 100
 			// and -5 becomes 0.
-			if (parcent_ < 0) parcent_ = 0;
-			if (parcent_ > 100) parcent_ = 100;
-			percent.Start(parcent_, frame);
+			if (clampedPercent < 0) clampedPercent = 0;
+			if (clampedPercent > 100) clampedPercent = 100;
+			percent.Start(clampedPercent, frame);
 
 			layout.Root.StartAllAnimGoStop((int)(percent.param), (int)(percent.param));
 			if (percent.IsAnm) m_phase = emPhase.ANIM_01;
