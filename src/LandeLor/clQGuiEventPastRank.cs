@@ -25,22 +25,19 @@ namespace LandeLor
             //
             // ■アセットバンドル情報を設定
             //
-            AssetBundleFileInfo layout_info = null;
-            layout_info = new clQGuiBase.AssetBundleFileInfo();
+            AssetBundleFileInfo layout_info = new clQGuiBase.AssetBundleFileInfo();
             layout_info.bundle = "Layout_event";
             layout_info.layout = "event_sw_evkakorank_layout";
             layout_info.pack_list.Add("event_pack");
             AddBundleFileInfo(layout_info);
             
-            AssetBundleFileInfo common_asset_info = null;
-            common_asset_info = new clQGuiBase.AssetBundleFileInfo();
+            AssetBundleFileInfo common_asset_info = new clQGuiBase.AssetBundleFileInfo();
             common_asset_info.bundle = "Layout_common";
             common_asset_info.pack_list.Add("common_00_pack");
             AddBundleFileInfo(common_asset_info);
             
             
-            AssetBundleFileInfo page_button_asset_info = null;
-            page_button_asset_info = new clQGuiBase.AssetBundleFileInfo();
+            AssetBundleFileInfo page_button_asset_info = new clQGuiBase.AssetBundleFileInfo();
             page_button_asset_info.bundle = "Layout_event";
             page_button_asset_info.layout = "event_sw_ev_btn_f_anim_layout";
             page_button_asset_info.anim_list.Add("event_sw_ev_btn_f_anim_anim");
@@ -49,8 +46,7 @@ namespace LandeLor
             m_NextPage.AddBundleFileInfo(page_button_asset_info);
 
             
-            AssetBundleFileInfo prev_page_button_asset_info = null;
-            prev_page_button_asset_info = new clQGuiBase.AssetBundleFileInfo();
+            AssetBundleFileInfo prev_page_button_asset_info = new clQGuiBase.AssetBundleFileInfo();
             prev_page_button_asset_info.bundle = "Layout_event";
             prev_page_button_asset_info.layout = "event_sw_ev_btn_f_anim_layout";
             prev_page_button_asset_info.anim_list.Add("event_sw_ev_btn_f_anim_anim");
@@ -198,8 +194,7 @@ namespace LandeLor
             //
             // ■アセットバンドル情報を設定
             //
-            AssetBundleFileInfo layout_info = null;
-            layout_info = new clQGuiBase.AssetBundleFileInfo();
+            AssetBundleFileInfo layout_info = new clQGuiBase.AssetBundleFileInfo();
             layout_info.bundle = "Layout_event";
             layout_info.layout = "event_root_kakorank_layout";
             layout_info.anim_list.Add("event_root_kakorank_anim");

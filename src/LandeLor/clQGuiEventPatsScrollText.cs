@@ -15,8 +15,7 @@ namespace LandeLor
 			//
 			// ■アセットバンドル情報を設定
 			//
-			AssetBundleFileInfo layout_info = null;
-			layout_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
+			AssetBundleFileInfo layout_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			layout_info.bundle = "Layout_event";
 			layout_info.layout = "event_sw_scrtext_titletxt_layout";
 			AddBundleFileInfo(layout_info);

@@ -16,8 +16,7 @@ namespace LandeLor
 			//
 			// ■アセットバンドル情報を設定
 			//
-			AssetBundleFileInfo layout_info = null;
-			layout_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
+			AssetBundleFileInfo layout_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			layout_info.bundle = "Layout_event";
 			layout_info.layout = "event_sw_rulerewa_03_layout";
 			layout_info.pack_list.Add("event_pack");

@@ -22,15 +22,13 @@ namespace LandeLor
 			//
 			// ■アセットバンドル情報を設定
 			//
-			AssetBundleFileInfo layout_info = null;
-			layout_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
+			AssetBundleFileInfo layout_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			layout_info.bundle = "Layout_event";
 			layout_info.layout = "event_sw_rulerewa_01_layout";
 			layout_info.pack_list.Add("event_pack");
 			AddBundleFileInfo(layout_info);
 
-			AssetBundleFileInfo common_asset_info = null;
-			common_asset_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
+			AssetBundleFileInfo common_asset_info = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			common_asset_info.bundle = "Layout_common";
 			common_asset_info.pack_list.Add("common_00_pack");
 			AddBundleFileInfo(common_asset_info);
