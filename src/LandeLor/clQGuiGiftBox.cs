@@ -322,7 +322,7 @@ namespace LandeLor
 			ScrollView fig_scroll = (ScrollView)layout.Root.FindViewById( "list" );
 			if( fig_scroll != null ){
 				float view_height = fig_scroll.ScrollPosY;
-				float panel_height = (float)m_panels[0].GetHeight ();
+				float panel_height = m_panels[0].GetHeight ();
 				return(panel_height > 0 ? view_height / panel_height : 0);
 			}
 			return(0);

@@ -277,7 +277,7 @@ namespace LandeLor
                     {
                         // Maps the animation target onto the off phases, which must keep the same
                         // order as the button states.
-                        m_phase = (emPhase)((int)emPhase.OFF_01 + (int)m_go_target);
+                        m_phase = (emPhase)((int)emPhase.OFF_01 + m_go_target);
                     }
                     break;
                 case emPhase.ANIM_EN:
