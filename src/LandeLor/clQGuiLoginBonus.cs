@@ -175,7 +175,7 @@ namespace LandeLor
 				if(!layout.Root.CheckAnimation()) {
 					layout.Root.StartAllAnimLoop("lo_"+m_go_target.ToString("D02"));
 					// This depends on the ON phases following ON_00 in enum order.
-					m_phase = (emPhase)(emPhase.ON_00+m_go_target);
+					m_phase = (emPhase.ON_00+m_go_target);
 				}
 				break;
 

@@ -47,7 +47,7 @@ namespace LandeLor
 						// gives loop "lo_01" and phase ON_00 + 1.
 						layout.Root.StartAllAnimLoop("lo_" + m_go_target.ToString("D02"));
 						m_bIsClear = true;
-						m_phase = (emPhase)(emPhase.ON_00 + m_go_target);
+						m_phase = (emPhase.ON_00 + m_go_target);
 					}
 					break;
 				case clQGuiBase.emPhase.ANIM_EN:

@@ -61,7 +61,7 @@ namespace LandeLor
 					layout.Root.StartAllAnimLoop("lo_" + m_go_target.ToString("D02"));
 					// The looping animation gets a two-digit suffix, for example "lo_01" for
 					// target 1.
-					m_phase = (emPhase) (emPhase.ON_04 + m_go_target);
+					m_phase = (emPhase.ON_04 + m_go_target);
 				}
 				break;
 			case emPhase.ANIM_EN:

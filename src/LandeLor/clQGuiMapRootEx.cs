@@ -56,7 +56,7 @@ namespace LandeLor
 			case emPhase.ANIM_GO:
 				if(layout.Root.CheckAnimation() == false) {
 					layout.Root.StartAllAnimLoop("lo_" + m_go_target.ToString("D02"));
-					m_phase = (emPhase) (emPhase.ON_04 + m_go_target);
+					m_phase = (emPhase.ON_04 + m_go_target);
 				}
 				break;
 			case emPhase.ANIM_EN:

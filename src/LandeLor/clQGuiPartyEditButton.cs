@@ -134,7 +134,7 @@ namespace LandeLor
 						layout.Root.StartAllAnimLoop( "lo_" + m_go_target.ToString( "D02" ) );
 						// The next phase is found by offset from ON_00, so the ON_xx values must
 						// stay in order and m_go_target must be a valid offset.
-						m_phase	= (emPhase)(emPhase.ON_00 + m_go_target);
+						m_phase	= (emPhase.ON_00 + m_go_target);
 					}
 				}
 				break;
