@@ -101,7 +101,7 @@ namespace LandeLor
 		/// </summary>
 		public void SetRewardType( int index , int type )
         {
-			if (index < 0 || index >= 5) {
+			if (index < 0 || index >= REWARD_NUM) {
 				return;
 			}
 			switch (type) {

@@ -40,7 +40,7 @@ namespace LandeLor
 			AddBundleFileInfo(info);
 
 			// This must hold PANEL_NUM panels, since the loops go through that many.
-			m_Panel = new clQGuiEventRulePanel[3];
+			m_Panel = new clQGuiEventRulePanel[PANEL_NUM];
 			for( int i = 0; i < PANEL_NUM; i++)
 			{
 				m_Panel[i] = new clQGuiEventRulePanel();

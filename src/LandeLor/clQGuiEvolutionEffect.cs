@@ -182,10 +182,10 @@ namespace LandeLor
 						if( m_delegate != null )
 						{
 							// Any button other than the first is reported as 1.
-							if( m_TouchButton == m_button[0] )
-								m_delegate.AnimeEndFunc( 0 );
+							if( m_TouchButton == m_button[DETAIL_BUTTON] )
+								m_delegate.AnimeEndFunc( DETAIL_BUTTON );
 							else
-								m_delegate.AnimeEndFunc( 1 );
+								m_delegate.AnimeEndFunc( OK_BUTTON );
 						}
 					}
 					break;
@@ -202,10 +202,10 @@ namespace LandeLor
 		public void Initialize()
 		{
 			//ボタン
-			m_button[0].ChengeTexture( "txt", "party_pack", "party_btn_l_txt3" );
+			m_button[DETAIL_BUTTON].ChengeTexture( "txt", "party_pack", "party_btn_l_txt3" );
 			// Texture names are assigned here, after the layout is loaded, because the buttons do
 			// not exist yet in Awake.
-			m_button[1].ChengeTexture( "txt", "party_pack", "party_btn_r_txt6" );
+			m_button[OK_BUTTON].ChengeTexture( "txt", "party_pack", "party_btn_r_txt6" );
 			//スキルアビリティ
 			m_Ability[0].SetSkillKind( (int)clQGuiCharaSkillButton.emSkillType.QuickMagic );
 			m_Ability[1].SetSkillKind( (int)clQGuiCharaSkillButton.emSkillType.BurstMagic );

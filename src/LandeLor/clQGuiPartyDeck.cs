@@ -198,7 +198,7 @@ namespace LandeLor
 		{
 			// Treats phase values strictly between 30 and 56 as animating, relying on the numeric
 			// layout of emPhase.
-			if((int)m_phase > 30 && (int)m_phase < 56)
+			if((int)m_phase > (int)emPhase.ANIM_TOP && (int)m_phase < (int)emPhase.ANIM_END)
 			{
 				return true;
 			}

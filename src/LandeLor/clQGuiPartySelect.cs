@@ -192,7 +192,7 @@ namespace LandeLor
 		/// the party-number text.
 		/// </summary>
 		public void SetPage( int page ){
-			if( page < 0 || 5 <= page ){
+			if( page < 0 || PAGE_NUM <= page ){
 				return;
 			}
 
