@@ -181,8 +181,8 @@ namespace LandeLor
 						int digit = 1;
 						for (int i = 0; i < 9; ++i)
 						{
-								int catcha = (int)System.Math.Pow(10, i);
-								int suuji = (ranknum / catcha) % 10;
+								int place = (int)System.Math.Pow(10, i);
+								int suuji = (ranknum / place) % 10;
 								if (suuji != 0)
 								{
 										digit = i + 1;

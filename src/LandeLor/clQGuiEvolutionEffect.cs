@@ -297,27 +297,27 @@ namespace LandeLor
 		{
 			// Three separate slot groups: index 0 is for one digit, 1 and 2 for two digits, 3 to 5
 			// for three digits. Only the group matching the length is shown.
-			string[] atk_object = {"num_1",
+			string[] lv_object = {"num_1",
 				"num_01",
 				"num_10",
 				"num_001",
 				"num_010",
 				"num_100"};
 
-			AbsoluteLayout atk = (AbsoluteLayout)layout.Root.FindViewByExId( "root_sinkaen2_lv_num" );
+			AbsoluteLayout lv = (AbsoluteLayout)layout.Root.FindViewByExId( "root_sinkaen2_lv_num" );
 			ImageView pic;
 			int length = num.ToString().Length; //数字の桁数
 
 			//全ての非表示
-			for( int i = 0; i < atk_object.Length; i++ )
+			for( int i = 0; i < lv_object.Length; i++ )
 			{
-				pic = (ImageView)atk.FindViewById( atk_object[i] );
+				pic = (ImageView)lv.FindViewById( lv_object[i] );
 				pic.Show = false;
 			}
 			//後ろから表示するようにする
 			if( length == 1 )
 			{
-				pic = (ImageView)atk.FindViewById( atk_object[0] );
+				pic = (ImageView)lv.FindViewById( lv_object[0] );
 				pic.Show = true;
 				pic.SetTexture( uvMan.GetTexUVList( "summon_03_pack" ), uvMan.GetUVData( "summon_num_c_0" + num ) );
 			}
@@ -326,7 +326,7 @@ namespace LandeLor
 				// For 42, slot num_01 gets 2 and slot num_10 gets 4.
 				for( int i = 1; i < 3; i++ )
 				{
-					pic = (ImageView)atk.FindViewById( atk_object[i] );
+					pic = (ImageView)lv.FindViewById( lv_object[i] );
 					pic.Show = true;
 					pic.SetTexture( uvMan.GetTexUVList( "summon_03_pack" ), uvMan.GetUVData( "summon_num_c_0" + (num % 10) ) );
 					num /= 10;
@@ -338,7 +338,7 @@ namespace LandeLor
 				// 234.
 				for( int i = 3; i < 6; i++ )
 				{
-					pic = (ImageView)atk.FindViewById( atk_object[i] );
+					pic = (ImageView)lv.FindViewById( lv_object[i] );
 					pic.Show = true;
 					pic.SetTexture( uvMan.GetTexUVList( "summon_03_pack" ), uvMan.GetUVData( "summon_num_c_0" + (num % 10) ) );
 					num /= 10;
@@ -356,26 +356,26 @@ namespace LandeLor
 		public void SetMaxLevel( int num )
 		{
 			// Only three slots, so max levels of 1000 or more lose their higher digits.
-			string[] atk_object = {"num_b_001", 
+			string[] max_lv_object = {"num_b_001", 
 				 "num_b_010", 
 				 "num_b_100"};
 
-			AbsoluteLayout atk = (AbsoluteLayout)layout.Root.FindViewByExId( "root_sinkaen2_max_num" );
+			AbsoluteLayout max_lv = (AbsoluteLayout)layout.Root.FindViewByExId( "root_sinkaen2_max_num" );
 			ImageView pic;
 			int length = num.ToString().Length; //数字の桁数
 
 			//全ての非表示
-			for( int i = 0; i < atk_object.Length; i++ )
+			for( int i = 0; i < max_lv_object.Length; i++ )
 			{
-				pic = (ImageView)atk.FindViewById( atk_object[i] );
+				pic = (ImageView)max_lv.FindViewById( max_lv_object[i] );
 				pic.Show = false;
 			}
 			//後ろから表示するようにする
 			for( int i = 0; i < length; i++ )
 			{
-				if( i >= atk_object.Length )
+				if( i >= max_lv_object.Length )
 					break;
-				pic = (ImageView)atk.FindViewById( atk_object[i] );
+				pic = (ImageView)max_lv.FindViewById( max_lv_object[i] );
 				pic.Show = true;
 				pic.SetTexture( uvMan.GetTexUVList( "summon_03_pack" ), uvMan.GetUVData( "summon_num_b_0" + (num % 10) ) );
 				num /= 10;
