@@ -28,12 +28,12 @@ namespace LandeLor
 			info.pack_list.Add("result_pack");
 			AddBundleFileInfo(info);
 
-			AssetBundleFileInfo m_buttonInfo = new AssetBundleFileInfo();
-			m_buttonInfo.bundle = "Layout_event";
-			m_buttonInfo.layout = "event_sw_ev_btn_bs_anim_layout";
-			m_buttonInfo.anim_list.Add("event_sw_ev_btn_bs_anim_anim");
-			m_buttonInfo.pack_list.Add("event_pack");
-			m_Button.AddBundleFileInfo(m_buttonInfo);
+			AssetBundleFileInfo buttonInfo = new AssetBundleFileInfo();
+			buttonInfo.bundle = "Layout_event";
+			buttonInfo.layout = "event_sw_ev_btn_bs_anim_layout";
+			buttonInfo.anim_list.Add("event_sw_ev_btn_bs_anim_anim");
+			buttonInfo.pack_list.Add("event_pack");
+			m_Button.AddBundleFileInfo(buttonInfo);
 
 			AddChild("btn",m_Button);
 

@@ -234,22 +234,22 @@ namespace LandeLor
 			}
 
 			//ボタンの表示のチェック
-			AbsoluteLayout fig_one = (AbsoluteLayout)layout.Root.FindViewByExId( "root_fr_pos_btn_e_00" );
-			if( fig_one is AbsoluteLayout ){
-				fig_one.enabled = leftBtn;
-				fig_one.Show = leftBtn;
+			AbsoluteLayout left = (AbsoluteLayout)layout.Root.FindViewByExId( "root_fr_pos_btn_e_00" );
+			if( left is AbsoluteLayout ){
+				left.enabled = leftBtn;
+				left.Show = leftBtn;
 			}
 
-			AbsoluteLayout fig_two = (AbsoluteLayout)layout.Root.FindViewByExId( "root_fr_pos_btn_e_01" );
-			if( fig_two is AbsoluteLayout ){
-				fig_two.enabled = centerBtn;
-				fig_two.Show = centerBtn;
+			AbsoluteLayout center = (AbsoluteLayout)layout.Root.FindViewByExId( "root_fr_pos_btn_e_01" );
+			if( center is AbsoluteLayout ){
+				center.enabled = centerBtn;
+				center.Show = centerBtn;
 			}
 
-			AbsoluteLayout fig_three = (AbsoluteLayout)layout.Root.FindViewByExId( "root_fr_pos_btn_e_02" );
-			if( fig_three is AbsoluteLayout ){
-				fig_three.enabled = rightBtn;
-				fig_three.Show = rightBtn;
+			AbsoluteLayout right = (AbsoluteLayout)layout.Root.FindViewByExId( "root_fr_pos_btn_e_02" );
+			if( right is AbsoluteLayout ){
+				right.enabled = rightBtn;
+				right.Show = rightBtn;
 			}
 		}
 
