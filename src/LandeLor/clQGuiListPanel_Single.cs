@@ -53,11 +53,11 @@ namespace LandeLor
             // Width per character: a width of 200 with 10 characters gives 20. An empty name
             // divides by zero. This is a float division, so it gives infinity rather than an
             // error.
-            float textszie = nameView.Width / name.Length;
+            float charWidth = nameView.Width / name.Length;
 
             // If each character would be narrower than the text size, the fourth argument is set
             // to true. The name is never null-checked.
-            if (textszie < nameView.TextSize)
+            if (charWidth < nameView.TextSize)
             {
                 SetText("sw_list_00_name", name, false, true);
             }

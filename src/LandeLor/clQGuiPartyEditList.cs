@@ -157,8 +157,8 @@ namespace LandeLor
 		/// <param name="type">Type.</param>
 		public void SetDispType(enPartyEditDispType type) {
 			// Throws if called before Awake has created m_CharaStat.
-			foreach (clQGuiPartyEditStatus list in m_CharaStat) {
-				list.SetDispType (type);
+			foreach (clQGuiPartyEditStatus stat in m_CharaStat) {
+				stat.SetDispType (type);
 			}
 		}
 	}

@@ -78,9 +78,9 @@ namespace LandeLor
 			// and 4.
 			m_PageList = new List<clQGuiPartySelectPage>(PAGE_NUM);
 			for( int _i=0; _i<PAGE_NUM; _i++ ){
-				clQGuiPartySelectPage castsim_party = new clQGuiPartySelectPage();
-				AddChild( "party", castsim_party );
-				m_PageList.Add( castsim_party );
+				clQGuiPartySelectPage party_page = new clQGuiPartySelectPage();
+				AddChild( "party", party_page );
+				m_PageList.Add( party_page );
 			}
 
 			m_ValidPageList = new List<clValidPageInfo>( PAGE_NUM );
