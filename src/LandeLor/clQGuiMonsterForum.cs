@@ -250,17 +250,17 @@ namespace LandeLor {
 		/// <summary>
 		/// モンスター画像の切り替え
 		/// </summary>
-		/// <param name="bank"></param>
-		/// <param name="key"></param>
-		public void ChangeMonsterImage(TexUVList bank, TexUVData key)
+		/// <param name="list"></param>
+		/// <param name="data"></param>
+		public void ChangeMonsterImage(TexUVList list, TexUVData data)
 		{
 			var chara = layout.Root.FindViewById( "ch_tex" );
 			if( chara is ImageView ) {
 				var ciaraTexture = (ImageView)chara;
 
-				// A null bank hides the image instead of setting a texture, which clears the
+				// A null list hides the image instead of setting a texture, which clears the
 				// picture for a monster with none.
-				if (bank == null)
+				if (list == null)
 				{
 					ciaraTexture.Show = false;
 					
@@ -268,7 +268,7 @@ namespace LandeLor {
 				else
 				{
 					ciaraTexture.Show = true;
-					ciaraTexture.SetTexture( bank, key );
+					ciaraTexture.SetTexture( list, data );
 				}
 			}
 		}

@@ -115,8 +115,8 @@ namespace LandeLor
                 if (tex1 is ImageView)
                 {
                     var key = "opt_btn_txt_00";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData(key));
                 }
 
                 layout.Root.StartAllAnimLoop("lo_");
@@ -140,16 +140,16 @@ namespace LandeLor
                 var tex1 = (ImageView)layout.Root.FindViewByExId("sw_btn_on_btn");
                 if (tex1 is ImageView)
                 {
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData("opt_btn_01"));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData("opt_btn_01"));
                 }
 
                 var tex2 = (ImageView)layout.Root.FindViewByExId("sw_btn_on_btntxt");
                 if (tex2 is ImageView)
                 {
                     var key = "opt_btn_txt_03";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex2.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex2.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
             else
@@ -158,8 +158,8 @@ namespace LandeLor
                 if (tex1 is ImageView)
                 {
                     var key = "opt_btn_txt_02";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
 
@@ -176,8 +176,8 @@ namespace LandeLor
                 if (tex1 is ImageView)
                 {
                     var key = "opt_btn_txt_04";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
             else
@@ -186,8 +186,8 @@ namespace LandeLor
                 if (tex1 is ImageView)
                 {
                     var key = "opt_btn_txt_05";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
 
@@ -198,8 +198,8 @@ namespace LandeLor
             if (tex1 is ImageView)
             {
                 var key = "opt_btn_txt_06";
-                var bank = uvMan.GetTexUVList("option_pack");
-                tex1.SetTexture(bank, uvMan.GetUVData(key));
+                var list = uvMan.GetTexUVList("option_pack");
+                tex1.SetTexture(list, uvMan.GetUVData(key));
             }
         }
         public void BtnLogin(bool flag)
@@ -210,8 +210,8 @@ namespace LandeLor
                 if (tex1 is ImageView)
                 {
                     var key = "opt_btn_txt_08";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
             else
@@ -220,8 +220,8 @@ namespace LandeLor
                 if (tex1 is ImageView)
                 {
                     var key = "opt_btn_txt_07";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
 
@@ -234,16 +234,16 @@ namespace LandeLor
                 var tex1 = (ImageView)layout.Root.FindViewByExId("sw_btn_on_btn");
                 if (tex1 is ImageView)
                 {
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData("opt_btn_00"));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData("opt_btn_00"));
                 }
 
                 var tex2 = (ImageView)layout.Root.FindViewByExId("sw_btn_on_btntxt");
                 if (tex2 is ImageView)
                 {
                     var key = "opt_btn_txt_09";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex2.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex2.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
             else
@@ -251,16 +251,16 @@ namespace LandeLor
                 var tex1 = (ImageView)layout.Root.FindViewByExId("sw_btn_on_btn");
                 if (tex1 is ImageView)
                 {
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex1.SetTexture(bank, uvMan.GetUVData("opt_btn_01"));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex1.SetTexture(list, uvMan.GetUVData("opt_btn_01"));
                 }
 
                 var tex2 = (ImageView)layout.Root.FindViewByExId("sw_btn_on_btntxt");
                 if (tex2 is ImageView)
                 {
                     var key = "opt_btn_txt_10";
-                    var bank = uvMan.GetTexUVList("option_pack");
-                    tex2.SetTexture(bank, uvMan.GetUVData(key));
+                    var list = uvMan.GetTexUVList("option_pack");
+                    tex2.SetTexture(list, uvMan.GetUVData(key));
                 }
             }
 

@@ -452,9 +452,9 @@ namespace LandeLor
 		/// <summary>
 		/// Sets the item icon directly from a given texture list and UV entry.
 		/// </summary>
-		public void	SetTextue( TexUVList bank, TexUVData key )
+		public void	SetTextue( TexUVList list, TexUVData data )
 		{
-			m_Icon.SetItemTexture( bank, key );
+			m_Icon.SetItemTexture( list, data );
 		}
 
 		public void	SetNum( int now, int necessary )
