@@ -66,7 +66,6 @@ namespace LandeLor
 			{
 				LanbeTix.Gfx.TextView receiveView = (LanbeTix.Gfx.TextView)viewBase;
 				receiveView.Text = receive;
-				bool isMask = receiveView.IsMask;
 			}
 			base.SetText("sw_list_02_jikotext", userinfo, true, false);
 			base.SetText("sw_list_02_name", name, true, false);
@@ -83,7 +82,6 @@ namespace LandeLor
 			{
 				LanbeTix.Gfx.TextView receiveView = (LanbeTix.Gfx.TextView)viewBase;
 				receiveView.Text = receive;
-				bool isMask = receiveView.IsMask;
 			}
 			base.SetText("sw_list_02_jikotext", userinfo, true, false);
 			base.SetText("sw_list_02_name", name, true, false);

@@ -68,7 +68,7 @@ namespace LandeLor {
 		// バンク名とラベル名からセット
 		public void SetText( string[] bank_list, string[] label_list )
 		{
-			int num = 0;
+			int num;
 			
 			// The count is the shorter of the two lists, capped at five, so bank and label entries
 			// always pair up by index.

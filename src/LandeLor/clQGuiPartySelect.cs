@@ -200,8 +200,8 @@ namespace LandeLor
 			m_PartyIndexView.Text = MessageManager.Instance.GetMessage( "T_Party",msg_no );
 			
 			for( int _i=0; _i<PAGE_NUM; _i++ ){
-				TexUVList tex_uv_list = null;
-				TexUVData tex_uv_data = null;
+				TexUVList tex_uv_list;
+				TexUVData tex_uv_data;
 
 				if( _i == page ){
 					tex_uv_data = uvMan.GetTextureData("party_edit_page_01", out tex_uv_list);
