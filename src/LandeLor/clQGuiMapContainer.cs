@@ -166,9 +166,7 @@ namespace LandeLor
 		public ViewBase FindMapNode(string exid)
 		{
 			// This searches the current map only. It must not be called before SetNowMap.
-			var view = m_now_map.FindViewByExId(exid);
-
-			return view;
+			return m_now_map.FindViewByExId(exid);
 		}
 
 		public void SetContainerInput(bool enable)

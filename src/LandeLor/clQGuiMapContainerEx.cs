@@ -160,9 +160,7 @@ namespace LandeLor
 		public ViewBase FindMapNode(string exid)
 		{
 			// This searches only the current map, so SetNowMap must have been called first.
-			var view = m_now_map.FindViewByExId(exid);
-
-			return view;
+			return m_now_map.FindViewByExId(exid);
 		}
 
 		public void SetContainerInput(bool enable)

@@ -237,8 +237,7 @@ namespace LandeLor
 		public ViewBase FindMapNode(string exid)
 		{
 			// Needs SetMap to have been called first, or m_map is null.
-			ViewBase vb = m_map.FindViewByExId(exid);
-			return vb;
+			return m_map.FindViewByExId(exid);
 		}
 		/**
 		 * @brief スクロール位置を強制的に変更する。アンカーの適用した値が返る
