@@ -108,8 +108,8 @@ namespace LandeLor
 				fig_1000.enabled = false;
 				fig_10000.enabled = false;
 				fig_100000.enabled = false;
-				int cipher1 = tmp % 10;
-				fig_1.SetTexture (uvMan.GetTexUVList ("map_com_pack"), uvMan.GetUVData ("map_giftnum_" + cipher1.ToString ("D02")));
+				int ones = tmp % 10;
+				fig_1.SetTexture (uvMan.GetTexUVList ("map_com_pack"), uvMan.GetUVData ("map_giftnum_" + ones.ToString ("D02")));
 			} else if (tmp < 100) {
 				fig_1.enabled = false;
 				fig_10.enabled = true;
@@ -117,10 +117,10 @@ namespace LandeLor
 				fig_1000.enabled = false;
 				fig_10000.enabled = false;
 				fig_100000.enabled = false;
-				int cipher2 = tmp / 10;
-				int cipher1 = tmp % 10;
-				fig_100.SetTexture (uvMan.GetTexUVList ("map_com_pack"), uvMan.GetUVData ("map_giftnum_" + cipher2.ToString ("D02")));
-				fig_10.SetTexture (uvMan.GetTexUVList ("map_com_pack"), uvMan.GetUVData ("map_giftnum_" + cipher1.ToString ("D02")));
+				int tens = tmp / 10;
+				int ones = tmp % 10;
+				fig_100.SetTexture (uvMan.GetTexUVList ("map_com_pack"), uvMan.GetUVData ("map_giftnum_" + tens.ToString ("D02")));
+				fig_10.SetTexture (uvMan.GetTexUVList ("map_com_pack"), uvMan.GetUVData ("map_giftnum_" + ones.ToString ("D02")));
 
 			} else {
 				fig_1.enabled = false;

@@ -212,20 +212,20 @@ namespace LandeLor
 
 		public void SetMap(clQGuiMapBase map)
 		{
-			const string scrollood_name = "map_mask_touch";
+			const string scroll_view_name = "map_mask_touch";
 			if(m_map != null)
 			{
-				RemoveFromScrollView(scrollood_name, m_map, true);
+				RemoveFromScrollView(scroll_view_name, m_map, true);
 			}
 			
-			ViewBase vb = layout.Root.FindViewById(scrollood_name);
+			ViewBase vb = layout.Root.FindViewById(scroll_view_name);
 			if(vb is ScrollView)
 			{
 				ScrollView sv = (ScrollView)vb;
 				sv.StopInertia();	// スクロール をしていると新しいのを挿入しても変になるため。
 			}
 			
-			AddInScrollViewY(scrollood_name, map);
+			AddInScrollViewY(scroll_view_name, map);
 			m_map = map;
 		}
 

@@ -67,8 +67,8 @@ namespace LandeLor
 				view_100.enabled = false;
 				view_099.enabled = false;
 				view_099_.enabled = false;
-				int nresult = ( disp_num ) % 10;
-				view_1.SetTexture( uvMan.GetTexUVList("main_pack"), uvMan.GetUVData( "main_num_" + nresult.ToString("D02") ) );
+				int ones = ( disp_num ) % 10;
+				view_1.SetTexture( uvMan.GetTexUVList("main_pack"), uvMan.GetUVData( "main_num_" + ones.ToString("D02") ) );
 			}
 			else if( disp_num < 100 )
 			{
@@ -79,10 +79,10 @@ namespace LandeLor
 				view_099.enabled = false;
 				view_099_.enabled = false;
 				// Example: 47 gives tens 4 on "sw_num_num_10" and ones 7 on "sw_num_num_01".
-				int nresult = ( disp_num ) / 10;
-				int nresult_ = ( disp_num ) % 10;
-				view_10.SetTexture( uvMan.GetTexUVList("main_pack"), uvMan.GetUVData( "main_num_" + nresult.ToString("D02") ) );
-				view_01.SetTexture( uvMan.GetTexUVList("main_pack"), uvMan.GetUVData( "main_num_" + nresult_.ToString("D02") ) );
+				int tens = ( disp_num ) / 10;
+				int ones = ( disp_num ) % 10;
+				view_10.SetTexture( uvMan.GetTexUVList("main_pack"), uvMan.GetUVData( "main_num_" + tens.ToString("D02") ) );
+				view_01.SetTexture( uvMan.GetTexUVList("main_pack"), uvMan.GetUVData( "main_num_" + ones.ToString("D02") ) );
 			}
 			else
 			{
