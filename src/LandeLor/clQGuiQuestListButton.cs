@@ -56,16 +56,16 @@ namespace LandeLor
 			LanbeTix.Gfx.ViewBase view1 = layout.Root.FindViewById("num_10");					// クエスト番号2桁目
 			LanbeTix.Gfx.ViewBase view2 = layout.Root.FindViewById("num_01");
 
-			string test = number.ToString();
-			int questviewNumer = test.Length;
+			string numberText = number.ToString();
+			int digitCount = numberText.Length;
 
 			// Numbers of three or more digits leave the digit images as they were.
-			if (questviewNumer > 2)//テスト文字数制限
+			if (digitCount > 2)//テスト文字数制限
 			{
 				return;
 			}
 
-			if (questviewNumer == 1)
+			if (digitCount == 1)
 			{
 
 				if (view0 is LanbeTix.Gfx.ImageView)
