@@ -179,12 +179,12 @@ namespace LandeLor
 
         //---------------------------------------------------------------------
         //ゲージ反映
-        public void SetGauge(float start, float target, int flame)
+        public void SetGauge(float start, float target, int frame)
         {
-            // The bar jumps to start in zero frames, then animates toward target over flame
+            // The bar jumps to start in zero frames, then animates toward target over frame
             // frames.
             m_expBar.SetPercent (start, 0);
-            m_expBar.SetPercent (target, flame);
+            m_expBar.SetPercent (target, frame);
         }
 
         //---------------------------------------------------------------------
