@@ -162,7 +162,7 @@ namespace LandeLor
                         {
                             m_TouchButton = m_panels[i];
                             // 1 and 0 here equal CHARALIST_BUTTON and MATERIAL_BUTTON.
-                            m_buttonType = 1;
+                            m_buttonType = CHARALIST_BUTTON;
                             m_TouchIndex = i;
                             if (TouchFunc != null)
                             {
@@ -181,7 +181,7 @@ namespace LandeLor
                         if (m_materials[i].GetOnEdge())
                         {
                             m_TouchButton = m_materials[i];
-                            m_buttonType = 0;
+                            m_buttonType = MATERIAL_BUTTON;
                             m_TouchIndex = i;
                             if (TouchFunc != null)
                             {
