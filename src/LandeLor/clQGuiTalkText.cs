@@ -200,7 +200,7 @@ namespace LandeLor
 
 			// The label encodes the start and target states; for example going from ON_00 to
 			// target 1 plays "go_00_01".
-			int id = (int)(m_phase - emPhase.ON_00);
+			int id = m_phase - emPhase.ON_00;
 			string label = "go_"+id.ToString("D02")+"_"+m_go_target.ToString("D02");
 
 			m_Next.StartAllAnimGoStop(label);
