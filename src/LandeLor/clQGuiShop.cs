@@ -52,7 +52,7 @@ namespace LandeLor
 
 			m_buttons = new System.Collections.Generic.List< clQGuiShopButton >();
 			// Creates the buttons "base_00" to "base_02"; the count 3 here matches BUTTON_NUM.
-			for(int i = 0; i < 3; i++){
+			for(int i = 0; i < BUTTON_NUM; i++){
 				var btn = new clQGuiShopButton();
 				m_buttons.Add( btn );
 				AddChild("base_0" + i, btn);
