@@ -103,7 +103,7 @@ namespace LandeLor {
 						this.layout.Root.TouchUpdate( touchInfo );
 						// エリア
 						ViewBase sousinArea = layout.Root.FindViewByExId( "sw_sousin_area" );
-						ViewBase checkView = this.layout.Root.TouchUpdate( touchInfo );
+						this.layout.Root.TouchUpdate( touchInfo );
 						// A text-area tap counts only while the button is idle and input is
 						// enabled. m_textDelegate is used without a null check, so SetDelegate
 						// must supply it.
