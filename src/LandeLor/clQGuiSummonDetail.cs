@@ -328,12 +328,12 @@ namespace LandeLor
 		/// </summary>
 		public void SetRarityIcon(int rarity, int monster_id)
 		{
-			if (rarity > 9)
+			if (rarity > RARITY_MAX)
 			{
 				return;
 			}
 			int monsterRarityMax = LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.GetMonsterRarityMax(monster_id);
-			for (int i = 1; i <= 9; i++)
+			for (int i = 1; i <= RARITY_MAX; i++)
 			{
 				LanbeTix.Gfx.ImageView imageView = (LanbeTix.Gfx.ImageView)this.layout.Root.FindViewByExId("root_sum_en2_rare" + i.ToString());
 				imageView.SetTexture(this.uvMan.GetTexUVList("summon_03_pack"), this.uvMan.GetUVData("summon_rare_00"));
