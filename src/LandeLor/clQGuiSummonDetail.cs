@@ -123,8 +123,8 @@ namespace LandeLor
 
 		public void SetSpecies(int id)
 		{
-			string id2 = "race_" + id.ToString("D4");
-			this.SetText("root_sum_en2_species_txt", LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage("Race_name", id2), true, false);
+			string label = "race_" + id.ToString("D4");
+			this.SetText("root_sum_en2_species_txt", LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage("Race_name", label), true, false);
 		}
 
 		/// <summary>
@@ -362,28 +362,28 @@ namespace LandeLor
 			else
 			{
 				this.m_Button[index].In();
-				string id2;
-				string id3;
+				string bank;
+				string labelPrefix;
 				string skillText;
 				switch (index)
 				{
 				case 0:
-					id2 = "Qm_name";
-					id3 = "qm_id_";
+					bank = "Qm_name";
+					labelPrefix = "qm_id_";
 					skillText = LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.CreateQuickMagicComment(id);
 					break;
 				case 1:
-					id2 = "Cm_name";
-					id3 = "cm_id_";
+					bank = "Cm_name";
+					labelPrefix = "cm_id_";
 					skillText = LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.CreateChargeMagicComment(id);
 					break;
 				default:
-					id2 = "Ab_name";
-					id3 = "ab_id_";
+					bank = "Ab_name";
+					labelPrefix = "ab_id_";
 					skillText = LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.CreateAbilityComment(id);
 					break;
 				}
-				this.m_Button[index].SetSkillName(LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage(id2, id3 + id.ToString()));
+				this.m_Button[index].SetSkillName(LanbeTix.Singleton<LanbeTix.MessageManager>.Instance.GetMessage(bank, labelPrefix + id.ToString()));
 				this.m_Button[index].SetSkillText(skillText);
 			}
 		}
