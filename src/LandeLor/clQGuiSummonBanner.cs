@@ -203,10 +203,8 @@ namespace LandeLor
 				this.m_UvMan.InitializeSimpleTexture(texture, id);
 			}
 			LanbeTix.Gfx.ImageView imageView = this.layout.Root.FindViewByExId("summon_banner00_banner") as LanbeTix.Gfx.ImageView;
-			string id2 = this.BundleIdentifier + "_" + 0;
-			LanbeTix.Gfx.TexUVList texUVList = this.m_UvMan.GetTexUVList(id2);
-			string id3 = this.BundleIdentifier + "_" + 0;
-			LanbeTix.Gfx.TexUVData uVData = this.m_UvMan.GetUVData(id3);
+			LanbeTix.Gfx.TexUVList texUVList = this.m_UvMan.GetTexUVList(this.BundleIdentifier + "_" + 0);
+			LanbeTix.Gfx.TexUVData uVData = this.m_UvMan.GetUVData(this.BundleIdentifier + "_" + 0);
 			imageView.SetTexture(texUVList, uVData);
 			this.mLoadedEnd = true;
 		}
