@@ -247,10 +247,9 @@ namespace LandeLor
 				AbsoluteLayout	base_absolute = (AbsoluteLayout)layout.Root.FindViewByExId("sw_shoji_00_shoji_0");
 				ImageView		image		  = (ImageView)base_absolute.FindViewByExId("sw_shoji_pricebase");
 				image.Show = true;				
-				int count = 0;
 				// The digit count comes from the decimal string, which works because negative
 				// values never reach this point.
-				count = num.ToString().Length;
+				int count = num.ToString().Length;
 
 				for (int i = 0; i < count; i++)
 				{

@@ -227,8 +227,7 @@ namespace LandeLor
 				AbsoluteLayout	base_absolute = (AbsoluteLayout)layout.Root.FindViewByExId("sw_shoji_01_shoji");
 				ImageView		image = (ImageView)base_absolute.FindViewByExId("sw_shoji_pricebase");
 				image.Show = true;
-				int count = 0;
-				count = num.ToString().Length;
+				int count = num.ToString().Length;
 				for (int i = 0; i < count; i++)
 				{
 					if (i >= texturename.Length)
