@@ -52,7 +52,7 @@ namespace LandeLor
 		public void SetRarity(int rarity,int monster_id)
 		{
 			int rarityMax = Singleton<global::LandeLor.Game.BelratorGlobal>.Instance.GetMonsterRarityMax(monster_id);
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < RARITY_MAX; i++)
 			{
 				ImageView imageView = base.layout.Root.FindViewByExId("swtex_sum_rare_rare_0" + i.ToString()) as ImageView;
 				if (i >= rarityMax)
