@@ -12,7 +12,7 @@ namespace LandeLor
 
 		private int m_monsterId = -1;
 
-		private int m_nowPos = 9;
+		private int m_nowPos = GHOST_INIT_POS;
 
 		/// <summary>
 		/// Ranks 0 to 7 are accepted, shown in slots 1 to 8.
@@ -60,7 +60,7 @@ namespace LandeLor
 				if (!base.layout.Root.CheckAnimation())
 				{
 					base.layout.Root.StartAllAnimLoop("lo_" + m_go_target.ToString("D02"));
-					m_phase = (clQGuiBase.emPhase)(9 + m_go_target);
+					m_phase = (clQGuiBase.emPhase)((int)clQGuiBase.emPhase.ON_00 + m_go_target);
 				}
 				break;
 			case clQGuiBase.emPhase.ANIM_EN:
@@ -132,7 +132,7 @@ namespace LandeLor
 		public override void Off()
 		{
 			// Reset so the next In starts from the off-screen slot.
-			m_nowPos = 9;
+			m_nowPos = GHOST_INIT_POS;
 			base.Off();
 		}
 
