@@ -72,10 +72,10 @@ namespace LandeLor
 			// Not answered hides both icons.
 			if (is_ansed)
 			{
-				clQGuiBase clQGuiBase = (is_correct ? m_Correct : m_Incorrect);
-				clQGuiBase clQGuiBase2 = (!is_correct) ? m_Correct : m_Incorrect;
-				clQGuiBase.In();
-				clQGuiBase2.Off();
+				clQGuiBase shown = (is_correct ? m_Correct : m_Incorrect);
+				clQGuiBase hidden = (!is_correct) ? m_Correct : m_Incorrect;
+				shown.In();
+				hidden.Off();
 			}
 			else
 			{
