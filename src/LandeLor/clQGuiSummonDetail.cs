@@ -42,11 +42,11 @@ namespace LandeLor
 			// Initialize index them 0..2, so a larger index throws.
 			for (int i = 0; i < 3; i++)
 			{
-				clQGuiCharaSkillButton clQGuiCharaSkillButton = new clQGuiCharaSkillButton(0, LanbeTix.Gfx.PostRenderManager.emGuiLayer.DEFAULT);
-				clQGuiCharaSkillButton.SetButtonType();
-				clQGuiCharaSkillButton.Load();
-				this.AddChild("skill_" + (i + 1).ToString(), clQGuiCharaSkillButton);
-				this.m_Button.Add(clQGuiCharaSkillButton);
+				clQGuiCharaSkillButton skillButton = new clQGuiCharaSkillButton(0, LanbeTix.Gfx.PostRenderManager.emGuiLayer.DEFAULT);
+				skillButton.SetButtonType();
+				skillButton.Load();
+				this.AddChild("skill_" + (i + 1).ToString(), skillButton);
+				this.m_Button.Add(skillButton);
 			}
 			this.m_skip = new clQGuiSkipButton();
 			this.AddChild("skip", this.m_skip);

@@ -27,20 +27,20 @@ namespace LandeLor
 			this.bundle_file_info_list.Add(assetBundleFileInfo2);
 			// Button layout is added to the child button, not to this screen, so it loads with the
 			// child.
-			clQGuiButton clQGuiButton = new clQGuiButton(PostRenderManager.emGuiLayer.DEFAULT);
+			clQGuiButton button = new clQGuiButton(PostRenderManager.emGuiLayer.DEFAULT);
 			global::LandeLor.clQGuiBase.AssetBundleFileInfo assetBundleFileInfo3 = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			assetBundleFileInfo3.bundle = "Layout_summon";
 			assetBundleFileInfo3.layout = "summon_sw_btn_a_anim_layout";
 			assetBundleFileInfo3.anim_list.Add("summon_sw_btn_a_anim_anim");
 			assetBundleFileInfo3.pack_list.Add("summon_04_pack");
-			clQGuiButton.AddBundleFileInfo(assetBundleFileInfo3);
+			button.AddBundleFileInfo(assetBundleFileInfo3);
 			global::LandeLor.clQGuiBase.AssetBundleFileInfo assetBundleFileInfo4 = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			assetBundleFileInfo4.bundle = "Layout_common";
 			assetBundleFileInfo4.pack_list.Add("common_00_pack");
-			clQGuiButton.AddBundleFileInfo(assetBundleFileInfo4);
+			button.AddBundleFileInfo(assetBundleFileInfo4);
 			// Order in m_buttons sets the index the delegate receives.
-			this.m_buttons.Add(clQGuiButton);
-			base.AddChild("btn_a", clQGuiButton);
+			this.m_buttons.Add(button);
+			base.AddChild("btn_a", button);
 		}
 		
 		

@@ -20,33 +20,33 @@ namespace LandeLor
 			assetBundleFileInfo2.pack_list.Add("common_00_pack");
 			this.bundle_file_info_list.Add(assetBundleFileInfo2);
 			// Each button carries its own layout bundle information so it loads with the child.
-			clQGuiButton clQGuiButton = new clQGuiButton(PostRenderManager.emGuiLayer.DEFAULT);
+			clQGuiButton button = new clQGuiButton(PostRenderManager.emGuiLayer.DEFAULT);
 			global::LandeLor.clQGuiBase.AssetBundleFileInfo assetBundleFileInfo3 = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			assetBundleFileInfo3.bundle = "Layout_summon";
 			assetBundleFileInfo3.layout = "summon_sw_btn_l_anim_layout";
 			assetBundleFileInfo3.anim_list.Add("summon_sw_btn_l_anim_anim");
 			assetBundleFileInfo3.pack_list.Add("summon_04_pack");
-			clQGuiButton.AddBundleFileInfo(assetBundleFileInfo3);
+			button.AddBundleFileInfo(assetBundleFileInfo3);
 			global::LandeLor.clQGuiBase.AssetBundleFileInfo assetBundleFileInfo4 = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			assetBundleFileInfo4.bundle = "Layout_common";
 			assetBundleFileInfo4.pack_list.Add("common_00_pack");
-			clQGuiButton.AddBundleFileInfo(assetBundleFileInfo4);
-			this.m_buttons.Add(clQGuiButton);
-			base.AddChild("btn_l", clQGuiButton);
+			button.AddBundleFileInfo(assetBundleFileInfo4);
+			this.m_buttons.Add(button);
+			base.AddChild("btn_l", button);
 			// The variable is reused for the second button after the first is already registered.
-			clQGuiButton = new clQGuiButton(PostRenderManager.emGuiLayer.DEFAULT);
+			button = new clQGuiButton(PostRenderManager.emGuiLayer.DEFAULT);
 			global::LandeLor.clQGuiBase.AssetBundleFileInfo assetBundleFileInfo5 = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			assetBundleFileInfo5.bundle = "Layout_summon";
 			assetBundleFileInfo5.layout = "summon_sw_btn_r_anim_layout";
 			assetBundleFileInfo5.anim_list.Add("summon_sw_btn_r_anim_anim");
 			assetBundleFileInfo5.pack_list.Add("summon_04_pack");
-			clQGuiButton.AddBundleFileInfo(assetBundleFileInfo5);
+			button.AddBundleFileInfo(assetBundleFileInfo5);
 			global::LandeLor.clQGuiBase.AssetBundleFileInfo assetBundleFileInfo6 = new global::LandeLor.clQGuiBase.AssetBundleFileInfo();
 			assetBundleFileInfo6.bundle = "Layout_common";
 			assetBundleFileInfo6.pack_list.Add("common_00_pack");
-			clQGuiButton.AddBundleFileInfo(assetBundleFileInfo6);
-			this.m_buttons.Add(clQGuiButton);
-			base.AddChild("btn_r", clQGuiButton);
+			button.AddBundleFileInfo(assetBundleFileInfo6);
+			this.m_buttons.Add(button);
+			base.AddChild("btn_r", button);
 		}
 		
 		

@@ -18,12 +18,12 @@ namespace LandeLor
 			assetBundleFileInfo2.pack_list.Add("common_00_pack");
 			this.bundle_file_info_list.Add(assetBundleFileInfo2);
 			// Button B goes first so it is index 0 for the delegate and for Initialize.
-			clQGuiButton clQGuiButton = new clQGuiSummonDoubleButton_B();
-			this.m_buttons.Add(clQGuiButton);
-			base.AddChild("btn_b_01", clQGuiButton);
-			clQGuiButton = new clQGuiSummonDoubleButton_A();
-			this.m_buttons.Add(clQGuiButton);
-			base.AddChild("btn_b_00", clQGuiButton);
+			clQGuiButton button = new clQGuiSummonDoubleButton_B();
+			this.m_buttons.Add(button);
+			base.AddChild("btn_b_01", button);
+			button = new clQGuiSummonDoubleButton_A();
+			this.m_buttons.Add(button);
+			base.AddChild("btn_b_00", button);
 		}
 		
 		
@@ -34,10 +34,10 @@ namespace LandeLor
 		public override void Initialize()
 		{
 			base.Initialize();
-			clQGuiSummonDoubleButton clQGuiSummonDoubleButton = (clQGuiSummonDoubleButton)this.m_buttons[0];
-			clQGuiSummonDoubleButton.SetSelectButton(0);
-			clQGuiSummonDoubleButton = (clQGuiSummonDoubleButton)this.m_buttons[1];
-			clQGuiSummonDoubleButton.SetSelectButton(1);
+			clQGuiSummonDoubleButton doubleButton = (clQGuiSummonDoubleButton)this.m_buttons[0];
+			doubleButton.SetSelectButton(0);
+			doubleButton = (clQGuiSummonDoubleButton)this.m_buttons[1];
+			doubleButton.SetSelectButton(1);
 		}
 		
 		
