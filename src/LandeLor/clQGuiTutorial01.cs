@@ -9,7 +9,7 @@ namespace LandeLor
 		/// <summary>
 		/// The base is given 2 here and 0 in the one-step tutorial.
 		/// </summary>
-		public clQGuiTutorial01() : base(2)
+		public clQGuiTutorial01() : base(TUTORIAL_TEXTPOS_TOP)
 		{
 		}
 		

@@ -6,7 +6,7 @@ namespace LandeLor
 	internal class clQGuiTutorial02 : clQGuiTutorialBase
 	{
 		
-		public clQGuiTutorial02() : base(0)
+		public clQGuiTutorial02() : base(TUTORIAL_TEXTPOS_DEFAULT)
 		{
 		}
 		

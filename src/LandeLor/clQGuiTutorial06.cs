@@ -23,7 +23,7 @@ namespace LandeLor
 		/// </summary>
 		public clQGuiTutorial06()
 			:
-		base(02)
+		base(TUTORIAL_TEXTPOS_TOP)
 		{
 		}
 
