@@ -92,7 +92,7 @@ namespace LandeLor
                             LanbeTix.Gfx.ViewBase wViewSqare = layout.Root.FindViewByExId("sw_tit_typ0_user_namebase");
 
                             // Passes the touch to the layout so the decide button gets it as well.
-                            LanbeTix.Gfx.ViewBase wViewHit = layout.Root.TouchUpdate(touchInfo);
+                            layout.Root.TouchUpdate(touchInfo);
 
                             if (wViewSqare != null)
                             {
