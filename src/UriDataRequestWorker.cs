@@ -82,25 +82,25 @@ public class UriDataRequestWorker : SingletonMonoBehaviour<UriDataRequestWorker>
 		return hn;
 	}
 	// 処理していれば破棄する
-	public void StopWorker(Handle cb) {
+	public void StopWorker(Handle hn) {
 		// Counters change only when the controller reports the coroutine as stopped.
-		if (false == StopCoro(cb.CoroHandle)) {
+		if (false == StopCoro(hn.CoroHandle)) {
 			return;
 		}
 		
-		cb.CoroHandle = null;
+		hn.CoroHandle = null;
 
-		Queue q = QueueInfomation(cb.Tag);
-		switch (cb.Stat) {
+		Queue q = QueueInfomation(hn.Tag);
+		switch (hn.Stat) {
 		case Stat.Wait: {
 			q.Waits--;
-			cb.Stat = Stat.Stop;
+			hn.Stat = Stat.Stop;
 		}
 			break;
 		case Stat.Run: {
 			// 処理していれば破棄する
-			q.Set.Remove(cb.HashId);
-			cb.Stat = Stat.Stop;
+			q.Set.Remove(hn.HashId);
+			hn.Stat = Stat.Stop;
 		}
 			break;
 		default:
@@ -119,31 +119,31 @@ public class UriDataRequestWorker : SingletonMonoBehaviour<UriDataRequestWorker>
 	public bool StopCoro(Coro.Handle handle) {
 		return Controler.Stop(handle);
 	}
-	private IEnumerator Init(Handle cb, IEnumerator startup) {
-		Queue q = QueueInfomation(cb.Tag);
+	private IEnumerator Init(Handle hn, IEnumerator startup) {
+		Queue q = QueueInfomation(hn.Tag);
 
 		// あなたは、順番待ち！
-		if (q.Runs >= q.Limits || q.Set.Contains(cb.HashId)) {
-			cb.Stat = Stat.Wait;
+		if (q.Runs >= q.Limits || q.Set.Contains(hn.HashId)) {
+			hn.Stat = Stat.Wait;
 			q.Waits++;
 
 			// Rechecked every frame, because running workers leave the set only when they finish
 			// or are stopped.
-			while (q.Runs >= q.Limits || q.Set.Contains(cb.HashId)) {
+			while (q.Runs >= q.Limits || q.Set.Contains(hn.HashId)) {
 				yield return 0;
 			}
 			q.Waits--;
 		}
 		// Step2 -> Initの戻り値以下、startupを実行
-		cb.Stat = Stat.Run;
-		q.Set.Add(cb.HashId);
+		hn.Stat = Stat.Run;
+		q.Set.Add(hn.HashId);
 		
 		// Step3 -> Handleチェック・キャンセルのシ
 		yield return startup;
 
 		// あなたは、もう処理終了、通過です
-		q.Set.Remove(cb.HashId);
-		cb.Stat = Stat.End; // --- 終了
+		q.Set.Remove(hn.HashId);
+		hn.Stat = Stat.End; // --- 終了
 
 		yield break;
 	}
