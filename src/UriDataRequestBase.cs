@@ -84,8 +84,7 @@ public abstract class UriDataRequestBase : IDisposable {
 		}
 		set {
 			// Only the upper end is limited: a value of 130 is stored as 100.
-			int a = Math.Min(100, value);
-			Percentage_ = a;
+			Percentage_ = Math.Min(100, value);
 		}
 	}
 	/// <summary>

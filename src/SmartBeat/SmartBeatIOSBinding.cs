@@ -29,8 +29,7 @@ namespace SmartBeat
 		
 		private bool enabled ()
 		{
-			bool force_feed = true;
-			return force_feed;
+			return true;
 		}
 		
 		/// <summary>
