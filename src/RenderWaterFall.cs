@@ -110,11 +110,11 @@ public class Effect_Equallyspaced : MonoBehaviour
 			// The step is integer degrees from integer division, and maxparticle reserves extra
 			// slots. With 4 particles and maxparticle 2, 360/6 = 60, giving angles 0, 60, 120 and
 			// 180. Past 360 slots the step becomes 0.
-			float count = (360/(particleSystem.particleCount+maxparticle)) * i * Mathf.Deg2Rad;;
-			posx = Mathf.Cos(count)*radius;
-			posy = Mathf.Sin(count)*radius;
-			velx = Mathf.Cos(count)*vel;
-			vely = Mathf.Sin(count)*vel;
+			float angle = (360/(particleSystem.particleCount+maxparticle)) * i * Mathf.Deg2Rad;;
+			posx = Mathf.Cos(angle)*radius;
+			posy = Mathf.Sin(angle)*radius;
+			velx = Mathf.Cos(angle)*vel;
+			vely = Mathf.Sin(angle)*vel;
 			buf[i].velocity	= new Vector3(velx,vely,0);
 			// This runs after every simulation step, so each particle is put back on the circle
 			// and given an outward velocity.
