@@ -285,7 +285,7 @@ namespace LandeLor
 				if(!m_Next.CheckAnimation()) {
 					m_Next.StartAllAnimLoop("lo_"+m_go_target.ToString("D02"));
 					// This depends on ON_00, ON_01 and ON_02 being consecutive enum values.
-					m_phase = (emPhase)(emPhase.ON_00+m_go_target);
+					m_phase = (emPhase.ON_00+m_go_target);
 				}
 				break;
 

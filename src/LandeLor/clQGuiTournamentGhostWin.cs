@@ -58,7 +58,7 @@ namespace LandeLor
 					layout.Root.StartAllAnimLoop("lo_" + m_go_target.ToString("D02"));
 					// The phase is offset from ON_04 by the go target, so target 2 lands on ON_04
 					// + 2.
-					m_phase = (emPhase) (emPhase.ON_04 + m_go_target);
+					m_phase = (emPhase.ON_04 + m_go_target);
 				}
 				break;
 			case emPhase.ANIM_EN:
