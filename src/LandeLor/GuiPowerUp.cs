@@ -94,7 +94,6 @@ namespace LandeLor
 		}
 		public void DoUpdate()
 		{
-			LanbeTix.TouchInfo ti = LanbeTix.InputManager.Instance.GetTouchInfo(0);
 			// Steps: eWait finds a new press, ePush times it, eHold is past HOLD_TIME, eMove means
 			// the finger left for a scroll, and eRelease returns to eWait on the next frame.
 			switch( this.m_step ) {

@@ -52,8 +52,6 @@ namespace LandeLor
 
 			override protected void DoUpdate()
 			{
-			LanbeTix.TouchInfo touch_info = InputManager.Instance.GetTouchInfo(0);
-
 			// タッチ状態を更新
 			UpdateTouchStat();
 
@@ -172,8 +170,6 @@ namespace LandeLor
 
 			override protected void DoUpdate()
 			{
-			LanbeTix.TouchInfo touch_info = InputManager.Instance.GetTouchInfo(0);
-
 			// タッチ状態を更新
 			UpdateTouchStat();
 
@@ -323,8 +319,6 @@ namespace LandeLor
 
 			override protected void DoUpdate()
 			{
-				LanbeTix.TouchInfo touch_info = InputManager.Instance.GetTouchInfo(0);
-
 				// タッチ状態を更新
 				UpdateTouchStat();
 

@@ -24,7 +24,6 @@ namespace LandeLor
 		protected override void DoUpdate()
 		{
 
-			TouchInfo ti = InputManager.Instance.GetTouchInfo(0);
 			UpdateTouchStat();
 			
 			switch(m_phase) {

@@ -55,8 +55,6 @@ namespace LandeLor {
 		/// </summary>
 		protected override void DoUpdate()
 		{
-			LanbeTix.TouchInfo touch_info = LanbeTix.InputManager.Instance.GetTouchInfo(0);
-
 			switch( m_phase ) {
 			case emPhase.ANIM_IN:
 				if( !layout.Root.CheckAnimation() ) {

@@ -41,7 +41,6 @@ namespace LandeLor
         /// </summary>
         protected override void DoUpdate()
         {
-            TouchInfo touch_info = InputManager.Instance.GetTouchInfo(0);
             UpdateTouchStat();
             switch (m_phase)
             {

@@ -137,8 +137,6 @@ namespace LandeLor
 
         public void DoUpdate()
         {
-            TouchInfo info = InputManager.Instance.GetTouchInfo(0);
-
             switch (m_step)
             {
                 //---------------------------------------------------------

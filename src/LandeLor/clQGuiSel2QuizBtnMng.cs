@@ -63,7 +63,6 @@ namespace LandeLor
 
 		protected override void DoUpdate()
 		{
-			LanbeTix.TouchInfo _ = LanbeTix.InputManager.Instance.GetTouchInfo(0);
 			switch (m_phase)
 			{
 			case clQGuiBase.emPhase.ON_00:

@@ -48,8 +48,7 @@ namespace LandeLor
 
 		protected override void DoUpdate()
 		{
-			// ti is never used. UpdateTouchStat drives the edge and hold checks below.
-			TouchInfo ti = InputManager.Instance.GetTouchInfo(0);
+			// UpdateTouchStat drives the edge and hold checks below.
 			this.UpdateTouchStat();
 
 			switch (this.m_phase)

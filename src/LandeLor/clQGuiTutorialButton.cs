@@ -26,8 +26,6 @@ namespace LandeLor
 		/// 更新
 		protected override void DoUpdate()
 		{
-			// touch is not read further in this method.
-			TouchInfo touch = InputManager.Instance.GetTouchInfo(0);
 			UpdateTouchStat();	//親のボタンに飛ばす
 
 			switch (m_phase) 	//状態別更新

@@ -180,7 +180,6 @@ namespace LandeLor.Game
 						bool isSkip = false;
 						isEnd = UpdatePowerUpEffect( ref isSkip );
 
-						var t = InputManager.Instance.GetTouchInfo( 0 );
 						if(isSkip) {
 							m_gui.In();
 							SkipResult();
