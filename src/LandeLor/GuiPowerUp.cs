@@ -621,7 +621,7 @@ namespace LandeLor
 			//スクロール領域を設定
 			LanbeTix.Gfx.ScrollView scroll = (LanbeTix.Gfx.ScrollView)layout.Root.FindViewById("sozai_ch");
 			// The operator's slot locks are reset only after the scroll view is set up.
-			scroll.WrapContent = 2;
+			scroll.WrapContent = ScrollView.WRAP_ANIME_MODE.FORWARD;
 			//操作関数の初期化
 			this.m_operator.Initialize();
 		}

@@ -683,7 +683,7 @@ namespace LandeLor
             
             ScrollView scroll = layout.Root.FindViewById("sozai_ch") as LanbeTix.Gfx.ScrollView;
             // Setting used for the owned-list scroll view, sozai_ch.
-            scroll.WrapContent = 2;
+            scroll.WrapContent = ScrollView.WRAP_ANIME_MODE.FORWARD;
         }
 
         public void UpdatePanelData(List<PossessionData> info)
