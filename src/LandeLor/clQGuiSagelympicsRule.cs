@@ -37,13 +37,13 @@ namespace LandeLor
       m_Left.ButtonSE = clQGuiButton.BUTTON_SE.eEnter;
 
       //! ルールパネルのzを設定
-      clQGuiBase.AssetBundleFileInfo tempZ = new clQGuiBase.AssetBundleFileInfo();
+      clQGuiBase.AssetBundleFileInfo info = new clQGuiBase.AssetBundleFileInfo();
 
-      tempZ.bundle = "Layout_event";
-      tempZ.layout = "event_root_evrulerewa_02_layout";
-      tempZ.anim_list.Add( "event_root_evrulerewa_02_anim" );
-      tempZ.pack_list.Add( "event_pack" );
-      AddBundleFileInfo( tempZ );
+      info.bundle = "Layout_event";
+      info.layout = "event_root_evrulerewa_02_layout";
+      info.anim_list.Add( "event_root_evrulerewa_02_anim" );
+      info.pack_list.Add( "event_pack" );
+      AddBundleFileInfo( info );
 
       //! ルールパネルを作成
       m_Panel = new clQGuiEventRulePanel[PANEL_NUM];
