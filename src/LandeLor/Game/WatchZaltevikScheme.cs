@@ -16,7 +16,7 @@ namespace LandeLor.Game
         public enum SchemeType { ZALTEVIK = AS_TYPE_ENTRY, ZALTEVIK_MIGRATION = AS_TYPE_TAKEOVER }
         public enum SceneNo { DEFAULT = 0, TAKE_OVER = 1 }
 
-        private const string CHECK_STATE = "jogeo";
+        private string m_check_state = string.Empty;
 
         private int phase;
         private string m_code = string.Empty;
@@ -65,7 +65,7 @@ namespace LandeLor.Game
 
         public bool IsReceive()
         {
-            // True only after a received state matched CHECK_STATE; a mismatch empties it again
+            // True only after a received state matched the one last sent; a mismatch empties it again
             // through ClearData.
             return (this.m_state != string.Empty);
         }
@@ -122,9 +122,12 @@ namespace LandeLor.Game
                 case AS_TYPE_TAKEOVER: { ret += "takeover"; } break;
                 case AS_TYPE_CAMPAIGN: { ret += "campaign"; } break;
             }
-            // The state sent here must come back equal to CHECK_STATE, or Update discards the
-            // returned code.
-            ret += "%3a%2f%2f&state=jogeo";
+            // The state sent here is new for each request and must come back equal, or Update
+            // discards the returned code.
+            byte[] state = new byte[16];
+            System.Security.Cryptography.RandomNumberGenerator.Create().GetBytes(state);
+            this.m_check_state = BitConverter.ToString(state).Replace("-", string.Empty);
+            ret += "%3a%2f%2f&state=" + this.m_check_state;
 
             return ret;
         }
@@ -181,7 +184,7 @@ namespace LandeLor.Game
                             this.m_code = PlayerPrefs.GetString("code", "-1");
                             this.m_state = PlayerPrefs.GetString("state", "-1");
 
-                            if (this.m_state == CHECK_STATE)
+                            if (this.m_check_state != string.Empty && this.m_state == this.m_check_state)
                             {
                                 // The three checks do not exclude each other. If several flags are
                                 // 1, campaign wins over takeover, and takeover wins over entry,
