@@ -924,6 +924,12 @@ namespace LandeLor.Game
 					{
 						poss = this.DataPool[counter];
 					}
+					// A pooled entry that holds the chosen base gets a new card, so the base is
+					// never overwritten with another character.
+					if (object.ReferenceEquals(poss._info, this.Base))
+					{
+						poss._info = new CardData();
+					}
 					panel.Load();
 					CardData card = poss._info;
 					card.UniqueID = (int)info.UniqueId;
@@ -1015,6 +1021,12 @@ namespace LandeLor.Game
 					else
 					{
 						poss = this.DataPool[counter];
+					}
+					// A pooled entry that holds the chosen base gets a new card, so the base is
+					// never overwritten with another character.
+					if (object.ReferenceEquals(poss._info, this.Base))
+					{
+						poss._info = new CardData();
 					}
 					panel.Load();
 					CardData card = poss._info;
