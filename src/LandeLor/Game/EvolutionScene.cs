@@ -1146,18 +1146,19 @@ namespace LandeLor.Game
 		private IEnumerator AsyncErrorPopup(int errtype)
 		{
 			// Index this table with the ErrorPopupCode value. Code 0 (no base) maps to the first
-			// entry, 1 (not enough items) to the second, 2 (level too low) to the third and 3
-			// (cannot evolve further) to the fourth. Code 4 (EVOLUTION_MAX), which the evolve
-			// button sends when AheadEvolveID is 0, indexes past the end of this four-entry array.
+			// entry, 1 (not enough items) to the second, 2 (level too low) to the third, and 3
+			// (cannot evolve further) and 4 (EVOLUTION_MAX, which the evolve button sends when
+			// AheadEvolveID is 0) to the fourth and fifth, which share one message.
 			string[] err_msg = new string[]
 			{
 				base.GetMessage("Char_Evo", "chrevo_cmn_evojudg4_msg"),
 				base.GetMessage("Char_Evo", "chrevo_cmn_evojudg3_msg"),
 				base.GetMessage("Char_Evo", "chrevo_cmn_evojudg5_msg"),
+				base.GetMessage("Char_Evo", "chrevo_cmn_evojudg6_msg"),
 				base.GetMessage("Char_Evo", "chrevo_cmn_evojudg6_msg")
 			};
 			int input_button = -1;
-			// errtype must be between 0 and 3. A larger value throws IndexOutOfRangeException
+			// errtype must be between 0 and 4. A larger value throws IndexOutOfRangeException
 			// inside the coroutine, which DoUpdate then advances.
 			base.GetPopupWindow1().SetText(err_msg[errtype]);
 			base.GetPopupWindow1().In();
