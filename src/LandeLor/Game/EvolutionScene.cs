@@ -1038,9 +1038,7 @@ namespace LandeLor.Game
 					card.HP = (int)info.Hp;
 					card.STR = (int)info.Atk;
 					poss._use = false;
-					// Only ViewChara is refilled here. Charas stays cleared, so later lookups
-					// through Charas, such as clearing the previous base's check mark or the
-					// all-loaded test, see an empty list until the next full load.
+					this.Charas.Add(poss);
 					this.ViewChara.Add(poss);
 					this.Buttons.Add(panel);
 					counter++;
