@@ -310,6 +310,18 @@ namespace LandeLor.Tests
 			Assert.Equal("TitleScene", Application.loadedLevelName);
 		}
 
+		/// <summary>A sort that the server does, as the box is not all loaded, keeps the chosen base and material: they are fed.</summary>
+		[Fact]
+		public void PowerUpAfterServerSortFeedsTheChosenMonsters()
+		{
+			var added = new List<long>();
+			LandeLor.Server.User user = PowerUpBox(added, out string output, "tap 552 372", "frames 60", "tap 470 598", "frames 10", "tap 320 760",
+				"frames 200", "tap 470 792", "frames 100", "tap pop_yes", "frames 600");
+			Answered("monster/enhance");
+			Assert.DoesNotContain(user.Box, m => m.UniqueId == added[27]);
+			Assert.True(user.Box.Single(m => m.UniqueId == added[29]).Exp > 0, output);
+		}
+
 		[Fact]
 		public void DebugStartOpensTestPurchaseWhichStaysUnpaid()
 		{
@@ -357,6 +369,37 @@ namespace LandeLor.Tests
 			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); m_Hook?.Invoke(s); };
 			try { return TestGame.Play(data, prefix.Concat(commands).ToArray()); }
 			finally { TestGame.Server.Log = null; }
+		}
+
+		/// <summary>
+		/// The power-up screen with 30 more Ember Pups in the box, more than its first page: the newest as the base, the
+		/// third newest as the material, then the commands. added gets the pups' unique ids, oldest first.
+		/// </summary>
+		LandeLor.Server.User PowerUpBox(List<long> added, out string output, params string[] commands)
+		{
+			var queue = new Queue<string>(Map.Concat(MapPartyBattleJobTests.Party).Concat(new[] { "fill", "tap 470 295", "frames 300",
+				"tap talk_skip", "frames 100", "tap 69 459", "frames 30", "tap 187 459", "frames 30" }).Concat(commands));
+			LandeLor.Server.Game game = TestGame.Server.Game;
+			LandeLor.Server.User user = null;
+			lock (m_Seen) m_Seen.Clear();
+			TestGame.Server.Log = s => { lock (m_Seen) m_Seen.Add(s); };
+			try
+			{
+				output = TestGame.Drive(Path.Combine(TestGame.Data, "powerup-" + Guid.NewGuid().ToString("N")), printed => {
+					if (queue.Count == 0) return null;
+					string command = queue.Dequeue();
+					if (command != "fill") return command;
+					user = game.FindUser(long.Parse(Seen().Last(s => s.Contains(" user ")).Split(' ')[2]));
+					for (int i = 0; i < 30; i++)
+					{
+						added.Add(game.S.NextUnique);
+						user.Box.Add(new LandeLor.Server.MonsterRec { UniqueId = game.S.NextUnique++, MonsterId = 1 });
+					}
+					return "frames 1";
+				});
+			}
+			finally { TestGame.Server.Log = null; }
+			return user;
 		}
 
 		/// <summary>Each dump's lines, in order.</summary>

@@ -1306,6 +1306,21 @@ namespace LandeLor.Game
 				{
 					poss = DataPool[counter];
 				}
+				// A chosen base or material keeps its own card object, and a card object that is
+				// chosen is never overwritten with another monster.
+				CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
+				if(picked == null && Base != null && Base.UniqueID == (int)info.UniqueId)
+				{
+					picked = Base;
+				}
+				if(picked != null)
+				{
+					poss._info = picked;
+				}
+				else if(poss._info == Base || Materials.Exists(obj => obj == poss._info))
+				{
+					poss._info = new CardData();
+				}
 				panel.Load();
 				CardData card	= poss._info;
 				card.UniqueID	= (int)info.UniqueId;
@@ -1318,7 +1333,7 @@ namespace LandeLor.Game
 				card.STR 		= (int)info.Atk;
 				card.NextExp 	= (int)info.ToNextExp;
 				card.MaxExp 	= (int)info.ToMaxExp;
-				poss._use		= false;
+				poss._use		= (picked != null);
 				poss._inParty	= (info.InParty == 1);
 				Charas.Add( poss );
 				ViewChara.Add( poss );
@@ -1362,15 +1377,15 @@ namespace LandeLor.Game
 					m_gui.AddPanel( panel );
 				}
 			}
+			UpdatePanelSelectable();
 			GameManager.Instance.LoadingInfo = false;
 		}
 
 		IEnumerator AsyncSortData_Net(clSortMonster.SortType sort, clRefineMonster.RefineType refine)
 		{
 			GameManager.Instance.LoadingInfo = true;
-			// A server sort discards every loaded entry and starts again from the first page. The
-			// PossessionData objects come back with _use cleared, while Base and Materials are
-			// left as they are.
+			// A server sort discards every loaded entry and starts again from the first page. Base
+			// and Materials are kept, and their entries come back marked as used.
 			ViewChara.Clear();
 			Charas.Clear();
 			Buttons.Clear();
@@ -1410,6 +1425,21 @@ namespace LandeLor.Game
 				{
 					poss = DataPool[counter];
 				}
+				// A chosen base or material keeps its own card object, and a card object that is
+				// chosen is never overwritten with another monster.
+				CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
+				if(picked == null && Base != null && Base.UniqueID == (int)info.UniqueId)
+				{
+					picked = Base;
+				}
+				if(picked != null)
+				{
+					poss._info = picked;
+				}
+				else if(poss._info == Base || Materials.Exists(obj => obj == poss._info))
+				{
+					poss._info = new CardData();
+				}
 				panel.Load();
 				CardData card	= poss._info;
 				card.UniqueID	= (int)info.UniqueId;
@@ -1422,7 +1452,7 @@ namespace LandeLor.Game
 				card.STR 		= (int)info.Atk;
 				card.NextExp 	= (int)info.ToNextExp;
 				card.MaxExp 	= (int)info.ToMaxExp;
-				poss._use		= false;
+				poss._use		= (picked != null);
 				poss._inParty	= (info.InParty == 1);
 				Charas.Add( poss );
 				ViewChara.Add( poss );
