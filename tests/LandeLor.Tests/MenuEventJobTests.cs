@@ -322,6 +322,16 @@ namespace LandeLor.Tests
 			Assert.True(user.Box.Single(m => m.UniqueId == added[29]).Exp > 0, output);
 		}
 
+		/// <summary>A material that a filter done by the server leaves out of the list can still be taken out of its slot.</summary>
+		[Fact]
+		public void PowerUpMaterialLeftOutByServerFilterIsTakenOut()
+		{
+			PowerUpBox(new List<long>(), out string output, "tap 552 372", "frames 60", "tap 170 328", "frames 10", "tap 320 760", "frames 200",
+				"tap 177 160", "frames 60", "dump");
+			Assert.DoesNotContain("NullReferenceException", output);
+			Assert.Contains("sw_kyo_coin_kyo_coin 240,354 100x36 \"0\"", Dumps(output).Last());
+		}
+
 		[Fact]
 		public void DebugStartOpensTestPurchaseWhichStaysUnpaid()
 		{

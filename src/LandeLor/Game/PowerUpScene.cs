@@ -158,14 +158,16 @@ namespace LandeLor.Game
 					break;
 				case 1:
 					GameManager.Instance.SoundManager.PlaySE(SoundManager.eSoundID.SE_CANCEL, false);
-					// The slot index refers to the Materials list, and the matching PossessionData
-					// is found by reference so its checkbox can be cleared. This assumes every
-					// material is still in Charas; a Charas list rebuilt by a server sort would
-					// make Find return null.
+					// The slot index refers to the Materials list, and the matching PossessionData,
+					// when loaded, is found by reference so its checkbox can be cleared. A server
+					// sort or filter can leave a material out of Charas.
 					CardData mate  = scene.Materials[index];
 					op.RemoveMaterialChara( mate );
 					PossessionData po = scene.Charas.Find(obj => obj._info == mate);
-					po._use = false;
+					if(po != null)
+					{
+						po._use = false;
+					}
 					scene.Materials.Remove( mate );
 					scene.UpdateButtonParam();
 					scene.UpdatePanelSelectable();
@@ -194,8 +196,7 @@ namespace LandeLor.Game
 					break;
 				case 1:
 					CardData info = new CardData();
-					PossessionData po = scene.Charas.Find(obj => obj._info == scene.Materials[index]);
-					info = po._info;
+					info = scene.Materials[index];
 					Singleton<BelratorGlobal>.Instance.InfomationCard = info;
 					CharaDetailScene materialScene = new CharaDetailScene(scene.Parent, true, true);
 					materialScene.SetShowAbilityPanel(false, 0);
@@ -227,7 +228,10 @@ namespace LandeLor.Game
 					// Clearing the base through its own slot releases its list entry, so it can be
 					// chosen again as a base or material.
 					PossessionData bases = scene.Charas.Find(obj => obj._info == scene.Base);
-					bases._use			= false;
+					if(bases != null)
+					{
+						bases._use			= false;
+					}
 					scene.Base			= null;
 					scene.UpdateButtonParam();
 					break;
