@@ -1311,7 +1311,8 @@ namespace LandeLor.Game
 					poss = DataPool[counter];
 				}
 				// A chosen base or material keeps its own card object, and a card object that is
-				// chosen is never overwritten with another monster.
+				// chosen is never overwritten with another monster. The entry that held it takes
+				// this entry's card, so no two entries share one.
 				CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
 				if(picked == null && Base != null && Base.UniqueID == (int)info.UniqueId)
 				{
@@ -1319,6 +1320,11 @@ namespace LandeLor.Game
 				}
 				if(picked != null)
 				{
+					PossessionData holder = DataPool.Find(obj => obj._info == picked);
+					if(holder != null)
+					{
+						holder._info = poss._info;
+					}
 					poss._info = picked;
 				}
 				else if(poss._info == Base || Materials.Exists(obj => obj == poss._info))
@@ -1430,7 +1436,8 @@ namespace LandeLor.Game
 					poss = DataPool[counter];
 				}
 				// A chosen base or material keeps its own card object, and a card object that is
-				// chosen is never overwritten with another monster.
+				// chosen is never overwritten with another monster. The entry that held it takes
+				// this entry's card, so no two entries share one.
 				CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
 				if(picked == null && Base != null && Base.UniqueID == (int)info.UniqueId)
 				{
@@ -1438,6 +1445,11 @@ namespace LandeLor.Game
 				}
 				if(picked != null)
 				{
+					PossessionData holder = DataPool.Find(obj => obj._info == picked);
+					if(holder != null)
+					{
+						holder._info = poss._info;
+					}
 					poss._info = picked;
 				}
 				else if(poss._info == Base || Materials.Exists(obj => obj == poss._info))
