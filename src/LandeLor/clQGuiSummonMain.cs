@@ -109,11 +109,11 @@ namespace LandeLor
 		}
 
 		/// <summary>
-		/// Returns the opposite of the banner's result, so true means the uv list is still loading.
+		/// Returns the banner's result, so true means the uv list is no longer loading.
 		/// </summary>
 		public bool CommonLoadedEnd()
 		{
-			return !this.m_bunner.CommonLoadedEnd();
+			return this.m_bunner.CommonLoadedEnd();
 		}
 
 		public bool TextureLoadedEnd()
