@@ -167,6 +167,9 @@ namespace LandeLor
                 bf.pack_list.Add("pop_w_pack");
                 m_btn_01.AddBundleFileInfo(bf);
             }
+
+            AddChild("btn_01", m_btn_01);
+            AddChild("btn_00", m_btn_00);
         }
 
         protected override void Initialize()
