@@ -627,10 +627,12 @@ namespace LandeLor
 
 			//各レアリティの図表示最大値を限界突破に合わせて非表示にする
 			int maxRarity = LanbeTix.Singleton<LandeLor.Game.BelratorGlobal>.Instance.GetMonsterRarityMax(monster_id);
-			// Stars above the monster's rarity ceiling are hidden and the others are shown.
+			// Every star gets the empty texture; stars above the monster's rarity ceiling are hidden
+			// and the others are shown.
 			for(int i = 1; i <= RARITY_MAX; i ++)
 			{
 				LanbeTix.Gfx.ImageView ImageView_rarity = (LanbeTix.Gfx.ImageView)layout.Root.FindViewByExId("root_det_rare" + i.ToString());
+				ImageView_rarity.SetTexture(uvMan.GetTexUVList("chara_det_pack"), uvMan.GetUVData("ch_det_rare_00"));
 				if(i > maxRarity)
 				{
 					ImageView_rarity.Show = false;
@@ -639,8 +641,7 @@ namespace LandeLor
 				ImageView_rarity.Show = true;
 			}
 			
-			// Stars 1 through rarity get the same filled texture; stars above it keep whatever
-			// texture they had before.
+			// Stars 1 through rarity get the same filled texture; stars above it keep the empty one.
 			for(int i = 1; i <= rarity; i ++)
 			{
 				LanbeTix.Gfx.ImageView ImageView_rarity = (LanbeTix.Gfx.ImageView)layout.Root.FindViewByExId("root_det_rare" + i.ToString());
