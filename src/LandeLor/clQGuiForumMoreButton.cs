@@ -11,7 +11,7 @@ using LanbeTix.Gfx;
         {
         }
 
-		protected void Awake()
+		protected override void Awake()
 		{
 			LandeLor.clQGuiBase.AssetBundleFileInfo assetBundleFileInfo = new LandeLor.clQGuiBase.AssetBundleFileInfo();
 			assetBundleFileInfo.bundle = "Layout_user_fri";

@@ -68,9 +68,10 @@ namespace LandeLor
 			// ユーザーフォーラムパネル.
 			m_PanelList = new List<clQGuiBase>();
 
-			// Children are attached under their layout ids; m_MoreButton is not attached here.
+			// Children are attached under their layout ids.
 			AddChild("btn_e00", m_ButtonList[0]);
 			AddChild("btn_e01", m_ButtonList[1]);
+			AddChild("btn_more", m_MoreButton);
 			AddChild("sousin", m_Sousin);
 		}
 

@@ -206,6 +206,15 @@ namespace LandeLor.Tests
 		}
 
 		[Fact]
+		public void ForumMoreAsksForTheOlderComments()
+		{
+			IEnumerable<string> writes = Enumerable.Range(1, 31).SelectMany(i => new[] { "tap 320 700", "frames 5", "type c" + i, "frames 10", "tap 325 793", "frames 120" });
+			Play("more", MyMenu.Concat(new[] { "tap 520 200", "frames 150" }).Concat(writes).ToArray(), "tap 320 615", "frames 200");
+			string[] forum = Seen().Where(s => s.StartsWith("/quiz/user_forum/")).Select(s => s.Split(' ')[0]).ToArray();
+			Assert.Equal(new[] { "/quiz/user_forum/write", "/quiz/user_forum/show", "/quiz/user_forum/show" }, forum.TakeLast(3));
+		}
+
+		[Fact]
 		public void FriendFoundByNameIsFollowedAndListed()
 		{
 			string[] d = Dumps(Play("friend", MyMenu, "tap 320 200", "frames 120", "tap 520 385", "frames 150", "tap 320 790", "frames 5",
