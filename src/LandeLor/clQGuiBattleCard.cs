@@ -253,9 +253,10 @@ namespace LandeLor
             }
             else
             {
-                // Leaving attack mode is a no-op when already idle; from any other phase it plays
-                // "go_02_00" back to ON_00, even mid-animation.
-                if (this.m_phase == emPhase.ON_00)
+                // Leaving attack mode only starts from attack mode (ON_01) or one of its go
+                // animations, where it plays "go_02_00" back to ON_00, even mid-animation; a call
+                // while idle, hidden or playing in or out is ignored.
+                if (this.m_phase != emPhase.ON_01 && this.m_phase != emPhase.ANIM_GO)
                 {
                     return;
                 }

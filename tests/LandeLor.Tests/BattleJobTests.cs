@@ -49,6 +49,26 @@ namespace LandeLor.Tests
 			}
 		}
 
+		[Fact]
+		public void HiddenCardLeftOutOfAttackModeIsShownAgain()
+		{
+			int frame = -1;
+			string output = PlayFirstQuest("card", () => {
+				if (frame >= 0 || Application.loadedLevelName != "QuestScene") return;
+				QuestScene scene = QuestScene.Instance;
+				if (scene == null || scene.m_lua == null || scene.StepName != "GENRE_SELECT") return;
+				clQGuiBattleCard card = scene.GetDeckUI().GetCard(0);
+				card.Off();
+				card.SetAttackEnable(false);
+				card.In();
+				frame = Time.frameCount;
+			});
+			Assert.True(frame >= 0, output);
+			// the first card's icon is drawn again in the battle after it
+			Assert.Contains(output.Split("== dump").Skip(1), d => d.Contains("scene QuestScene")
+				&& int.Parse(Regex.Match(d, @"frame (\d+)").Groups[1].Value) > frame + 60 && d.Contains("exid=ch_ch 20,790"));
+		}
+
 		/// <summary>The first start's commands up to the first quest's battle (name, map, area, quest, party).</summary>
 		internal static readonly string[] FirstQuest = { "frames 300", "tap btn_agree", "frames 120", "tap btn_tap", "frames 300", "tap 320 555",
 			"frames 200", "tap namebase", "frames 5", "type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150",
