@@ -914,6 +914,7 @@ namespace LandeLor.Game
             if ( target == null )
             {
                 int num = 0;
+                float ratioBase = m_attackRatioBase;
 
                 if (m_allAttackType == 1)
                 {
@@ -928,10 +929,10 @@ namespace LandeLor.Game
 
                     if (aliveNum > 0)
                     {
-                        // Divides the persistent attack ratio among the living enemies; for
-                        // example, 1.0 shared by 3 living enemies becomes about 0.333 each.
-                        // TurnStart sets it back to 1, so calling this again in the same turn
-                        // divides it again.
+                        // Divides the persistent attack ratio among the living enemies for
+                        // these hits; for example, 1.0 shared by 3 living enemies becomes about
+                        // 0.333 each. It is put back after them, so a later hit splits it again
+                        // from the same value.
                         m_attackRatioBase = m_attackRatioBase / (float)aliveNum;
                     }
                 }
@@ -946,6 +947,7 @@ namespace LandeLor.Game
                     damage = enemy.Damage(this, false, damageRatio);
                     m_attackEffect[m_attackEffectIndex].DamageArray[i] = damage;
                 }
+                m_attackRatioBase = ratioBase;
                 // A single Damage of 0 marks this as an all-enemy attack; the per-enemy values are
                 // in DamageArray.
                 m_attackEffect[m_attackEffectIndex].Damage = 0;
@@ -1441,8 +1443,8 @@ namespace LandeLor.Game
         }
 
         /// <summary>
-        /// Besides the per-hit reset in IncreaseTurn, this also resets the persistent ratios, which
-        /// undoes the all-attack split. It forgets the quick magic effect without destroying it.
+        /// Besides the per-hit reset in IncreaseTurn, this also resets the persistent ratios. It
+        /// forgets the quick magic effect without destroying it.
         /// </summary>
         public void TurnStart()
         {
