@@ -373,10 +373,11 @@ namespace LandeLor.Game
 			// A motion with no clip name turns the animation off, so Update stops following it.
 			if( animName != null ){
 
+				// Activated first: an inactive object does not start the clip.
+				m_animationRef.SetActive( true );
+
 				m_animationRef.animation.Play( animName );
 				m_animationRef.animation.wrapMode = (loop) ? (WrapMode.Loop) : (WrapMode.Once);
-
-				m_animationRef.SetActive( true );
 
 				m_bAnimation = true;
 			}else{
