@@ -21,7 +21,7 @@ namespace LandeLor
 
 		/// <summary>
 		/// m_bLock is the lock currently shown. m_ToLock holds a lock that was asked for before the
-		/// button was on, and In applies it.
+		/// button was on, and In applies it; an unlock once on clears it.
 		/// </summary>
 		private bool	m_bLock;
 		private bool	m_ToLock;
@@ -218,6 +218,7 @@ namespace LandeLor
 					EnableTouchCheck( true, true );
 					layout.Root.StartAllAnimLoop( "lo_04" );
 					m_bLock	= false;
+					m_ToLock	= false;
 					m_phase	= emPhase.ON_00;
 				}
 			}
