@@ -35,7 +35,7 @@ namespace LandeLor
 		}
 
 		/// <summary>
-		/// Setup that subclasses can replace; it creates m_Rule and starts the UV list request.
+		/// Setup that subclasses can replace; it creates m_Rule. Awake asks for the UV list after it.
 		/// </summary>
 		protected virtual void doAwake()
 		{
