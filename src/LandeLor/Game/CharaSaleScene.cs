@@ -748,6 +748,13 @@ namespace LandeLor.Game
                 CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
                 if (picked != null)
                 {
+                    // The entry that held the picked card takes this entry's card, so no two
+                    // entries share one.
+                    PossessionData holder = DataPool.Find(obj => obj._info == picked);
+                    if (holder != null)
+                    {
+                        holder._info = poss._info;
+                    }
                     poss._info = picked;
                 }
                 else if (Materials.Exists(obj => obj == poss._info))
@@ -882,6 +889,13 @@ namespace LandeLor.Game
                 CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
                 if (picked != null)
                 {
+                    // The entry that held the picked card takes this entry's card, so no two
+                    // entries share one.
+                    PossessionData holder = DataPool.Find(obj => obj._info == picked);
+                    if (holder != null)
+                    {
+                        holder._info = poss._info;
+                    }
                     poss._info = picked;
                 }
                 else if (Materials.Exists(obj => obj == poss._info))
