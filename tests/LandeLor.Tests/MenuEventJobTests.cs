@@ -22,6 +22,8 @@ namespace LandeLor.Tests
 			"frames 200", "tap namebase", "frames 5", "type Hero", "frames 5", "tap btn_decide", "wait MapScene 3000", "frames 150",
 			"tap 100 200", "frames 60", "tap pop_ok", "frames 60" };
 		static readonly string[] MyMenu = Map.Concat(new[] { "tap 576 895", "wait MyMenuScene 600", "frames 200" }).ToArray();
+		/// <summary>The power-up screen from the party menu: the newest monster as the base, the third newest as the material.</summary>
+		static readonly string[] PowerUp = { "tap 470 295", "frames 300", "tap talk_skip", "frames 100", "tap 69 459", "frames 30", "tap 187 459", "frames 30" };
 
 		readonly List<string> m_Seen = new List<string>();
 		Action<string> m_Hook;
@@ -324,7 +326,7 @@ namespace LandeLor.Tests
 		public void PowerUpAfterServerSortFeedsTheChosenMonsters()
 		{
 			var added = new List<long>();
-			LandeLor.Server.User user = PowerUpBox(added, out string output, "tap 552 372", "frames 60", "tap 470 598", "frames 10", "tap 320 760",
+			LandeLor.Server.User user = PupBox(PowerUp, null, added, out string output, "tap 552 372", "frames 60", "tap 470 598", "frames 10", "tap 320 760",
 				"frames 200", "tap 470 792", "frames 100", "tap pop_yes", "frames 600");
 			Answered("monster/enhance");
 			Assert.DoesNotContain(user.Box, m => m.UniqueId == added[27]);
@@ -335,10 +337,24 @@ namespace LandeLor.Tests
 		[Fact]
 		public void PowerUpMaterialLeftOutByServerFilterIsTakenOut()
 		{
-			PowerUpBox(new List<long>(), out string output, "tap 552 372", "frames 60", "tap 170 328", "frames 10", "tap 320 760", "frames 200",
+			PupBox(PowerUp, null, new List<long>(), out string output, "tap 552 372", "frames 60", "tap 170 328", "frames 10", "tap 320 760", "frames 200",
 				"tap 177 160", "frames 60", "dump");
 			Assert.DoesNotContain("NullReferenceException", output);
 			Assert.Contains("sw_kyo_coin_kyo_coin 240,354 100x36 \"0\"", Dumps(output).Last());
+		}
+
+		/// <summary>A sort that the server does, as the box is not all loaded, keeps the chosen base: it is the one evolved.</summary>
+		[Fact]
+		public void EvolutionAfterServerSortEvolvesTheChosenBase()
+		{
+			var added = new List<long>();
+			LandeLor.Server.User user = PupBox(new[] { "tap 170 465", "frames 300", "tap talk_skip", "frames 100", "tap 69 459", "frames 30" },
+				u => { u.Box.Last().Level = 15; u.Items[1] = 1; u.Coin = 1000; }, added, out string output, "tap 552 372", "frames 60",
+				"tap 470 328", "frames 10", "tap 320 760", "frames 200", "tap 320 792", "frames 100", "tap pop_yes", "frames 600");
+			// the base, the newest pup at its top level, is past the first page by level (low): a Blaze Hound in its place, the others as they were
+			Assert.Equal(2, user.Box.Last().MonsterId);
+			Assert.Equal(added.Take(29), user.Box.Select(m => m.UniqueId).Intersect(added));
+			Assert.DoesNotContain("Exception", output);
 		}
 
 		[Fact]
@@ -391,13 +407,12 @@ namespace LandeLor.Tests
 		}
 
 		/// <summary>
-		/// The power-up screen with 30 more Ember Pups in the box, more than its first page: the newest as the base, the
-		/// third newest as the material, then the commands. added gets the pups' unique ids, oldest first.
+		/// A screen of the party menu with 30 more Ember Pups in the box, more than its first page: give changes the user
+		/// after the fill, open opens the screen, then the commands. added gets the pups' unique ids, oldest first.
 		/// </summary>
-		LandeLor.Server.User PowerUpBox(List<long> added, out string output, params string[] commands)
+		LandeLor.Server.User PupBox(string[] open, Action<LandeLor.Server.User> give, List<long> added, out string output, params string[] commands)
 		{
-			var queue = new Queue<string>(Map.Concat(MapPartyBattleJobTests.Party).Concat(new[] { "fill", "tap 470 295", "frames 300",
-				"tap talk_skip", "frames 100", "tap 69 459", "frames 30", "tap 187 459", "frames 30" }).Concat(commands));
+			var queue = new Queue<string>(Map.Concat(MapPartyBattleJobTests.Party).Concat(new[] { "fill" }).Concat(open).Concat(commands));
 			LandeLor.Server.Game game = TestGame.Server.Game;
 			LandeLor.Server.User user = null;
 			lock (m_Seen) m_Seen.Clear();
@@ -414,6 +429,7 @@ namespace LandeLor.Tests
 						added.Add(game.S.NextUnique);
 						user.Box.Add(new LandeLor.Server.MonsterRec { UniqueId = game.S.NextUnique++, MonsterId = 1 });
 					}
+					give?.Invoke(user);
 					return "frames 1";
 				});
 			}
