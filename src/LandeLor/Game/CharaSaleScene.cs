@@ -745,22 +745,7 @@ namespace LandeLor.Game
                 {
                     poss = DataPool[counter]; //高速化用のプール参照                    
                 }
-                CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
-                if (picked != null)
-                {
-                    // The entry that held the picked card takes this entry's card, so no two
-                    // entries share one.
-                    PossessionData holder = DataPool.Find(obj => obj._info == picked);
-                    if (holder != null)
-                    {
-                        holder._info = poss._info;
-                    }
-                    poss._info = picked;
-                }
-                else if (Materials.Exists(obj => obj == poss._info))
-                {
-                    poss._info = new CardData();
-                }
+                bool picked = TakeBackPicked(poss, (int)info.UniqueId);
                 panel.Load();
 
                 var card = poss._info;
@@ -771,7 +756,7 @@ namespace LandeLor.Game
                 card.SetDefaultData(card.ID, card.Lv);
                 card.HP = (int)info.Hp;
                 card.STR = (int)info.Atk;
-                poss._use = (picked != null);
+                poss._use = picked;
                 poss._inParty = (info.InParty == 1);
                 Charas.Add(poss);
                 ViewChara.Add(poss);
@@ -834,6 +819,30 @@ namespace LandeLor.Game
         /// Server sort and filter, used while not every monster is loaded. The list restarts from
         /// the first page of the new order.
         /// </summary>
+        /// <summary>
+        /// A picked card of the same character is reused, and a picked card is never overwritten
+        /// with another character. The entry that held the picked card takes this entry's card,
+        /// so no two entries share one. True when the entry is a picked one.
+        /// </summary>
+        private bool TakeBackPicked(PossessionData poss, int uniqueId)
+        {
+            CardData picked = Materials.Find(obj => obj.UniqueID == uniqueId);
+            if (picked != null)
+            {
+                PossessionData holder = DataPool.Find(obj => obj._info == picked);
+                if (holder != null)
+                {
+                    holder._info = poss._info;
+                }
+                poss._info = picked;
+            }
+            else if (Materials.Exists(obj => obj == poss._info))
+            {
+                poss._info = new CardData();
+            }
+            return (picked != null);
+        }
+
         private IEnumerator AsyncSortData_Net(clSortMonster.SortType sort, clRefineMonster.RefineType refine)
         {
             m_charas.Clear();
@@ -884,24 +893,7 @@ namespace LandeLor.Game
                 {
                     poss = DataPool[counter]; //高速化用のプール参照
                 }
-                // A picked card of the same character is reused, and a picked card is never
-                // overwritten with another character.
-                CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
-                if (picked != null)
-                {
-                    // The entry that held the picked card takes this entry's card, so no two
-                    // entries share one.
-                    PossessionData holder = DataPool.Find(obj => obj._info == picked);
-                    if (holder != null)
-                    {
-                        holder._info = poss._info;
-                    }
-                    poss._info = picked;
-                }
-                else if (Materials.Exists(obj => obj == poss._info))
-                {
-                    poss._info = new CardData();
-                }
+                bool picked = TakeBackPicked(poss, (int)info.UniqueId);
                 panel.Load();
 
                 var card = poss._info;
@@ -912,7 +904,7 @@ namespace LandeLor.Game
                 card.SetDefaultData(card.ID, card.Lv);
                 card.HP = (int)info.Hp;
                 card.STR = (int)info.Atk;
-                poss._use = (picked != null);
+                poss._use = picked;
                 poss._inParty = (info.InParty == 1);
                 // These entries go to both Charas and ViewChara, so paging and lookups see them.
                 Charas.Add(poss);

@@ -1310,27 +1310,7 @@ namespace LandeLor.Game
 				{
 					poss = DataPool[counter];
 				}
-				// A chosen base or material keeps its own card object, and a card object that is
-				// chosen is never overwritten with another monster. The entry that held it takes
-				// this entry's card, so no two entries share one.
-				CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
-				if(picked == null && Base != null && Base.UniqueID == (int)info.UniqueId)
-				{
-					picked = Base;
-				}
-				if(picked != null)
-				{
-					PossessionData holder = DataPool.Find(obj => obj._info == picked);
-					if(holder != null)
-					{
-						holder._info = poss._info;
-					}
-					poss._info = picked;
-				}
-				else if(poss._info == Base || Materials.Exists(obj => obj == poss._info))
-				{
-					poss._info = new CardData();
-				}
+				bool picked = TakeBackPicked(poss, (int)info.UniqueId);
 				panel.Load();
 				CardData card	= poss._info;
 				card.UniqueID	= (int)info.UniqueId;
@@ -1343,7 +1323,7 @@ namespace LandeLor.Game
 				card.STR 		= (int)info.Atk;
 				card.NextExp 	= (int)info.ToNextExp;
 				card.MaxExp 	= (int)info.ToMaxExp;
-				poss._use		= (picked != null);
+				poss._use		= picked;
 				poss._inParty	= (info.InParty == 1);
 				Charas.Add( poss );
 				ViewChara.Add( poss );
@@ -1391,6 +1371,34 @@ namespace LandeLor.Game
 			GameManager.Instance.LoadingInfo = false;
 		}
 
+		/// <summary>
+		/// A chosen base or material keeps its own card object, and a card object that is chosen
+		/// is never overwritten with another monster. The entry that held it takes this entry's
+		/// card, so no two entries share one. True when the entry is the chosen base or a material.
+		/// </summary>
+		bool TakeBackPicked(PossessionData poss, int uniqueId)
+		{
+			CardData picked = Materials.Find(obj => obj.UniqueID == uniqueId);
+			if(picked == null && Base != null && Base.UniqueID == uniqueId)
+			{
+				picked = Base;
+			}
+			if(picked != null)
+			{
+				PossessionData holder = DataPool.Find(obj => obj._info == picked);
+				if(holder != null)
+				{
+					holder._info = poss._info;
+				}
+				poss._info = picked;
+			}
+			else if(poss._info == Base || Materials.Exists(obj => obj == poss._info))
+			{
+				poss._info = new CardData();
+			}
+			return (picked != null);
+		}
+
 		IEnumerator AsyncSortData_Net(clSortMonster.SortType sort, clRefineMonster.RefineType refine)
 		{
 			GameManager.Instance.LoadingInfo = true;
@@ -1435,27 +1443,7 @@ namespace LandeLor.Game
 				{
 					poss = DataPool[counter];
 				}
-				// A chosen base or material keeps its own card object, and a card object that is
-				// chosen is never overwritten with another monster. The entry that held it takes
-				// this entry's card, so no two entries share one.
-				CardData picked = Materials.Find(obj => obj.UniqueID == (int)info.UniqueId);
-				if(picked == null && Base != null && Base.UniqueID == (int)info.UniqueId)
-				{
-					picked = Base;
-				}
-				if(picked != null)
-				{
-					PossessionData holder = DataPool.Find(obj => obj._info == picked);
-					if(holder != null)
-					{
-						holder._info = poss._info;
-					}
-					poss._info = picked;
-				}
-				else if(poss._info == Base || Materials.Exists(obj => obj == poss._info))
-				{
-					poss._info = new CardData();
-				}
+				bool picked = TakeBackPicked(poss, (int)info.UniqueId);
 				panel.Load();
 				CardData card	= poss._info;
 				card.UniqueID	= (int)info.UniqueId;
@@ -1468,7 +1456,7 @@ namespace LandeLor.Game
 				card.STR 		= (int)info.Atk;
 				card.NextExp 	= (int)info.ToNextExp;
 				card.MaxExp 	= (int)info.ToMaxExp;
-				poss._use		= (picked != null);
+				poss._use		= picked;
 				poss._inParty	= (info.InParty == 1);
 				Charas.Add( poss );
 				ViewChara.Add( poss );
